@@ -22,7 +22,7 @@ namespace Perceel
         {
             // Neerslag is 1-based, so it is decremented to index Buien. A value of 0 is out of
             // range.
-            this.Title = "waterstanden perceel [" + MainWindow.Window.BestandNaam + "]" + " - bui: " + this.ViewModel.Buien[this.Resultaat.Neerslag - 1].Omschrijving + " - " + this.Resultaat.Simulatie + " na " + this.ViewModel.Instellingen.Tijdstip + " minuten";
+            this.Title = "waterstanden perceel [" + MainWindow.Window.BestandNaam + "]" + " - bui: " + this.ViewModel.Buien[this.Resultaat.Neerslag - 1].Naam + " - " + this.Resultaat.Simulatie + " na " + this.ViewModel.Instellingen.Tijdstip + " minuten";
             List<String> SimulatieOpties = new List<String> { "uitgangssituatie", "maatregel", "variant 1", "variant 2", "variant 3" };
 
             Canvas Doorsnede = this.Canvas;

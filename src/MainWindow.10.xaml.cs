@@ -738,6 +738,39 @@ namespace Perceel
             }
         }
 
+        /// <summary>
+        /// Sluit de perceeltool af, wanneer huidige gegevens nog niet zijn opgeslagen wordt er eerst een waarschuwing getoond.
+        /// </summary>
+        private async void Afsluiten(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            if (Gewijzigd)
+            {
+                // Het sluiten wacht op het antwoord; bij "Ja" wordt opnieuw gesloten zonder waarschuwing.
+                e.Cancel = true;
+                MetroDialogSettings QuitDialogSettings = new MetroDialogSettings();
+                QuitDialogSettings.AffirmativeButtonText = "Ja";
+                QuitDialogSettings.NegativeButtonText = "Nee";
+                MessageDialogResult QuitResult = await DialogManager.ShowMessageAsync(this, "PERCEELTOOL AFSLUITEN", "Er zijn onopgeslagen wijzigingen in uw huidige perceel." + Environment.NewLine + Environment.NewLine + "Wilt u toch afsluiten?", MessageDialogStyle.AffirmativeAndNegative, QuitDialogSettings);
+                if (QuitResult.Equals(MessageDialogResult.Affirmative))
+                {
+                    Gewijzigd = false;
+                    Close();
+                }
+                return;
+            }
+
+            // De animatie stoppen en de doorsnede sluiten, anders blijft de applicatie open.
+            Stopwatch.Stop();
+            if (Doorsnede != null)
+            {
+                Doorsnede.Close();
+                Doorsnede = null;
+            }
+
+            // De tellers voor SessiesUploaden bewaren.
+            Properties.Settings.Default.Save();
+        }
+
         #region Laden van berekeningen
 
         public async Task<ProgressDialogController> ShowProgressMessage(string title, string message, MessageDialogStyle dialogStyle)
@@ -747,7 +780,7 @@ namespace Perceel
             return await metroWindow.ShowProgressAsync(title, message, false, metroWindow.MetroDialogOptions);
         }
 
-        public async Task<ProgressDialogController> ShowProgressMessageAlt(string title, string message, MessageDialogStyle dialogStyle)
+        public async Task<ProgressDialogController> ShowProgressMessageAlt(string title, string message, MessageDialogStyle dialogStyle = MessageDialogStyle.Affirmative)
         {
             var metroWindow = (this);
             metroWindow.MetroDialogOptions.ColorScheme = MetroDialogColorScheme.Accented;

@@ -22,7 +22,7 @@ namespace Perceel
 
 
             //Knoppen en menu
-            AnimatieKnop.Click += AnimatieAanmaken;
+            AnimatieKnop.Click += Animatie;
             Menu.SelectionChanged += MenuWijzigen;
             NieuwKnop.Click += NieuwBestand;
             OpenKnop.Click += BestandOpenen;

@@ -487,7 +487,7 @@ namespace Perceel
                 GegevensGrid.RowDefinitions.Add(rd);
                 Label label = new Label
                 {
-                    Content = el.Groep.Indeling.Omschrijving,
+                    Content = el.Indeling.Omschrijving,
                     FontWeight = FontWeights.SemiBold,
                     VerticalContentAlignment = VerticalAlignment.Center
                 };

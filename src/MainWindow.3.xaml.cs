@@ -475,6 +475,71 @@ namespace Perceel
             WelkomBericht.Visibility = Visibility.Visible;
         }
 
+
+        private async void SessiesUploaden()
+        {
+            try
+            {
+                // Sessie en tellers naar de gebruikersservice sturen.
+
+                var API = new HttpClient();
+                API.BaseAddress = new Uri("http://service-api.example/");
+                API.DefaultRequestHeaders.Accept.Clear();
+                API.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+
+                var Sessie = new { GebruikerID = Gebruiker.ID, Email = Settings.Default.GebruikerEmail, PID = Settings.Default.GebruikerPID, VersieHuidig = ViewModel.Instellingen.VersieNummer, StartSessie = StartSessie, AantalReeksen = Settings.Default.AantalReeksen, AantalBuien = Settings.Default.AantalBuien };
+                var Response = await API.PutAsJsonAsync("api/sessie/YOUR_API_KEY", Sessie);
+
+                // Alleen een antwoord van de service verlengt de offline termijn; de verstuurde tellers beginnen opnieuw.
+                if (Response.IsSuccessStatusCode)
+                {
+                    Settings.Default.SynchronisatieDatum = DateTime.Now;
+                    Settings.Default.AantalReeksen = 0;
+                    Settings.Default.AantalBuien = 0;
+                    Settings.Default.Save();
+                }
+            }
+
+            catch (Exception)
+            {
+            }
+        }
+
+
+        private void ToggleFlyout(int index)
+        {
+            var Flyout = this.Flyouts.Items[index] as Flyout;
+            if (Flyout == null)
+            {
+                return;
+            }
+
+            Flyout.IsOpen = !Flyout.IsOpen;
+        }
+
+
+        private void ProjectenDirectoryKiezen(object sender, RoutedEventArgs e)
+        {
+            using (var Dialoog = new System.Windows.Forms.FolderBrowserDialog())
+            {
+                Dialoog.Description = "Selecteer een projectenmap.";
+                Dialoog.SelectedPath = ViewModel.Instellingen.ProjectenDirectory ?? String.Empty;
+
+                if (Dialoog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                {
+                    Settings.Default.ProjectenDirectory = Dialoog.SelectedPath;
+                    Settings.Default.Save();
+                    ViewModel.Instellingen.ProjectenDirectory = Dialoog.SelectedPath;
+
+                    // Was de perceeltool al geopend zonder projectenmap, dan nu alsnog openen.
+                    if (Open && !OpenKnop.IsEnabled)
+                    {
+                        OpenPerceeltool(Online);
+                    }
+                }
+            }
+        }
+
         private void MaatregelenWijzigen(object sender, EventArgs e)
         {
             Boolean ContentLoaded = true;
@@ -502,7 +567,7 @@ namespace Perceel
         }
 
 
-        private void VariantWijzigen(object sender, EventArgs e, Maatregel Maatregel, int i)
+        internal void VariantWijzigen(object sender, EventArgs e, Maatregel Maatregel, int i)
         {
             Boolean ContentLoaded = true;
 
@@ -534,6 +599,54 @@ namespace Perceel
                     }
                 }
             }
+        }
+
+
+        // Variant van een maatregel aangezet: lege waarden van de variant krijgen de waarde van de maatregel, zodat de variant volledig is.
+        private void ElementActiefMaatregelVolledigMaken(object sender, RoutedEventArgs e)
+        {
+            // De CheckBox is gebonden aan Maatregel.Varianten[i], dat hoort bij Waarden[i + 1] en simulatie i + 2.
+            var VariantBinding = System.Windows.Data.BindingOperations.GetBinding(sender as CheckBox, ToggleButton.IsCheckedProperty);
+            Maatregel Maatregel = VariantBinding.Source as Maatregel;
+            int Variant = int.Parse(VariantBinding.Path.Path.Substring(VariantBinding.Path.Path.IndexOf('[') + 1, 1)) + 1;
+
+            if (!OpenenOverride)
+            {
+                Parameter Referentie = Maatregel.Waarden[0];
+                Parameter VariantWaarde = Maatregel.Waarden[Variant];
+
+                if (String.IsNullOrWhiteSpace(VariantWaarde.Double))
+                {
+                    VariantWaarde.Double = Referentie.Double;
+                }
+                if (VariantWaarde.ElementType == null)
+                {
+                    VariantWaarde.ElementType = Referentie.ElementType;
+                }
+                if (VariantWaarde.Int == null)
+                {
+                    VariantWaarde.Int = Referentie.Int;
+                }
+                if (VariantWaarde.Bool == null)
+                {
+                    VariantWaarde.Bool = Referentie.Bool;
+                }
+            }
+
+            VariantWijzigen(sender, e, Maatregel, Variant + 1);
+        }
+
+
+        // Variant van een maatregel uitgezet: de variant valt terug op de maatregel, een foutmelding van de variant vervalt.
+        private void ElementActiefMaatregelNietVolledigMaken(object sender, RoutedEventArgs e)
+        {
+            var VariantBinding = System.Windows.Data.BindingOperations.GetBinding(sender as CheckBox, ToggleButton.IsCheckedProperty);
+            Maatregel Maatregel = VariantBinding.Source as Maatregel;
+            int Variant = int.Parse(VariantBinding.Path.Path.Substring(VariantBinding.Path.Path.IndexOf('[') + 1, 1)) + 1;
+
+            Maatregel.Fouten[Variant] = false;
+
+            VariantWijzigen(sender, e, Maatregel, Variant + 1);
         }
         private void OptieWijzigen(object sender, EventArgs e)
         {
@@ -592,7 +705,7 @@ namespace Perceel
         }
 
 
-        private void ElementMaatregelSchakelen(object sender, EventArgs e, Element SchakelElement, int PlattegrondIndex)
+        internal void ElementMaatregelSchakelen(object sender, EventArgs e, Element SchakelElement, int PlattegrondIndex)
         {
             Boolean ContentLoaded = true;
 

@@ -25,7 +25,7 @@ namespace Perceel
         /// Applies the per-variant switch value of Maatregelen[0] to the other measures of an
         /// element when that switch is in use, and redraws the given plot view.
         /// </summary>
-        private void ElementMaatregelWaardeSchakelen(object sender, EventArgs e, Element SchakelElement, int PlattegrondIndex)
+        internal void ElementMaatregelWaardeSchakelen(object sender, EventArgs e, Element SchakelElement, int PlattegrondIndex)
         {
             bool Schakelen = true;
 
@@ -84,7 +84,7 @@ namespace Perceel
         /// Switches an element on or off as a whole and brings every source element that drains or
         /// overflows into it in line.
         /// </summary>
-        private void ElementSchakelen(object sender, EventArgs e, Element SchakelElement)
+        internal void ElementSchakelen(object sender, EventArgs e, Element SchakelElement)
         {
             // An active element cannot keep its own variant switch; switching it off is what lets
             // the loop below overwrite all four variant values.
@@ -202,7 +202,7 @@ namespace Perceel
 
         }
 
-        private void MaatregelUitvouwen(object sender, EventArgs e, Element Element)
+        internal void MaatregelUitvouwen(object sender, EventArgs e, Element Element)
         {
             Element.Uitvouwen = !Element.Uitvouwen;
         }
@@ -310,6 +310,134 @@ namespace Perceel
             // Destinations are drawn at ContextIdle priority, after the layout pass, so they can
             // use the sizes of the borders just added.
             Dispatcher.Invoke(() => { BestemmingenTekenen(); }, System.Windows.Threading.DispatcherPriority.ContextIdle);
+        }
+
+        /// <summary>
+        /// Tekent per getekend element de afvoer (blauw, "led" of maatregel 6) en de overloop
+        /// (rood, "ovl" of maatregel 7) als pijl naar het midden van de bestemming. Plattegrond 0
+        /// (uitgangssituatie) komt op SituatieTopCanvas, plattegrond 1 (maatregel) op
+        /// MaatregelenTopCanvas; elk TopCanvas ligt precies over zijn grid, dus de punten komen
+        /// uit de rijen en kolommen van dat grid.
+        /// </summary>
+        private void BestemmingenTekenen()
+        {
+            List<Panel> TopCanvassen = new List<Panel> { SituatieTopCanvas, MaatregelenTopCanvas };
+            List<Grid> Plattegronden = new List<Grid> { SituatieCanvas, MaatregelenCanvas };
+            for (int VariantIndex = 0; VariantIndex < 2; VariantIndex++)
+            {
+                Panel TopCanvas = TopCanvassen[VariantIndex];
+                Grid Plattegrond = Plattegronden[VariantIndex];
+                TopCanvas.Children.Clear();
+
+                // Een plattegrond die nog niet getoond is heeft geen maten; SituatieSizeChanged
+                // tekent de bestemmingen zodra het canvas zijn grootte krijgt.
+                if (Plattegrond.ActualWidth <= 0 || Plattegrond.ActualHeight <= 0)
+                {
+                    continue;
+                }
+
+                // Aan of uit op deze plattegrond, op dezelfde manier als in PlattegrondTekenen.
+                Func<Element, bool> Actief = (Element Element) =>
+                {
+                    if (VariantIndex.Equals(1) && Element.Maatregelen[0].Actief)
+                    {
+                        return Element.Maatregelen[0].Waarden[0].Bool.Value;
+                    }
+                    return Element.Actief;
+                };
+
+                // Het midden van de rijen en kolommen die een element beslaat.
+                Func<Element, Point> Midden = (Element Element) =>
+                {
+                    ColumnDefinition EersteKolom = Plattegrond.ColumnDefinitions[Element.Kolom[VariantIndex]];
+                    ColumnDefinition LaatsteKolom = Plattegrond.ColumnDefinitions[Element.Kolom[VariantIndex] + Element.Kolommen[VariantIndex] - 1];
+                    RowDefinition EersteRij = Plattegrond.RowDefinitions[Element.Rij[VariantIndex]];
+                    RowDefinition LaatsteRij = Plattegrond.RowDefinitions[Element.Rij[VariantIndex] + Element.Rijen[VariantIndex] - 1];
+                    return new Point((EersteKolom.Offset + LaatsteKolom.Offset + LaatsteKolom.ActualWidth) / 2, (EersteRij.Offset + LaatsteRij.Offset + LaatsteRij.ActualHeight) / 2);
+                };
+
+                foreach (Element Element in ViewModel.Elementen.Where(Parameter => Parameter.Zichtbaar && Parameter.Tekenen))
+                {
+                    if (!Actief(Element))
+                    {
+                        continue;
+                    }
+
+                    // Route 0 is de afvoer, route 1 de overloop.
+                    for (int Route = 0; Route < 2; Route++)
+                    {
+                        bool Afvoer = Route.Equals(0);
+                        if ((Afvoer && !Element.Groep.Afvoer) || (!Afvoer && !Element.Groep.Overloop))
+                        {
+                            continue;
+                        }
+
+                        // De gekozen bestemming is een index in ViewModel.Elementen, 0 is "geen".
+                        int BestemmingNr = 0;
+                        Parameter BestemmingParameter = Element.Parameters.Where(Parameter => Parameter.Naam.Equals(Afvoer ? "led" : "ovl")).FirstOrDefault();
+                        if (BestemmingParameter != null && BestemmingParameter.Int != null)
+                        {
+                            BestemmingNr = BestemmingParameter.Int.Value;
+                        }
+                        Maatregel BestemmingMaatregel = Element.Maatregelen[Afvoer ? 6 : 7];
+                        if (VariantIndex.Equals(1) && BestemmingMaatregel.Actief)
+                        {
+                            BestemmingNr = BestemmingMaatregel.Waarden[0].Int.Value;
+                        }
+                        if (BestemmingNr <= 0 || !Actief(ViewModel.Elementen[BestemmingNr]))
+                        {
+                            continue;
+                        }
+
+                        Point Van = Midden(Element);
+                        Point Naar = Midden(ViewModel.Elementen[BestemmingNr]);
+                        Vector Richting = Naar - Van;
+                        // Bestemmingen die op dezelfde plek liggen (zoals het riool onder de straat)
+                        // krijgen geen pijl.
+                        if (Richting.Length < 1)
+                        {
+                            continue;
+                        }
+                        Richting.Normalize();
+                        Vector Loodrecht = new Vector(-Richting.Y, Richting.X);
+                        // De overloop ligt 4 px naast de afvoer, zodat beide naar dezelfde bestemming
+                        // zichtbaar blijven.
+                        if (!Afvoer)
+                        {
+                            Van += Loodrecht * 4;
+                            Naar += Loodrecht * 4;
+                        }
+
+                        Brush Kleur = Afvoer ? Brushes.Blue : Brushes.Red;
+                        System.Windows.Shapes.Polyline Lijn = new System.Windows.Shapes.Polyline
+                        {
+                            ToolTip = Afvoer ? "afvoer" : "overloop",
+                            Points = new PointCollection { Van, Naar - Richting * 8 },
+                            Stroke = Kleur,
+                            StrokeThickness = 2,
+                        };
+                        TopCanvas.Children.Add(Lijn);
+
+                        // Pijl: de punt op het midden van de bestemming, 8 px lang en 10 px breed.
+                        System.Windows.Shapes.Polygon Pijl = new System.Windows.Shapes.Polygon
+                        {
+                            ToolTip = Afvoer ? "afvoer" : "overloop",
+                            Points = new PointCollection { Naar, Naar - Richting * 8 + Loodrecht * 5, Naar - Richting * 8 - Loodrecht * 5 },
+                            Fill = Kleur,
+                        };
+                        TopCanvas.Children.Add(Pijl);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// SituatieTopCanvas en MaatregelenTopCanvas hebben een nieuwe grootte: de bestemmingen
+        /// opnieuw tekenen.
+        /// </summary>
+        private void SituatieSizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            BestemmingenTekenen();
         }
 
         /// <summary>

@@ -784,7 +784,7 @@ namespace Perceel
         }
 
         // Personaliseren van de normale message dialog
-        public async Task<MessageDialogResult> ShowMessage(string title, string message, MessageDialogStyle dialogStyle)
+        public async Task<MessageDialogResult> ShowMessage(string title, string message, MessageDialogStyle dialogStyle = MessageDialogStyle.Affirmative)
         {
             // The shared MetroDialogOptions is changed here, so the theme colour also applies to
             // dialogs shown elsewhere with these options.

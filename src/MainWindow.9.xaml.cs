@@ -1571,5 +1571,54 @@ namespace Perceel
                 RapportAanmaken();
             });
         }
+
+        /// <summary>
+        /// Reads the relations between the facilities of every simulation from its systeem.xml, as
+        /// Rekenen wrote it. The engine numbers them the same way, and that number is the nr_rel of the
+        /// Relatie_ nodes in its g_debiet files.
+        /// </summary>
+        private void RelatiesInlezen()
+        {
+            var Simulaties = new List<String>() {"uitgangssituatie", "maatregel", "variant 1", "variant 2", "variant 3"};
+            foreach (var Simulatie in Simulaties)
+            {
+                var Relaties = ViewModel.Relaties.Varianten[Simulaties.IndexOf(Simulatie)].Relaties;
+                Relaties.Clear();
+
+                var BestandModel = Path.Combine(ViewModel.Instellingen.ProjectenDirectory, "RainTools", BestandNaam, "wijk", Simulatie, "systeem.xml");
+                if (File.Exists(BestandModel))
+                {
+                    var XmlModel = new XmlDocument();
+                    XmlModel.Load(BestandModel);
+                    int Nummer = 0;
+                    foreach (XmlNode Voorziening in XmlModel.SelectNodes("//Voorzieningen//Voorziening"))
+                    {
+                        int Van;
+                        int.TryParse(Voorziening.Attributes["nr"].Value, out Van);
+                        // Every bst_ element that points at a facility is one relation, numbered from 1
+                        // in file order: a letter and three digits, such as E005, G005 or K003D for a
+                        // passage. "R" and "O" leave the system and are no relation.
+                        foreach (XmlNode Bestemming in Voorziening.ChildNodes)
+                        {
+                            var Code = Bestemming.InnerText.Trim();
+                            int Naar;
+                            if (Bestemming.Name.StartsWith("bst_") && Code.Length >= 4 && char.IsLetter(Code[0])
+                                && int.TryParse(Code.Substring(1, 3), NumberStyles.None, CultureInfo.InvariantCulture, out Naar)
+                                && (Code.Length == 4 || Code.Substring(4).Equals("D")))
+                            {
+                                Nummer++;
+                                // Overflow (bst_ovl) and passage (bst_drl) are the types the cross-section
+                                // looks for. Emptying (bst_led, bst_led2) has no RelatieType and keeps 0.
+                                var Type = 0;
+                                if (Bestemming.Name.Equals("bst_ovl")) { Type = (int)RelatieType.Overstorten; }
+                                else if (Bestemming.Name.Equals("bst_drl")) { Type = (int)RelatieType.Bergen; }
+
+                                Relaties.Add(new Relatie() { Nummer = Nummer, Van = Van, Naar = Naar, Type = Type });
+                            }
+                        }
+                    }
+                }
+            }
+        }
     }
 }

@@ -517,5 +517,26 @@ namespace Perceel
                     }
                 });
         }
+
+        /// <summary>
+        /// Na een wijziging in een project met resultaten: onder een andere naam verder gaan
+        /// (OpslaanAls, het oorspronkelijke project houdt zijn resultaten) of onder dezelfde naam
+        /// opslaan (Opslaan, de bestaande resultaten vervallen).
+        /// </summary>
+        private void ProjectOpslaan(bool AndereNaam)
+        {
+            // Wordt aangeroepen vanuit het vervolg van een dialoog, buiten de UI-thread.
+            Dispatcher.Invoke(() =>
+            {
+                if (AndereNaam)
+                {
+                    OpslaanAls(this, EventArgs.Empty);
+                }
+                else
+                {
+                    Opslaan(this, EventArgs.Empty);
+                }
+            });
+        }
     }
 }

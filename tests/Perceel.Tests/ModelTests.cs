@@ -1,0 +1,83 @@
+using System.Collections.ObjectModel;
+using System.Linq;
+using Xunit;
+
+namespace Perceel.Tests
+{
+    /// <summary>
+    /// Rules the model types carry for the input pages, saving and the report (MainWindow.10,
+    /// MainWindow.5, MainWindow.Opslaan, the graphs).
+    /// </summary>
+    public class ModelTests
+    {
+        static Element Dak()
+        {
+            return new Element
+            {
+                Omschrijving = "dak voor",
+                Parameters = new ObservableCollection<Parameter> { new Parameter { Naam = "afv_opp" }, new Parameter { Naam = "mvd_niv" } }
+            };
+        }
+
+        static string Oppervlak(Element element)
+        {
+            return element.Parameters.Where(Parameter => Parameter.Naam.Equals("afv_opp")).FirstOrDefault().Double;
+        }
+
+        [Fact]
+        public void LengteEnBreedteGevenHetAfvoerendOppervlak()
+        {
+            Element Element = Dak();
+            Element.Lengte = "12";
+            Assert.Null(Oppervlak(Element));
+
+            // A comma is read as a decimal point; the area is written as invariant text.
+            Element.Breedte = "2,5";
+            Assert.Equal("30", Oppervlak(Element));
+        }
+
+        [Fact]
+        public void LengteEnBreedteWissenLaatHetGetypteOppervlakStaan()
+        {
+            // SimulatieWijziging clears length and width when the area is typed by hand.
+            Element Element = Dak();
+            Element.Parameters[0].Double = "75";
+            Element.Lengte = string.Empty;
+            Element.Breedte = string.Empty;
+
+            Assert.Equal("75", Oppervlak(Element));
+        }
+
+        [Fact]
+        public void NieuwElementHeeftDeWaardenDieLadenOpslaanEnTekenenLezen()
+        {
+            Element Element = new Element();
+
+            Assert.Equal(8, Element.Maatregelen.Count);
+            Assert.Equal(7, Element.Fouten.Count);
+            // SimulatieWijziging finds the edited value by these names.
+            Assert.Equal(new[] { "referentie", "variant 1", "variant 2", "variant 3" }, Element.Maatregelen[(int)ElementMaatregelen.Afvoeren].Waarden.Select(Parameter => Parameter.Naam));
+            // The uit/aan values and the destination choices are read with .Value.
+            Assert.All(Element.Maatregelen[(int)ElementMaatregelen.Actief].Waarden, Parameter => Assert.False(Parameter.Bool.Value));
+            Assert.All(Element.Maatregelen[(int)ElementMaatregelen.Afvoeren].Waarden.Concat(Element.Maatregelen[(int)ElementMaatregelen.Overstorten].Waarden), Parameter => Assert.Equal(0, Parameter.Int.Value));
+            Assert.Equal(3, Element.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Varianten.Count);
+        }
+
+        [Fact]
+        public void ToelichtingenVolgenDeSimulatieVolgorde()
+        {
+            ResultaatInstellingen Instellingen = new ResultaatInstellingen();
+            string Gewijzigd = null;
+            Instellingen.PropertyChanged += (sender, e) => Gewijzigd = e.PropertyName;
+
+            // Loading a project writes the named properties; the graphs read by simulation index.
+            Instellingen.EersteVariant = "met regenton";
+            Assert.Equal("met regenton", Instellingen.Toelichtingen[2]);
+
+            // A label in a graph writes by index; the report header is bound to the name.
+            Instellingen.Toelichtingen[1] = "afkoppelen";
+            Assert.Equal("afkoppelen", Instellingen.Maatregel);
+            Assert.Equal("Maatregel", Gewijzigd);
+        }
+    }
+}
