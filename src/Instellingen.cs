@@ -11,7 +11,19 @@ namespace Perceel
     {
         public string VersieNummer { get; set; }
 
-        public string ProjectenDirectory { get; set; }
+        #region ProjectenDirectory
+        public string ProjectenDirectory
+        {
+            get { return _projectenDirectory; }
+            set
+            {
+                _projectenDirectory = value;
+                if (this.PropertyChanged != null)
+                    this.PropertyChanged(this, new PropertyChangedEventArgs("ProjectenDirectory"));
+            }
+        }
+        private string _projectenDirectory;
+        #endregion
 
         #region Tijdstip
         /// <summary>
