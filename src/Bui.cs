@@ -12,11 +12,6 @@ namespace Perceel
 
         public string Naam { get; set; }
 
-        /// <summary>
-        /// The name as shown in window titles.
-        /// </summary>
-        public string Omschrijving { get { return Naam; } }
-
         public string Code { get; set; }
 
         public string Plaats { get; set; }

@@ -83,13 +83,13 @@ namespace RainToolsEngine
                 }
 
                 // Lediging (bst_led): wat boven led1_aan (mm) staat, met deb_led (mm/uur) maal de
-                // debiet-hoogterelatie; zonder deb_led (of negatief) loopt alles boven de drempel weg.
+                // debiet-hoogterelatie; een negatieve deb_led is onbegrensd, zonder deb_led geen lediging.
                 // Naar een andere voorziening niet meer dan daar nog in de berging past.
-                foreach (Relatie afvoer in v.Afvoeren.Where(Afvoer => Afvoer.Soort.Equals("led")))
+                foreach (Relatie afvoer in v.Afvoeren.Where(Afvoer => Afvoer.Soort.Equals("led") && v.Heeft("deb_led")))
                 {
                     double beschikbaar = Math.Max(0, v.Berging - v.Par("led1_aan", 0) * v.RefOppervlak / 1000);
                     if (afvoer.Naar != null) { beschikbaar = Math.Min(beschikbaar, Math.Max(0, afvoer.Naar.Capaciteit - afvoer.Naar.Berging)); }
-                    double debiet = v.Par("deb_led", -1);
+                    double debiet = v.Par("deb_led", 0);
                     double volume = beschikbaar;
                     if (debiet >= 0)
                     {

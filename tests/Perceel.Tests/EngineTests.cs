@@ -35,7 +35,7 @@ namespace Perceel.Tests
             File.WriteAllText(Path.Combine(map, "gegevens.xml"), "<gegevens versie=\"0.56\"><belasting><buien Vdp_snelheid=\"2\" Max_duur=\"30\" Bui_aangepast=\"True\" /></belasting></gegevens>");
             File.WriteAllText(Path.Combine(map, "systeem.xml"),
                 "<Voorzieningen>" +
-                $"<Voorziening nr=\"1\"><groep>straat</groep><bst_led>G002</bst_led><type>FK001</type><afv_opp>{o}</afv_opp><ref_opp>{o}</ref_opp><mvd_niv>-50</mvd_niv><brg_wos>50</brg_wos><brg_bak>2</brg_bak><led1_aan>1</led1_aan><bst_ovl>E003</bst_ovl></Voorziening>" +
+                $"<Voorziening nr=\"1\"><groep>straat</groep><bst_led>G002</bst_led><type>FK001</type><afv_opp>{o}</afv_opp><ref_opp>{o}</ref_opp><mvd_niv>-50</mvd_niv><brg_wos>50</brg_wos><brg_bak>2</brg_bak><led1_aan>1</led1_aan><deb_led>60</deb_led><bst_ovl>E003</bst_ovl></Voorziening>" +
                 $"<Voorziening nr=\"2\"><groep>straat</groep><type>0G002</type><ref_opp>{o}</ref_opp><ku_vrt>100</ku_vrt><brg_bak>30</brg_bak><deb_led>2</deb_led><bst_led>E003</bst_led></Voorziening>" +
                 $"<Voorziening nr=\"3\"><groep>riool</groep><type>0K003</type><bst_led>R</bst_led><bst_ovl>O</bst_ovl><ref_opp>{o}</ref_opp><brg_bak>{riool.ToString(CultureInfo.InvariantCulture)}</brg_bak><deb_led>0.7</deb_led></Voorziening>" +
                 "</Voorzieningen>");
