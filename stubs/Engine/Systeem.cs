@@ -60,7 +60,8 @@ namespace RainToolsEngine
                 double regen = neerslag * v.RegenOppervlak / 1000;
                 v.Berging += regen;
                 v.Tel("Inl.nsl", regen);
-                v.Tel("Inl.nsl_ref", neerslag * v.RefOppervlak / 1000);
+                // Referentieneerslag: op het referentieoppervlak, alleen voor voorzieningen die neerslag krijgen.
+                if (v.RegenOppervlak > 0) { v.Tel("Inl.nsl_ref", neerslag * v.RefOppervlak / 1000); }
 
                 // Verdamping van het afvoerend oppervlak: eerst water op maaiveld, dan uit de berging.
                 if (v.RegenOppervlak > 0)

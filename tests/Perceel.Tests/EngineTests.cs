@@ -5,7 +5,7 @@ using System.IO.Pipes;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml;
-using RainToolsEngine;
+using Engine = RainToolsEngine.Program;
 using Xunit;
 
 namespace Perceel.Tests
@@ -61,7 +61,7 @@ namespace Perceel.Tests
         public void StormOutputCarriesWhatResultatenInlezenSelects()
         {
             Invoer();
-            Assert.Equal(0, Program.Main(new[] { map }));
+            Assert.Equal(0, Engine.Main(new[] { map }));
 
             // Max_duur 30 minutes: steps 0..30, the size of the storm result table.
             XmlNodeList stappen = Laden("g_hoogte_a_T10.xml").SelectNodes("//Resultaat//Tijdstap");
@@ -69,7 +69,7 @@ namespace Perceel.Tests
             foreach (XmlNode voorziening in stappen[30].ChildNodes)
             {
                 Assert.NotNull(voorziening.Attributes["nr"]);
-                foreach (string naam in Program.Uitvoer) { Assert.NotNull(voorziening.Attributes[naam]); }
+                foreach (string naam in Engine.Uitvoer) { Assert.NotNull(voorziening.Attributes[naam]); }
             }
             // Relations are numbered in the order of the bst_ elements that point to a facility:
             // 1 = 1->2 (led), 2 = 1->3 (ovl), 3 = 2->3 (led).
@@ -85,11 +85,11 @@ namespace Perceel.Tests
         public void RainfallFollowsRainAndArea()
         {
             Invoer();
-            Program.Rekenen(map, null);
+            Engine.Rekenen(map, null);
             Assert.Equal(2.0, Eind("Inl.nsl", 1), 6); // 20 mm on 100 m2
 
             Invoer(straatOpp: 50, bui: "<Stap nr=\"0\"><Stap>600</Stap><Hoogte>1000</Hoogte></Stap>");
-            Program.Rekenen(map, null);
+            Engine.Rekenen(map, null);
             Assert.Equal(0.5, Eind("Inl.nsl", 1), 6);
         }
 
@@ -97,7 +97,7 @@ namespace Perceel.Tests
         public void EveryFacilityBalances()
         {
             Invoer();
-            Program.Rekenen(map, null);
+            Engine.Rekenen(map, null);
             foreach (int nr in new[] { 1, 2, 3 })
             {
                 double inkomend = Eind("Inl.nsl", nr) + Eind("Vrz.in", nr);
@@ -115,17 +115,17 @@ namespace Perceel.Tests
         {
             // 20 mm fits in street, foundation and street storage: no overflow.
             Invoer();
-            Program.Rekenen(map, null);
+            Engine.Rekenen(map, null);
             Assert.Equal(0, Eind("Vrz.ovl", 1));
 
             // 120 mm does not: the street overflows into the sewer, which overflows only when it is full.
             Invoer(riool: 500, bui: Zwaar);
-            Program.Rekenen(map, null);
+            Engine.Rekenen(map, null);
             Assert.True(Eind("Vrz.ovl", 1) > 0);
             Assert.Equal(0, Eind("Vrz.ovl", 3));
 
             Invoer(riool: 2, bui: Zwaar);
-            Program.Rekenen(map, null);
+            Engine.Rekenen(map, null);
             Assert.True(Eind("Vrz.ovl", 3) > 0);
         }
 
@@ -135,7 +135,7 @@ namespace Perceel.Tests
             // Without an overflow the street keeps the water: 50 mm street storage, the rest is nuisance.
             Invoer(bui: Zwaar);
             File.WriteAllText(Path.Combine(map, "systeem.xml"), File.ReadAllText(Path.Combine(map, "systeem.xml")).Replace("<bst_ovl>E003</bst_ovl>", ""));
-            Program.Rekenen(map, null);
+            Engine.Rekenen(map, null);
             Assert.Equal(5.0, Eind("Vrz.brg_wos", 1), 6);
             Assert.True(Eind("Vrz.brg_lst", 1) > 0);
         }
@@ -144,7 +144,7 @@ namespace Perceel.Tests
         public void EmptyingIsLimitedByDebLed()
         {
             Invoer();
-            Program.Rekenen(map, null);
+            Engine.Rekenen(map, null);
             // deb_led 0.7 mm/h on 100 m2 for 30 minutes.
             Assert.Equal(0.7 / 60 * 30 * 100 / 1000, Eind("Vrz.led", 3), 6);
         }
@@ -155,12 +155,12 @@ namespace Perceel.Tests
             Invoer(reeks: true);
             File.WriteAllLines(Path.Combine(map, "D260.r15"), new[] { "# test", "1966 05 31 23 45 9.0", "1966 06 01 10 00 1.5", "1966 06 01 10 15 2.5", "1966 06 02 00 00 7.0" });
             File.WriteAllText(Path.Combine(map, "standaard.xml"), "<Verdamping><Maand nr=\"6\" mm_dag=\"3.2\" /></Verdamping>");
-            Program.Rekenen(map, null);
+            Engine.Rekenen(map, null);
 
             XmlNode straat = Laden("r_balans.xml").SelectSingleNode("//Resultaat//Voorziening[@nr='1']");
             Assert.Equal(0.4, double.Parse(straat["Inl.nsl"].InnerText, CultureInfo.InvariantCulture), 6);
             Assert.True(double.Parse(straat["Vrz.vdp"].InnerText, CultureInfo.InvariantCulture) > 0);
-            foreach (string naam in Program.Uitvoer) { Assert.NotNull(straat[naam]); }
+            foreach (string naam in Engine.Uitvoer) { Assert.NotNull(straat[naam]); }
         }
 
         [Fact]
@@ -176,7 +176,7 @@ namespace Perceel.Tests
                     using (StreamReader reader = new StreamReader(pipe)) { return reader.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries); }
                 }
             });
-            Program.Rekenen(map, naam);
+            Engine.Rekenen(map, naam);
             string[] regels = lezer.Result.Where(r => !r.Contains("start")).ToArray();
             Assert.Equal(new[] { "a_T10", "100" }, regels.Last().Trim().Split(';').Take(2));
             Assert.Equal(4, regels.Last().Split(';').Length);
@@ -186,14 +186,14 @@ namespace Perceel.Tests
         public void RunWithoutPipeReaderStillCompletes()
         {
             Invoer();
-            Program.Rekenen(map, "RainToolsPipe_niemand_" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Engine.Rekenen(map, "RainToolsPipe_niemand_" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Assert.True(File.Exists(Path.Combine(map, "g_debiet_a_T10.xml")));
         }
 
         [Fact]
         public void MissingInputGivesExitCodeOne()
         {
-            Assert.Equal(1, Program.Main(new[] { Path.Combine(map, "bestaat niet") }));
+            Assert.Equal(1, Engine.Main(new[] { Path.Combine(map, "bestaat niet") }));
         }
     }
 }
