@@ -64,7 +64,9 @@ namespace Perceel
                     this.PropertyChanged(this, new PropertyChangedEventArgs("OptieWaarde"));
             }
         }
-        private string _optieWaarde;
+        // PerceelOpenen compares it without a null check and falls back to "lang", the first of
+        // ViewModel.OpritOpties.
+        private string _optieWaarde = "lang";
         #endregion
 
         public bool Tekenen { get; set; }

@@ -40,23 +40,25 @@ namespace RainToolsEngine
         /// </summary>
         public static void Rekenen(string map, string pipeNaam)
         {
-            XmlDocument inv = new XmlDocument();
-            inv.Load(Path.Combine(map, "perceel_inv.xml"));
-
-            // Max_duur (minuten) staat alleen in gegevens.xml, als attribuut van belasting/buien.
-            double maxDuur = 0;
-            if (File.Exists(Path.Combine(map, "gegevens.xml")))
-            {
-                XmlDocument gegevens = new XmlDocument();
-                gegevens.Load(Path.Combine(map, "gegevens.xml"));
-                XmlAttribute duur = gegevens.SelectSingleNode("//belasting/buien") is XmlElement buien ? buien.GetAttributeNode("Max_duur") : null;
-                if (duur != null) { maxDuur = Getal(duur.Value); }
-            }
-
-            bool verdampen = Tekst(inv, "Vdp_aan_uit") != "False";
-
+            // De pipe eerst, zodat OpenPipeReader ook bij een fout in de invoer verbinding krijgt en
+            // weer losgelaten wordt.
             using (Voortgang voortgang = new Voortgang(pipeNaam))
             {
+                XmlDocument inv = new XmlDocument();
+                inv.Load(Path.Combine(map, "perceel_inv.xml"));
+
+                // Max_duur (minuten) staat alleen in gegevens.xml, als attribuut van belasting/buien.
+                double maxDuur = 0;
+                if (File.Exists(Path.Combine(map, "gegevens.xml")))
+                {
+                    XmlDocument gegevens = new XmlDocument();
+                    gegevens.Load(Path.Combine(map, "gegevens.xml"));
+                    XmlAttribute duur = gegevens.SelectSingleNode("//belasting/buien") is XmlElement buien ? buien.GetAttributeNode("Max_duur") : null;
+                    if (duur != null) { maxDuur = Getal(duur.Value); }
+                }
+
+                bool verdampen = Tekst(inv, "Vdp_aan_uit") != "False";
+
                 if (Tekst(inv, "Bui_aangepast") == "True")
                 {
                     foreach (string buiPad in Directory.GetFiles(map, "a_*.xml").OrderBy(p => p, StringComparer.Ordinal))
