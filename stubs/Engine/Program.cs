@@ -12,7 +12,6 @@ using System.Globalization;
 using System.IO;
 using System.IO.Pipes;
 using System.Linq;
-using System.Threading;
 using System.Xml;
 
 namespace RainToolsEngine

@@ -141,6 +141,18 @@ namespace Perceel.Tests
         }
 
         [Fact]
+        public void DrainageStopsWhenTheLayerBelowIsFull()
+        {
+            // Unlimited drainage from the street into a foundation of 3 m3: the rest stays on the street.
+            Invoer(bui: Zwaar);
+            File.WriteAllText(Path.Combine(map, "systeem.xml"), File.ReadAllText(Path.Combine(map, "systeem.xml")).Replace("<deb_led>60</deb_led>", "<deb_led>-1</deb_led>"));
+            Engine.Rekenen(map, null);
+            Assert.Equal(3.0, Eind("Vrz.brg_sys", 2), 1);
+            Assert.Equal(0, Eind("Vrz.brg_lst", 2));
+            Assert.True(Eind("Vrz.brg_wos", 1) > 0);
+        }
+
+        [Fact]
         public void EmptyingIsLimitedByDebLed()
         {
             Invoer();
@@ -164,7 +176,7 @@ namespace Perceel.Tests
         }
 
         [Fact]
-        public void ProgressReachesThePipeReader()
+        public async Task ProgressReachesThePipeReader()
         {
             Invoer();
             string naam = "RainToolsPipe_test_" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -177,7 +189,7 @@ namespace Perceel.Tests
                 }
             });
             Engine.Rekenen(map, naam);
-            string[] regels = lezer.Result.Where(r => !r.Contains("start")).ToArray();
+            string[] regels = (await lezer).Where(r => !r.Contains("start")).ToArray();
             Assert.Equal(new[] { "a_T10", "100" }, regels.Last().Trim().Split(';').Take(2));
             Assert.Equal(4, regels.Last().Split(';').Length);
         }
