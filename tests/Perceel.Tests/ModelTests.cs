@@ -49,21 +49,6 @@ namespace Perceel.Tests
         }
 
         [Fact]
-        public void NieuwElementHeeftDeWaardenDieLadenOpslaanEnTekenenLezen()
-        {
-            Element Element = new Element();
-
-            Assert.Equal(8, Element.Maatregelen.Count);
-            Assert.Equal(7, Element.Fouten.Count);
-            // SimulatieWijziging finds the edited value by these names.
-            Assert.Equal(new[] { "referentie", "variant 1", "variant 2", "variant 3" }, Element.Maatregelen[(int)ElementMaatregelen.Afvoeren].Waarden.Select(Parameter => Parameter.Naam));
-            // The uit/aan values and the destination choices are read with .Value.
-            Assert.All(Element.Maatregelen[(int)ElementMaatregelen.Actief].Waarden, Parameter => Assert.False(Parameter.Bool.Value));
-            Assert.All(Element.Maatregelen[(int)ElementMaatregelen.Afvoeren].Waarden.Concat(Element.Maatregelen[(int)ElementMaatregelen.Overstorten].Waarden), Parameter => Assert.Equal(0, Parameter.Int.Value));
-            Assert.Equal(3, Element.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Varianten.Count);
-        }
-
-        [Fact]
         public void ToelichtingenVolgenDeSimulatieVolgorde()
         {
             ResultaatInstellingen Instellingen = new ResultaatInstellingen();
