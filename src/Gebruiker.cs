@@ -1,9 +1,11 @@
 namespace Perceel
 {
     /// <summary>
-    /// The user record exchanged with the licence service (api/auth).
+    /// The user record exchanged with the licence service (api/auth). A value type: offline the
+    /// service never fills MainWindow.Gebruiker, and OpenPerceeltool still reads its Inactief and
+    /// AccountNiveau.
     /// </summary>
-    public class Gebruiker
+    public struct Gebruiker
     {
         public int? ID { get; set; }
 

@@ -132,7 +132,7 @@ namespace Perceel
                 }
                 row++;
                 // Gegevens per indeling
-                foreach (var element in ViewModel.Elementen.Where(x => x.Groep.Indeling == groep))
+                foreach (var element in ViewModel.Elementen.Where(x => x.Groep != null && x.Groep.Indeling == groep))
                 {
                     //Binding
                     Binding selectActivation = new Binding
@@ -430,7 +430,7 @@ namespace Perceel
                 // Each summary row adds up Parameters[0] of every element in an area group. Row 0
                 // adds only public elements, row 1 only private ones and row 2 all of them.
                 // Parameters[0] must be the area.
-                foreach (var el in ViewModel.Elementen.Where(x => x.Groep.Indeling.Oppervlak == true))
+                foreach (var el in ViewModel.Elementen.Where(x => x.Groep != null && x.Groep.Indeling.Oppervlak == true))
                 {
                     Binding actief = new Binding
                     {
