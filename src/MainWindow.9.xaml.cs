@@ -204,6 +204,7 @@ namespace Perceel
                     Resultaat.Openbaar = new ObservableCollection<Resultaat>();
                     Resultaat.Particulier = new ObservableCollection<Resultaat>();
                     Resultaat.Voorzieningen = new ObservableCollection<VoorzieningResultaat>();
+                    Resultaat.Relaties = new ObservableCollection<RelatieResultaat>();
                     // This builds the list of facilities for this simulation. The storm pass looks
                     // these up by result number minus one, so the order must match the numbering
                     // in the simulation files: top layer, then foundation, then the top layer and

@@ -84,13 +84,14 @@ namespace RainToolsEngine
                 }
 
                 // Lediging (bst_led): wat boven led1_aan (mm) staat, met deb_led (mm/uur) maal de
-                // debiet-hoogterelatie; een negatieve deb_led is onbegrensd, zonder deb_led geen lediging.
+                // debiet-hoogterelatie; een negatieve deb_led is onbegrensd, zonder deb_led geen lediging, behalve naar
+                // een gekoppelde berging ("G", zoals Rekenen een toplaag van type N aan zijn fundering koppelt): die is onbegrensd.
                 // Naar een andere voorziening niet meer dan daar nog in de berging past.
-                foreach (Relatie afvoer in v.Afvoeren.Where(Afvoer => Afvoer.Soort.Equals("led") && v.Heeft("deb_led")))
+                foreach (Relatie afvoer in v.Afvoeren.Where(Afvoer => Afvoer.Soort.Equals("led") && (v.Heeft("deb_led") || Afvoer.Code.StartsWith("G"))))
                 {
                     double beschikbaar = Math.Max(0, v.Berging - v.Par("led1_aan", 0) * v.RefOppervlak / 1000);
                     if (afvoer.Naar != null) { beschikbaar = Math.Min(beschikbaar, Math.Max(0, afvoer.Naar.Capaciteit - afvoer.Naar.Berging)); }
-                    double debiet = v.Par("deb_led", 0);
+                    double debiet = v.Par("deb_led", afvoer.Code.StartsWith("G") ? -1 : 0);
                     double volume = beschikbaar;
                     if (debiet >= 0)
                     {
