@@ -392,6 +392,8 @@ namespace Perceel
         {          
             WelkomBericht.Inlines.Clear();
 
+            // Opnieuw geopend na het kiezen van de projectenmap: de sessie is al verstuurd.
+            bool SessieVerstuurd = Open;
             Open = true;
             StartSessie = DateTime.Now;
 
@@ -426,7 +428,10 @@ namespace Perceel
                 }
                 else if (Online)
                 {
-                    SessiesUploaden();
+                    if (!SessieVerstuurd)
+                    {
+                        SessiesUploaden();
+                    }
                     ViewModel.Instellingen.WelkomStatus = "ONLINE";
                     WelkomBericht.Inlines.Add(new Run(Settings.Default.GebruikerEmail));
                 }
@@ -530,6 +535,7 @@ namespace Perceel
                     Settings.Default.ProjectenDirectory = Dialoog.SelectedPath;
                     Settings.Default.Save();
                     ViewModel.Instellingen.ProjectenDirectory = Dialoog.SelectedPath;
+                    ToggleFlyout(0);
 
                     // Was de perceeltool al geopend zonder projectenmap, dan nu alsnog openen.
                     if (Open && !OpenKnop.IsEnabled)

@@ -498,6 +498,7 @@ namespace Perceel
         /// </summary>
         private void OpslaanAls(object sender, EventArgs e)
         {
+            string OudeNaam = BestandNaam;
             // The dialog is not awaited, so this method returns immediately. The current file name
             // is prefilled as the default text.
             DialogManager.ShowInputAsync(this, "PERCEEL OPSLAAN", "Geef een bestandsnaam op.", new MetroDialogSettings() { DefaultText = BestandNaam }).ContinueWith(Waarde =>
@@ -509,6 +510,14 @@ namespace Perceel
                         // this file.
                         BestandNaam = Waarde.Result;
                         Dispatcher.Invoke(() => Title = "perceeltool " + ViewModel.Instellingen.VersieNummer + " - effectiviteit maatregelen regenwater op eigen terrein [" + BestandNaam + "]"); 
+
+                        // De resultaten gaan mee naar de nieuwe naam, zodat ResultatenVerwijderen ze daar
+                        // vindt; het oude project houdt de zijne.
+                        string RainToolsMap = Path.Combine(ViewModel.Instellingen.ProjectenDirectory, "RainTools");
+                        if (Directory.Exists(Path.Combine(RainToolsMap, OudeNaam, "wijk")) && !OudeNaam.Equals(BestandNaam))
+                        {
+                            Microsoft.VisualBasic.FileIO.FileSystem.CopyDirectory(Path.Combine(RainToolsMap, OudeNaam), Path.Combine(RainToolsMap, BestandNaam), true);
+                        }
                         
                         // Saving happens only after non-empty input, inside the continuation.
                         // Cancelling or leaving the field blank writes nothing and keeps the old
