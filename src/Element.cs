@@ -334,11 +334,15 @@ namespace Perceel
         }
 
         /// <summary>
-        /// The value of the uit/aan measure (Waarden[0], the measure plan) was switched.
+        /// The value of the uit/aan measure (Waarden[0]) was switched. It has no variants of its
+        /// own, so the measure plan and the three variant plans follow it.
         /// </summary>
         public void ActiefMaatregelKlaar(object sender, EventArgs e)
         {
-            MainWindow.Window.ElementMaatregelWaardeSchakelen(sender, e, this, 1);
+            for (int PlattegrondIndex = 1; PlattegrondIndex < 5; PlattegrondIndex++)
+            {
+                MainWindow.Window.ElementMaatregelWaardeSchakelen(sender, e, this, PlattegrondIndex);
+            }
         }
 
         /// <summary>

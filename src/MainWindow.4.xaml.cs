@@ -44,6 +44,8 @@ namespace Perceel
             {
                 if (SchakelElement.Maatregelen[0].Actief)
                 {
+                    // Uit/aan heeft geen eigen varianten: de waarde van deze plattegrond volgt die van de maatregel.
+                    SchakelElement.Maatregelen[0].Waarden[PlattegrondIndex - 1].Bool = SchakelElement.Maatregelen[0].Waarden[0].Bool;
                     PlattegrondSchakelen(SchakelElement, PlattegrondIndex, true);
 
                     // The flags are read by measure index: entry i decides whether Maatregelen[i]
@@ -336,29 +338,9 @@ namespace Perceel
                     continue;
                 }
 
-                // Aan of uit op deze plattegrond, op dezelfde manier als in PlattegrondTekenen.
-                Func<Element, bool> Actief = (Element Element) =>
-                {
-                    if (VariantIndex.Equals(1) && Element.Maatregelen[0].Actief)
-                    {
-                        return Element.Maatregelen[0].Waarden[0].Bool.Value;
-                    }
-                    return Element.Actief;
-                };
-
-                // Het midden van de rijen en kolommen die een element beslaat.
-                Func<Element, Point> Midden = (Element Element) =>
-                {
-                    ColumnDefinition EersteKolom = Plattegrond.ColumnDefinitions[Element.Kolom[VariantIndex]];
-                    ColumnDefinition LaatsteKolom = Plattegrond.ColumnDefinitions[Element.Kolom[VariantIndex] + Element.Kolommen[VariantIndex] - 1];
-                    RowDefinition EersteRij = Plattegrond.RowDefinitions[Element.Rij[VariantIndex]];
-                    RowDefinition LaatsteRij = Plattegrond.RowDefinitions[Element.Rij[VariantIndex] + Element.Rijen[VariantIndex] - 1];
-                    return new Point((EersteKolom.Offset + LaatsteKolom.Offset + LaatsteKolom.ActualWidth) / 2, (EersteRij.Offset + LaatsteRij.Offset + LaatsteRij.ActualHeight) / 2);
-                };
-
                 foreach (Element Element in ViewModel.Elementen.Where(Parameter => Parameter.Zichtbaar && Parameter.Tekenen))
                 {
-                    if (!Actief(Element))
+                    if (!PlattegrondActief(Element, VariantIndex))
                     {
                         continue;
                     }
@@ -384,13 +366,19 @@ namespace Perceel
                         {
                             BestemmingNr = BestemmingMaatregel.Waarden[0].Int.Value;
                         }
-                        if (BestemmingNr <= 0 || !Actief(ViewModel.Elementen[BestemmingNr]))
+                        if (BestemmingNr <= 0 || !PlattegrondActief(ViewModel.Elementen[BestemmingNr], VariantIndex))
                         {
                             continue;
                         }
 
-                        Point Van = Midden(Element);
-                        Point Naar = Midden(ViewModel.Elementen[BestemmingNr]);
+                        // Het riool wordt niet getekend: het ligt onder de straat.
+                        Element Bestemming = ViewModel.Elementen[BestemmingNr];
+                        if (Bestemming.Omschrijving.Equals("riool"))
+                        {
+                            Bestemming = ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals("straat")).FirstOrDefault();
+                        }
+                        Point Van = PlattegrondMidden(Plattegrond, Element, VariantIndex);
+                        Point Naar = PlattegrondMidden(Plattegrond, Bestemming, VariantIndex);
                         Vector Richting = Naar - Van;
                         // Bestemmingen die op dezelfde plek liggen (zoals het riool onder de straat)
                         // krijgen geen pijl.
@@ -429,6 +417,34 @@ namespace Perceel
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Aan of uit op plattegrond 0 (uitgangssituatie) of 1 (maatregel), op dezelfde manier als
+        /// in PlattegrondTekenen.
+        /// </summary>
+        private bool PlattegrondActief(Element Element, int VariantIndex)
+        {
+            if (VariantIndex.Equals(1) && Element.Maatregelen[0].Actief)
+            {
+                return Element.Maatregelen[0].Waarden[0].Bool.Value;
+            }
+            return Element.Actief;
+        }
+
+        /// <summary>
+        /// Het midden van de rijen en kolommen die een element beslaat. Een rij of kolom voorbij
+        /// het grid telt als de laatste, zoals Grid het element daar ook tekent.
+        /// </summary>
+        private Point PlattegrondMidden(Grid Plattegrond, Element Element, int VariantIndex)
+        {
+            int LaatsteKolomIndex = Plattegrond.ColumnDefinitions.Count - 1;
+            int LaatsteRijIndex = Plattegrond.RowDefinitions.Count - 1;
+            ColumnDefinition EersteKolom = Plattegrond.ColumnDefinitions[Math.Min(Element.Kolom[VariantIndex], LaatsteKolomIndex)];
+            ColumnDefinition LaatsteKolom = Plattegrond.ColumnDefinitions[Math.Min(Element.Kolom[VariantIndex] + Element.Kolommen[VariantIndex] - 1, LaatsteKolomIndex)];
+            RowDefinition EersteRij = Plattegrond.RowDefinitions[Math.Min(Element.Rij[VariantIndex], LaatsteRijIndex)];
+            RowDefinition LaatsteRij = Plattegrond.RowDefinitions[Math.Min(Element.Rij[VariantIndex] + Element.Rijen[VariantIndex] - 1, LaatsteRijIndex)];
+            return new Point((EersteKolom.Offset + LaatsteKolom.Offset + LaatsteKolom.ActualWidth) / 2, (EersteRij.Offset + LaatsteRij.Offset + LaatsteRij.ActualHeight) / 2);
         }
 
         /// <summary>

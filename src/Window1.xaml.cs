@@ -601,7 +601,17 @@ namespace Perceel
                 {
                     if (Element.Optie)
                     {
+                        string OptieWaarde = Element.OptieWaarde;
                         Element.OptieWaarde = Schematisering.Elementen.Where(Parameter => Parameter.Omschrijving.Equals(Element.Omschrijving)).FirstOrDefault().OptieWaarde;
+                        // Een andere optie (oprit lang of kort) past de plattegronden meteen aan, zoals
+                        // PerceelOpenen doet, zodat de elementen hierna op de nieuwe indeling schakelen.
+                        if (!OptieWaarde.Equals(Element.OptieWaarde))
+                        {
+                            for (int i = 0; i < 5; i++)
+                            {
+                                PlattegrondSchakelen(null, i, true);
+                            }
+                        }
                     }
                     Element.Actief = Schematisering.Elementen.Where(Parameter => Parameter.Omschrijving.Equals(Element.Omschrijving)).FirstOrDefault().Actief;
                 }
