@@ -1,10 +1,6 @@
 // Staat in voor de rekenkern van de maker (engine\RainTools Engine.exe), die de eerste commit niet
-// bevat. Rekenen (MainWindow.6.xaml.cs) start hem als: "RainTools Engine.exe" "<simulatiemap>" "<pipenaam>".
-// Hij leest de invoer die Rekenen in de simulatiemap schrijft (perceel_inv.xml, gegevens.xml,
-// systeem.xml, a_<bui>.xml, dbt_hgt_NNN_led.xml, vol_hgt_fNNN.xml en de reeks- en verdampingsbestanden
-// uit perceel_inv.xml), rekent per tijdstap een eenvoudige waterbalans per voorziening en schrijft
-// wat ResultatenInlezen leest: r_balans.xml (reeks), g_hoogte_a_<bui>.xml en g_debiet_a_<bui>.xml (buien).
-// Eenheden: volumes in m3, niveaus en neerslag in mm, debieten (dbt_act) in l/s.
+// bevat. Rekenen (MainWindow.6.xaml.cs) start hem als: "RainTools Engine.exe" "<simulatiemap>" "<pipenaam>";
+// wat hij leest en schrijft staat in README.md. Volumes in m3, niveaus en neerslag in mm, debieten in l/s.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -16,68 +12,79 @@ using System.Xml;
 
 namespace RainToolsEngine
 {
-    public static class Program
+    static class Program
     {
         // De namen die ResultatenInlezen per voorziening leest (ViewModel.TijdVerloopResultaat).
-        public static readonly string[] Uitvoer = { "Inl.nsl", "Inl.nsl_ref", "Inl.vdp", "Inl.vcht", "Vrz.in", "Vrz.vdp", "Vrz.inf", "Vrz.led", "Vrz.led_ref", "Vrz.led1", "Vrz.led2", "Vrz.vcht", "Vrz.brg_sys", "Vrz.ovl", "Vrz.mvd", "Vrz.drl", "Vrz.brg_wos", "Vrz.brg_lst", "Vrz.wos" };
+        static readonly string[] Uitvoer = { "Inl.nsl", "Inl.nsl_ref", "Inl.vdp", "Inl.vcht", "Vrz.in", "Vrz.vdp", "Vrz.inf", "Vrz.led", "Vrz.led_ref", "Vrz.led1", "Vrz.led2", "Vrz.vcht", "Vrz.brg_sys", "Vrz.ovl", "Vrz.mvd", "Vrz.drl", "Vrz.brg_wos", "Vrz.brg_lst", "Vrz.wos" };
 
-        public static int Main(string[] args)
+        static int Main(string[] args)
         {
+            // Rekenen kijkt na het wachten niet naar de exitcode; een fout staat op stderr en geeft 1.
             if (args.Length < 1)
             {
                 Console.Error.WriteLine("gebruik: \"RainTools Engine.exe\" <simulatiemap> [pipenaam]");
-                return 2;
+                return 1;
             }
-            // Rekenen kijkt na het wachten niet naar de exitcode; een fout staat op stderr en geeft 1.
-            try { Rekenen(args[0], args.Length > 1 ? args[1] : null); return 0; }
-            catch (Exception ex) { Console.Error.WriteLine(ex.ToString()); return 1; }
+            try
+            {
+                Rekenen(args[0], args.Length > 1 ? args[1] : null);
+                return 0;
+            }
+            catch (Exception Fout)
+            {
+                Console.Error.WriteLine(Fout.ToString());
+                return 1;
+            }
         }
 
         /// <summary>
         /// Rekent alle belastingen die perceel_inv.xml aanzet: elke a_*.xml als bui (Bui_aangepast) en de
         /// neerslagreeks (Bui_reeks).
         /// </summary>
-        public static void Rekenen(string map, string pipeNaam)
+        static void Rekenen(string Map, string PipeNaam)
         {
             // De pipe eerst, zodat OpenPipeReader ook bij een fout in de invoer verbinding krijgt en
             // weer losgelaten wordt.
-            using (Voortgang voortgang = new Voortgang(pipeNaam))
+            using (Voortgang Voortgang = new Voortgang(PipeNaam))
             {
-                XmlDocument inv = new XmlDocument();
-                inv.Load(Path.Combine(map, "perceel_inv.xml"));
+                XmlDocument Invoer = new XmlDocument();
+                Invoer.Load(Path.Combine(Map, "perceel_inv.xml"));
 
                 // Max_duur (minuten) staat alleen in gegevens.xml, als attribuut van belasting/buien.
-                double maxDuur = 0;
-                if (File.Exists(Path.Combine(map, "gegevens.xml")))
+                double MaxDuur = 0;
+                if (File.Exists(Path.Combine(Map, "gegevens.xml")))
                 {
-                    XmlDocument gegevens = new XmlDocument();
-                    gegevens.Load(Path.Combine(map, "gegevens.xml"));
-                    XmlAttribute duur = gegevens.SelectSingleNode("//belasting/buien") is XmlElement buien ? buien.GetAttributeNode("Max_duur") : null;
-                    if (duur != null) { maxDuur = Getal(duur.Value); }
-                }
-
-                bool verdampen = Tekst(inv, "Vdp_aan_uit") != "False";
-
-                if (Tekst(inv, "Bui_aangepast") == "True")
-                {
-                    foreach (string buiPad in Directory.GetFiles(map, "a_*.xml").OrderBy(p => p, StringComparer.Ordinal))
+                    XmlDocument Gegevens = new XmlDocument();
+                    Gegevens.Load(Path.Combine(Map, "gegevens.xml"));
+                    XmlAttribute Duur = Gegevens.SelectSingleNode("//belasting/buien") is XmlElement Buien ? Buien.GetAttributeNode("Max_duur") : null;
+                    if (Duur != null)
                     {
-                        string code = Path.GetFileNameWithoutExtension(buiPad);
-                        double[] regen = BuiInlezen(buiPad, maxDuur);
-                        // Vdp_snelheid is de verdamping tijdens een bui in mm/dag; per minuut gedeeld door 1440.
-                        double vdpMinuut = verdampen ? Getal(Tekst(inv, "Vdp_snelheid")) / 1440 : 0;
-                        Systeem systeem = new Systeem(map);
-                        BuiRekenen(systeem, map, code, regen, vdpMinuut, voortgang);
+                        MaxDuur = Getal(Duur.Value);
                     }
                 }
-                if (Tekst(inv, "Bui_reeks") == "True")
+
+                bool Verdampen = Tekst(Invoer, "Vdp_aan_uit") != "False";
+
+                if (Tekst(Invoer, "Bui_aangepast") == "True")
                 {
-                    DateTime begin = Datum(Tekst(inv, "Datum_begin"));
-                    DateTime eind = Datum(Tekst(inv, "Datum_eind"));
-                    List<KeyValuePair<DateTime, double>> reeks = ReeksInlezen(Tekst(inv, "Neerslag_reeks"), begin, eind);
-                    double[] verdamping = verdampen ? VerdampingInlezen(Tekst(inv, "Vdp_reeks")) : new double[12];
-                    Systeem systeem = new Systeem(map);
-                    ReeksRekenen(systeem, map, reeks, verdamping, voortgang);
+                    foreach (string BuiPad in Directory.GetFiles(Map, "a_*.xml").OrderBy(Pad => Pad, StringComparer.Ordinal))
+                    {
+                        string Code = Path.GetFileNameWithoutExtension(BuiPad);
+                        double[] Regen = BuiInlezen(BuiPad, MaxDuur);
+                        // Vdp_snelheid is de verdamping tijdens een bui in mm/dag; per minuut gedeeld door 1440.
+                        double VerdampingMinuut = Verdampen ? Getal(Tekst(Invoer, "Vdp_snelheid")) / 1440 : 0;
+                        Systeem Systeem = new Systeem(Map);
+                        BuiRekenen(Systeem, Map, Code, Regen, VerdampingMinuut, Voortgang);
+                    }
+                }
+                if (Tekst(Invoer, "Bui_reeks") == "True")
+                {
+                    DateTime Begin = Datum(Tekst(Invoer, "Datum_begin"));
+                    DateTime Eind = Datum(Tekst(Invoer, "Datum_eind"));
+                    List<KeyValuePair<DateTime, double>> Reeks = ReeksInlezen(Tekst(Invoer, "Neerslag_reeks"), Begin, Eind);
+                    double[] Verdamping = Verdampen ? VerdampingInlezen(Tekst(Invoer, "Vdp_reeks")) : new double[12];
+                    Systeem Systeem = new Systeem(Map);
+                    ReeksRekenen(Systeem, Map, Reeks, Verdamping, Voortgang);
                 }
             }
         }
@@ -87,29 +94,42 @@ namespace RainToolsEngine
         /// (Hoogte, in 0,01 mm) die sinds de vorige stap viel; die wordt gelijk over de minuten verdeeld.
         /// Element [m] is de neerslag in minuut m (m = 1..duur); [0] blijft 0, de begintoestand.
         /// </summary>
-        public static double[] BuiInlezen(string pad, double maxDuur)
+        static double[] BuiInlezen(string Pad, double MaxDuur)
         {
-            XmlDocument xml = new XmlDocument();
-            xml.Load(pad);
-            List<KeyValuePair<int, double>> stappen = new List<KeyValuePair<int, double>>();
-            foreach (XmlNode stap in xml.SelectNodes("/Bui/Stap"))
+            XmlDocument Xml = new XmlDocument();
+            Xml.Load(Pad);
+            List<KeyValuePair<int, double>> Stappen = new List<KeyValuePair<int, double>>();
+            foreach (XmlNode Stap in Xml.SelectNodes("/Bui/Stap"))
             {
-                stappen.Add(new KeyValuePair<int, double>((int)Math.Round(Getal(stap["Stap"].InnerText) / 60), Getal(stap["Hoogte"].InnerText) / 100));
+                Stappen.Add(new KeyValuePair<int, double>((int)Math.Round(Getal(Stap["Stap"].InnerText) / 60), Getal(Stap["Hoogte"].InnerText) / 100));
             }
-            int duur = stappen.Count > 0 ? stappen.Max(s => s.Key) : 0;
+            int Duur = Stappen.Count > 0 ? Stappen.Max(Stap => Stap.Key) : 0;
             // Rekenen verlengt de bui al tot Max_duur; een langere tabel wordt hier afgekapt, omdat de
             // resultaattabel niet meer dan Max_duur + 1 tijdstappen heeft.
-            if (maxDuur > 0 && duur > maxDuur) { duur = (int)maxDuur; }
-
-            double[] regen = new double[duur + 1];
-            int vorige = 0;
-            foreach (KeyValuePair<int, double> stap in stappen)
+            if (MaxDuur > 0 && Duur > MaxDuur)
             {
-                if (stap.Key <= vorige) { if (stap.Value > 0 && duur > 0) { regen[Math.Max(1, Math.Min(vorige, duur))] += stap.Value; } continue; }
-                for (int m = vorige + 1; m <= stap.Key; m++) { if (m <= duur) { regen[m] += stap.Value / (stap.Key - vorige); } }
-                vorige = stap.Key;
+                Duur = (int)MaxDuur;
             }
-            return regen;
+
+            double[] Regen = new double[Duur + 1];
+            int Vorige = 0;
+            foreach (KeyValuePair<int, double> Stap in Stappen)
+            {
+                // De eerste stap (tijd 0) is de begintoestand zonder neerslag.
+                if (Stap.Key <= Vorige)
+                {
+                    continue;
+                }
+                for (int Minuut = Vorige + 1; Minuut <= Stap.Key; Minuut++)
+                {
+                    if (Minuut <= Duur)
+                    {
+                        Regen[Minuut] += Stap.Value / (Stap.Key - Vorige);
+                    }
+                }
+                Vorige = Stap.Key;
+            }
+            return Regen;
         }
 
         /// <summary>
@@ -117,181 +137,227 @@ namespace RainToolsEngine
         /// dat op dat tijdstip begint. Regels die met '#' beginnen zijn toelichting. Alleen kwartieren van
         /// begin tot (niet tot en met) eind tellen mee.
         /// </summary>
-        public static List<KeyValuePair<DateTime, double>> ReeksInlezen(string pad, DateTime begin, DateTime eind)
+        static List<KeyValuePair<DateTime, double>> ReeksInlezen(string Pad, DateTime Begin, DateTime Eind)
         {
-            List<KeyValuePair<DateTime, double>> reeks = new List<KeyValuePair<DateTime, double>>();
-            foreach (string regel in File.ReadLines(pad))
+            List<KeyValuePair<DateTime, double>> Reeks = new List<KeyValuePair<DateTime, double>>();
+            foreach (string Regel in File.ReadLines(Pad))
             {
-                string[] delen = regel.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                if (delen.Length < 6 || delen[0].StartsWith("#")) { continue; }
-                DateTime tijd = new DateTime(int.Parse(delen[0], CultureInfo.InvariantCulture), int.Parse(delen[1], CultureInfo.InvariantCulture), int.Parse(delen[2], CultureInfo.InvariantCulture),
-                                             int.Parse(delen[3], CultureInfo.InvariantCulture), int.Parse(delen[4], CultureInfo.InvariantCulture), 0);
-                if (tijd >= begin && tijd < eind) { reeks.Add(new KeyValuePair<DateTime, double>(tijd, Getal(delen[5]))); }
+                string[] Delen = Regel.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (Delen.Length < 6 || Delen[0].StartsWith("#"))
+                {
+                    continue;
+                }
+                DateTime Tijd = new DateTime(int.Parse(Delen[0], CultureInfo.InvariantCulture), int.Parse(Delen[1], CultureInfo.InvariantCulture), int.Parse(Delen[2], CultureInfo.InvariantCulture),
+                                             int.Parse(Delen[3], CultureInfo.InvariantCulture), int.Parse(Delen[4], CultureInfo.InvariantCulture), 0);
+                if (Tijd >= Begin && Tijd < Eind)
+                {
+                    Reeks.Add(new KeyValuePair<DateTime, double>(Tijd, Getal(Delen[5])));
+                }
             }
-            return reeks;
+            return Reeks;
         }
 
         /// <summary>
         /// Leest de verdamping: &lt;Verdamping&gt;&lt;Maand nr="1..12" mm_dag="..."/&gt;...; geeft mm/dag per maand (index 0 = januari).
         /// </summary>
-        public static double[] VerdampingInlezen(string pad)
+        static double[] VerdampingInlezen(string Pad)
         {
-            double[] maanden = new double[12];
-            XmlDocument xml = new XmlDocument();
-            xml.Load(pad);
-            foreach (XmlElement maand in xml.SelectNodes("/Verdamping/Maand"))
+            double[] Maanden = new double[12];
+            XmlDocument Xml = new XmlDocument();
+            Xml.Load(Pad);
+            foreach (XmlElement Maand in Xml.SelectNodes("/Verdamping/Maand"))
             {
-                maanden[int.Parse(maand.GetAttribute("nr"), CultureInfo.InvariantCulture) - 1] = Getal(maand.GetAttribute("mm_dag"));
+                Maanden[int.Parse(Maand.GetAttribute("nr"), CultureInfo.InvariantCulture) - 1] = Getal(Maand.GetAttribute("mm_dag"));
             }
-            return maanden;
+            return Maanden;
         }
 
-        static void BuiRekenen(Systeem systeem, string map, string code, double[] regen, double vdpMinuut, Voortgang voortgang)
+        static void BuiRekenen(Systeem Systeem, string Map, string Code, double[] Regen, double VerdampingMinuut, Voortgang Voortgang)
         {
-            XmlWriterSettings instellingen = new XmlWriterSettings { Indent = true };
-            using (XmlWriter hoogte = XmlWriter.Create(Path.Combine(map, $"g_hoogte_{code}.xml"), instellingen))
-            using (XmlWriter debiet = XmlWriter.Create(Path.Combine(map, $"g_debiet_{code}.xml"), instellingen))
+            XmlWriterSettings Instellingen = new XmlWriterSettings { Indent = true };
+            using (XmlWriter Hoogte = XmlWriter.Create(Path.Combine(Map, $"g_hoogte_{Code}.xml"), Instellingen))
+            using (XmlWriter Debiet = XmlWriter.Create(Path.Combine(Map, $"g_debiet_{Code}.xml"), Instellingen))
             {
-                hoogte.WriteStartElement("Resultaat");
-                debiet.WriteStartElement("Resultaat_debiet");
-                for (int t = 0; t < regen.Length; t++)
+                Hoogte.WriteStartElement("Resultaat");
+                Debiet.WriteStartElement("Resultaat_debiet");
+                for (int Tijdstap = 0; Tijdstap < Regen.Length; Tijdstap++)
                 {
                     // Tijdstap 0 is de begintoestand; daarna één minuut per tijdstap.
-                    if (t > 0) { systeem.Stap(regen[t], vdpMinuut, 1); }
-
-                    hoogte.WriteStartElement("Tijdstap");
-                    hoogte.WriteAttributeString("nr", t.ToString(CultureInfo.InvariantCulture));
-                    hoogte.WriteAttributeString("tijd", (t * 60).ToString(CultureInfo.InvariantCulture));
-                    foreach (Voorziening voorziening in systeem.Voorzieningen)
+                    if (Tijdstap > 0)
                     {
-                        hoogte.WriteStartElement("Voorziening");
-                        hoogte.WriteAttributeString("nr", voorziening.Nr.ToString(CultureInfo.InvariantCulture));
-                        foreach (string naam in Uitvoer) { hoogte.WriteAttributeString(naam, Tekst(voorziening.Waarde(naam))); }
-                        hoogte.WriteEndElement();
+                        Systeem.Stap(Regen[Tijdstap], VerdampingMinuut, 1);
                     }
-                    hoogte.WriteEndElement();
 
-                    debiet.WriteStartElement("Tijdstap");
-                    debiet.WriteAttributeString("nr", t.ToString(CultureInfo.InvariantCulture));
-                    debiet.WriteAttributeString("tijd", (t * 60).ToString(CultureInfo.InvariantCulture));
-                    foreach (Relatie relatie in systeem.Relaties)
+                    Hoogte.WriteStartElement("Tijdstap");
+                    Hoogte.WriteAttributeString("nr", Tijdstap.ToString(CultureInfo.InvariantCulture));
+                    foreach (Voorziening Voorziening in Systeem.Voorzieningen)
                     {
-                        debiet.WriteStartElement("Relatie_");
-                        debiet.WriteAttributeString("nr_rel", relatie.Nummer.ToString(CultureInfo.InvariantCulture));
-                        debiet.WriteAttributeString("dbt_act", Tekst(relatie.Actueel));
-                        debiet.WriteAttributeString("dbt_vol", Tekst(relatie.Volume));
-                        debiet.WriteEndElement();
+                        Hoogte.WriteStartElement("Voorziening");
+                        Hoogte.WriteAttributeString("nr", Voorziening.Nr.ToString(CultureInfo.InvariantCulture));
+                        foreach (string Naam in Uitvoer)
+                        {
+                            Hoogte.WriteAttributeString(Naam, Tekst(Voorziening.Waarde(Naam)));
+                        }
+                        Hoogte.WriteEndElement();
                     }
-                    debiet.WriteEndElement();
+                    Hoogte.WriteEndElement();
 
-                    voortgang.Melden(code, t + 1, regen.Length);
+                    Debiet.WriteStartElement("Tijdstap");
+                    Debiet.WriteAttributeString("nr", Tijdstap.ToString(CultureInfo.InvariantCulture));
+                    foreach (Relatie Relatie in Systeem.Relaties)
+                    {
+                        Debiet.WriteStartElement("Relatie_");
+                        Debiet.WriteAttributeString("nr_rel", Relatie.Nummer.ToString(CultureInfo.InvariantCulture));
+                        Debiet.WriteAttributeString("dbt_act", Tekst(Relatie.Actueel));
+                        Debiet.WriteAttributeString("dbt_vol", Tekst(Relatie.Volume));
+                        Debiet.WriteEndElement();
+                    }
+                    Debiet.WriteEndElement();
+
+                    Voortgang.Melden(Code, Tijdstap + 1, Regen.Length);
                 }
-                hoogte.WriteEndElement();
-                debiet.WriteEndElement();
+                Hoogte.WriteEndElement();
+                Debiet.WriteEndElement();
             }
         }
 
-        static void ReeksRekenen(Systeem systeem, string map, List<KeyValuePair<DateTime, double>> reeks, double[] verdamping, Voortgang voortgang)
+        static void ReeksRekenen(Systeem Systeem, string Map, List<KeyValuePair<DateTime, double>> Reeks, double[] Verdamping, Voortgang Voortgang)
         {
-            for (int i = 0; i < reeks.Count; i++)
+            for (int Kwartier = 0; Kwartier < Reeks.Count; Kwartier++)
             {
                 // Een kwartier: de maandverdamping in mm/dag maal 15/1440.
-                systeem.Stap(reeks[i].Value, verdamping[reeks[i].Key.Month - 1] * 15 / 1440, 15);
-                voortgang.Melden("r", i + 1, reeks.Count);
+                Systeem.Stap(Reeks[Kwartier].Value, Verdamping[Reeks[Kwartier].Key.Month - 1] * 15 / 1440, 15);
+                Voortgang.Melden("r", Kwartier + 1, Reeks.Count);
             }
 
-            using (XmlWriter balans = XmlWriter.Create(Path.Combine(map, "r_balans.xml"), new XmlWriterSettings { Indent = true }))
+            using (XmlWriter Balans = XmlWriter.Create(Path.Combine(Map, "r_balans.xml"), new XmlWriterSettings { Indent = true }))
             {
-                balans.WriteStartElement("Resultaat");
-                if (reeks.Count > 0)
+                Balans.WriteStartElement("Resultaat");
+                foreach (Voorziening Voorziening in Systeem.Voorzieningen)
                 {
-                    balans.WriteAttributeString("begin", reeks[0].Key.ToString("yyyy MM dd HH:mm", CultureInfo.InvariantCulture));
-                    balans.WriteAttributeString("eind", reeks[reeks.Count - 1].Key.AddMinutes(15).ToString("yyyy MM dd HH:mm", CultureInfo.InvariantCulture));
+                    Balans.WriteStartElement("Voorziening");
+                    Balans.WriteAttributeString("nr", Voorziening.Nr.ToString(CultureInfo.InvariantCulture));
+                    foreach (string Naam in Uitvoer)
+                    {
+                        Balans.WriteElementString(Naam, Tekst(Voorziening.Waarde(Naam)));
+                    }
+                    Balans.WriteEndElement();
                 }
-                foreach (Voorziening voorziening in systeem.Voorzieningen)
-                {
-                    balans.WriteStartElement("Voorziening");
-                    balans.WriteAttributeString("nr", voorziening.Nr.ToString(CultureInfo.InvariantCulture));
-                    foreach (string naam in Uitvoer) { balans.WriteElementString(naam, Tekst(voorziening.Waarde(naam))); }
-                    balans.WriteEndElement();
-                }
-                balans.WriteEndElement();
+                Balans.WriteEndElement();
             }
         }
 
-        public static string Tekst(XmlDocument xml, string naam)
+        static string Tekst(XmlDocument Xml, string Naam)
         {
-            XmlNode node = xml.DocumentElement[naam];
-            return node == null ? string.Empty : node.InnerText.Trim();
+            XmlNode Node = Xml.DocumentElement[Naam];
+            return Node == null ? string.Empty : Node.InnerText.Trim();
         }
 
-        public static string Tekst(double waarde)
+        static string Tekst(double Waarde)
         {
-            return Math.Round(waarde, 6).ToString(CultureInfo.InvariantCulture);
+            return Math.Round(Waarde, 6).ToString(CultureInfo.InvariantCulture);
         }
 
-        public static double Getal(string tekst)
+        internal static double Getal(string Tekst)
         {
-            double.TryParse(tekst, NumberStyles.Any, CultureInfo.InvariantCulture, out double waarde);
-            return waarde;
+            double.TryParse(Tekst, NumberStyles.Any, CultureInfo.InvariantCulture, out double Waarde);
+            return Waarde;
         }
 
-        static DateTime Datum(string tekst)
+        static DateTime Datum(string Tekst)
         {
-            return DateTime.ParseExact(tekst, "yyyy MM dd", CultureInfo.InvariantCulture);
+            return DateTime.ParseExact(Tekst, "yyyy MM dd", CultureInfo.InvariantCulture);
         }
     }
 
     /// <summary>
     /// Voortgang over de named pipe: regels "code;pct;verstreken;resterend" (seconden), zoals
-    /// OpenPipeReader ze leest. Zonder lezer (geen verbinding binnen de wachttijd) rekent de engine gewoon door.
+    /// OpenPipeReader ze leest. Zonder lezer (geen verbinding binnen 10 s) rekent de engine gewoon door.
     /// </summary>
-    public sealed class Voortgang : IDisposable
+    sealed class Voortgang : IDisposable
     {
-        NamedPipeServerStream pipe;
-        StreamWriter schrijver;
-        readonly Stopwatch klok = Stopwatch.StartNew();
-        int laatste = -1;
-        string laatsteCode;
+        NamedPipeServerStream Pipe;
+        StreamWriter Schrijver;
+        readonly Stopwatch Klok = Stopwatch.StartNew();
+        int LaatstePercentage = -1;
+        string LaatsteCode;
 
-        public Voortgang(string pipeNaam, int wachttijd = 10000)
+        public Voortgang(string PipeNaam)
         {
-            if (string.IsNullOrWhiteSpace(pipeNaam)) { return; }
+            if (string.IsNullOrWhiteSpace(PipeNaam))
+            {
+                return;
+            }
             try
             {
-                pipe = new NamedPipeServerStream(pipeNaam, PipeDirection.Out, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
-                IAsyncResult wachten = pipe.BeginWaitForConnection(null, null);
-                if (wachten.AsyncWaitHandle.WaitOne(wachttijd))
+                Pipe = new NamedPipeServerStream(PipeNaam, PipeDirection.Out, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
+                IAsyncResult Wachten = Pipe.BeginWaitForConnection(null, null);
+                if (Wachten.AsyncWaitHandle.WaitOne(10000))
                 {
-                    pipe.EndWaitForConnection(wachten);
-                    schrijver = new StreamWriter(pipe) { AutoFlush = true };
-                    schrijver.WriteLine("start");
+                    Pipe.EndWaitForConnection(Wachten);
+                    Schrijver = new StreamWriter(Pipe) { AutoFlush = true };
+                    Schrijver.WriteLine("start");
                 }
-                else { Sluiten(); }
+                else
+                {
+                    Sluiten();
+                }
             }
-            catch (Exception) { Sluiten(); }
+            catch (Exception)
+            {
+                Sluiten();
+            }
         }
 
-        public void Melden(string code, int stap, int aantal)
+        public void Melden(string Code, int Stap, int Aantal)
         {
-            int pct = aantal > 0 ? (int)(100L * stap / aantal) : 100;
-            if (schrijver == null || (pct == laatste && code == laatsteCode)) { return; }
+            int Percentage = Aantal > 0 ? (int)(100L * Stap / Aantal) : 100;
+            if (Schrijver == null || (Percentage == LaatstePercentage && Code == LaatsteCode))
+            {
+                return;
+            }
             // Elke bui of reeks heeft zijn eigen klok, zodat de resterende tijd over die run gaat.
-            if (code != laatsteCode) { klok.Restart(); }
-            laatste = pct; laatsteCode = code;
-            double verstreken = klok.Elapsed.TotalSeconds;
-            double resterend = stap > 0 ? verstreken / stap * (aantal - stap) : 0;
-            try { schrijver.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0};{1};{2:0.0};{3:0.0}", code, pct, verstreken, resterend)); }
-            catch (IOException) { Sluiten(); }
+            if (Code != LaatsteCode)
+            {
+                Klok.Restart();
+            }
+            LaatstePercentage = Percentage;
+            LaatsteCode = Code;
+            double Verstreken = Klok.Elapsed.TotalSeconds;
+            double Resterend = Stap > 0 ? Verstreken / Stap * (Aantal - Stap) : 0;
+            try
+            {
+                Schrijver.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0};{1};{2:0.0};{3:0.0}", Code, Percentage, Verstreken, Resterend));
+            }
+            catch (IOException)
+            {
+                Sluiten();
+            }
         }
 
         void Sluiten()
         {
-            try { schrijver?.Dispose(); } catch (IOException) { }
-            try { pipe?.Dispose(); } catch (IOException) { }
-            schrijver = null; pipe = null;
+            try
+            {
+                Schrijver?.Dispose();
+            }
+            catch (IOException)
+            {
+            }
+            try
+            {
+                Pipe?.Dispose();
+            }
+            catch (IOException)
+            {
+            }
+            Schrijver = null;
+            Pipe = null;
         }
 
-        public void Dispose() { Sluiten(); }
+        public void Dispose()
+        {
+            Sluiten();
+        }
     }
 }

@@ -12,181 +12,201 @@ namespace RainToolsEngine
     /// <summary>
     /// Alle voorzieningen van één simulatiemap, met de relaties tussen hen.
     /// </summary>
-    public class Systeem
+    class Systeem
     {
         public List<Voorziening> Voorzieningen = new List<Voorziening>();
         // Alleen de relaties naar een andere voorziening; die krijgen een nummer (nr_rel).
         public List<Relatie> Relaties = new List<Relatie>();
 
-        public Systeem(string map)
+        public Systeem(string Map)
         {
-            XmlDocument xml = new XmlDocument();
-            xml.Load(Path.Combine(map, "systeem.xml"));
-            foreach (XmlElement node in xml.SelectNodes("//Voorzieningen/Voorziening"))
+            XmlDocument Xml = new XmlDocument();
+            Xml.Load(Path.Combine(Map, "systeem.xml"));
+            foreach (XmlElement Node in Xml.SelectNodes("//Voorzieningen/Voorziening"))
             {
-                Voorzieningen.Add(new Voorziening(node, map));
+                Voorzieningen.Add(new Voorziening(Node, Map));
             }
             // Relaties worden vanaf 1 genummerd in de volgorde van de bst_-elementen in systeem.xml die
             // naar een voorziening wijzen: een letter en drie cijfers, zoals E005, G005 of K003D.
             // RelatiesInlezen (MainWindow.9.xaml.cs) nummert op dezelfde manier. "R" (rioolwaterzuivering)
             // en "O" (oppervlaktewater) voeren af uit het systeem en krijgen geen nummer.
-            foreach (Voorziening voorziening in Voorzieningen)
+            foreach (Voorziening Voorziening in Voorzieningen)
             {
-                foreach (Relatie afvoer in voorziening.Afvoeren)
+                foreach (Relatie Afvoer in Voorziening.Afvoeren)
                 {
-                    int? doel = Relatie.Doel(afvoer.Code);
-                    if (doel.HasValue)
+                    int? Doel = Relatie.Doel(Afvoer.Code);
+                    if (Doel.HasValue)
                     {
-                        afvoer.Nummer = Relaties.Count + 1;
-                        afvoer.Naar = Voorzieningen.FirstOrDefault(Voorziening => Voorziening.Nr == doel.Value);
-                        Relaties.Add(afvoer);
+                        Afvoer.Nummer = Relaties.Count + 1;
+                        Afvoer.Naar = Voorzieningen.FirstOrDefault(Bestemming => Bestemming.Nr == Doel.Value);
+                        Relaties.Add(Afvoer);
                     }
                 }
             }
         }
 
         /// <summary>
-        /// Eén tijdstap van dt minuten met neerslag en verdamping in mm over die stap. De voorzieningen
+        /// Eén tijdstap van Duur minuten met neerslag en verdamping in mm over die stap. De voorzieningen
         /// worden in de volgorde van systeem.xml doorgerekend; water dat naar een andere voorziening gaat,
         /// komt daar meteen in de berging.
         /// </summary>
-        public void Stap(double neerslag, double verdamping, double dt)
+        public void Stap(double Neerslag, double Verdamping, double Duur)
         {
-            foreach (Relatie relatie in Relaties) { relatie.Actueel = 0; }
+            foreach (Relatie Relatie in Relaties)
+            {
+                Relatie.Actueel = 0;
+            }
 
-            foreach (Voorziening v in Voorzieningen)
+            foreach (Voorziening Voorziening in Voorzieningen)
             {
                 // Neerslag op het afvoerend oppervlak.
-                double regen = neerslag * v.RegenOppervlak / 1000;
-                v.Berging += regen;
-                v.Tel("Inl.nsl", regen);
-                // Referentieneerslag: op het referentieoppervlak, alleen voor voorzieningen die neerslag krijgen.
-                if (v.RegenOppervlak > 0) { v.Tel("Inl.nsl_ref", neerslag * v.RefOppervlak / 1000); }
+                double Regen = Neerslag * Voorziening.RegenOppervlak / 1000;
+                Voorziening.Berging += Regen;
+                Voorziening.Tel("Inl.nsl", Regen);
 
-                // Verdamping van het afvoerend oppervlak: eerst water op maaiveld, dan uit de berging.
-                if (v.RegenOppervlak > 0)
+                if (Voorziening.RegenOppervlak > 0)
                 {
-                    double potentieel = verdamping * v.Par("vdp_fct", 1) * v.RegenOppervlak / 1000;
-                    double uitMaaiveld = Math.Min(v.Maaiveld, potentieel);
-                    v.Maaiveld -= uitMaaiveld;
-                    v.Tel("Inl.vdp", uitMaaiveld);
-                    double uitBerging = Math.Min(v.Berging, potentieel - uitMaaiveld);
-                    v.Berging -= uitBerging;
-                    v.Tel("Vrz.vdp", uitBerging);
+                    // Referentieneerslag: op het referentieoppervlak, alleen voor voorzieningen die neerslag krijgen.
+                    Voorziening.Tel("Inl.nsl_ref", Neerslag * Voorziening.RefOppervlak / 1000);
+
+                    // Verdamping van het afvoerend oppervlak: eerst water op maaiveld, dan uit de berging.
+                    double Potentieel = Verdamping * Voorziening.Par("vdp_fct", 1) * Voorziening.RegenOppervlak / 1000;
+                    double UitMaaiveld = Math.Min(Voorziening.Maaiveld, Potentieel);
+                    Voorziening.Maaiveld -= UitMaaiveld;
+                    Voorziening.Tel("Inl.vdp", UitMaaiveld);
+                    double UitBerging = Math.Min(Voorziening.Berging, Potentieel - UitMaaiveld);
+                    Voorziening.Berging -= UitBerging;
+                    Voorziening.Tel("Vrz.vdp", UitBerging);
                 }
 
                 // Infiltratie naar de ondergrond: ku_vrt in mm/dag over het bodemoppervlak.
-                if (v.Heeft("ku_vrt"))
+                if (Voorziening.Heeft("ku_vrt"))
                 {
-                    double infiltratie = Math.Min(v.Berging, v.Par("ku_vrt", 0) / 1440 * dt * v.BodemOppervlak / 1000);
-                    v.Berging -= infiltratie;
-                    v.Tel("Vrz.inf", infiltratie);
+                    double Infiltratie = Math.Min(Voorziening.Berging, Voorziening.Par("ku_vrt", 0) / 1440 * Duur * Voorziening.BodemOppervlak / 1000);
+                    Voorziening.Berging -= Infiltratie;
+                    Voorziening.Tel("Vrz.inf", Infiltratie);
                 }
 
                 // Lediging (bst_led): wat boven led1_aan (mm) staat, met deb_led (mm/uur) maal de
                 // debiet-hoogterelatie; een negatieve deb_led is onbegrensd, zonder deb_led geen lediging, behalve naar
                 // een gekoppelde berging ("G", zoals Rekenen een toplaag van type N aan zijn fundering koppelt): die is onbegrensd.
                 // Naar een andere voorziening niet meer dan daar nog in de berging past.
-                foreach (Relatie afvoer in v.Afvoeren.Where(Afvoer => Afvoer.Soort.Equals("led") && (v.Heeft("deb_led") || Afvoer.Code.StartsWith("G"))))
+                foreach (Relatie Afvoer in Voorziening.Afvoeren.Where(Relatie => Relatie.Soort.Equals("led") && (Voorziening.Heeft("deb_led") || Relatie.Code.StartsWith("G"))))
                 {
-                    double beschikbaar = Math.Max(0, v.Berging - v.Par("led1_aan", 0) * v.RefOppervlak / 1000);
-                    if (afvoer.Naar != null) { beschikbaar = Math.Min(beschikbaar, Math.Max(0, afvoer.Naar.Capaciteit - afvoer.Naar.Berging)); }
-                    double debiet = v.Par("deb_led", afvoer.Code.StartsWith("G") ? -1 : 0);
-                    double volume = beschikbaar;
-                    if (debiet >= 0)
+                    double Beschikbaar = Math.Max(0, Voorziening.Berging - Voorziening.Par("led1_aan", 0) * Voorziening.RefOppervlak / 1000);
+                    if (Afvoer.Naar != null)
                     {
-                        double vraag = debiet / 60 * dt * v.RefOppervlak / 1000;
-                        v.Tel("Vrz.led_ref", vraag);
-                        volume = Math.Min(beschikbaar, vraag * v.DebietFactor());
+                        Beschikbaar = Math.Min(Beschikbaar, Math.Max(0, Afvoer.Naar.Capaciteit - Afvoer.Naar.Berging));
                     }
-                    v.Berging -= volume;
-                    v.Tel("Vrz.led", volume);
-                    v.Tel("Vrz.led1", volume);
-                    Afvoeren(afvoer, volume, dt);
+                    double Debiet = Voorziening.Par("deb_led", Afvoer.Code.StartsWith("G") ? -1 : 0);
+                    double Volume = Beschikbaar;
+                    if (Debiet >= 0)
+                    {
+                        double Vraag = Debiet / 60 * Duur * Voorziening.RefOppervlak / 1000;
+                        Voorziening.Tel("Vrz.led_ref", Vraag);
+                        Volume = Math.Min(Beschikbaar, Vraag * Voorziening.DebietFactor());
+                    }
+                    Voorziening.Berging -= Volume;
+                    Voorziening.Tel("Vrz.led", Volume);
+                    Voorziening.Tel("Vrz.led1", Volume);
+                    Afvoeren(Afvoer, Volume, Duur);
                 }
 
                 // Afvoer (bst_led2): al het water boven led2_aan (mm), van maaiveld en uit de berging,
                 // met deb_led2 (mm/uur); -1 en -99 betekenen onbegrensd.
-                foreach (Relatie afvoer in v.Afvoeren.Where(Afvoer => Afvoer.Soort.Equals("led2")))
+                foreach (Relatie Afvoer in Voorziening.Afvoeren.Where(Relatie => Relatie.Soort.Equals("led2")))
                 {
-                    double beschikbaar = Math.Max(0, v.Berging + v.Maaiveld - v.Par("led2_aan", 0) * v.RefOppervlak / 1000);
-                    double debiet = v.Par("deb_led2", -1);
-                    double volume = debiet >= 0 ? Math.Min(beschikbaar, debiet / 60 * dt * v.RefOppervlak / 1000) : beschikbaar;
-                    double uitMaaiveld = Math.Min(v.Maaiveld, volume);
-                    v.Maaiveld -= uitMaaiveld;
-                    v.Berging -= volume - uitMaaiveld;
-                    v.Tel("Vrz.led", volume);
-                    v.Tel("Vrz.led2", volume);
-                    Afvoeren(afvoer, volume, dt);
+                    double Beschikbaar = Math.Max(0, Voorziening.Berging + Voorziening.Maaiveld - Voorziening.Par("led2_aan", 0) * Voorziening.RefOppervlak / 1000);
+                    double Debiet = Voorziening.Par("deb_led2", -1);
+                    double Volume = Debiet >= 0 ? Math.Min(Beschikbaar, Debiet / 60 * Duur * Voorziening.RefOppervlak / 1000) : Beschikbaar;
+                    double UitMaaiveld = Math.Min(Voorziening.Maaiveld, Volume);
+                    Voorziening.Maaiveld -= UitMaaiveld;
+                    Voorziening.Berging -= Volume - UitMaaiveld;
+                    Voorziening.Tel("Vrz.led", Volume);
+                    Voorziening.Tel("Vrz.led2", Volume);
+                    Afvoeren(Afvoer, Volume, Duur);
                 }
 
-                v.Verdelen();
+                Voorziening.Verdelen();
 
                 // Overloop (bst_ovl): water op maaiveld boven de berging op straat (brg_wos). Met deb_ovl
                 // (mm/uur) of een overstortbreedte elm_ovl (mm) begrensd, anders onbegrensd.
-                foreach (Relatie afvoer in v.Afvoeren.Where(Afvoer => Afvoer.Soort.Equals("ovl")))
+                foreach (Relatie Afvoer in Voorziening.Afvoeren.Where(Relatie => Relatie.Soort.Equals("ovl")))
                 {
-                    double beschikbaar = Math.Max(0, v.Maaiveld - v.WosCapaciteit);
-                    double volume = beschikbaar;
-                    if (v.Par("deb_ovl", -1) > 0)
+                    double Beschikbaar = Math.Max(0, Voorziening.Maaiveld - Voorziening.WosCapaciteit);
+                    double Volume = Beschikbaar;
+                    if (Voorziening.Par("deb_ovl", -1) > 0)
                     {
-                        volume = Math.Min(beschikbaar, v.Par("deb_ovl", -1) / 60 * dt * v.RefOppervlak / 1000);
+                        Volume = Math.Min(Beschikbaar, Voorziening.Par("deb_ovl", -1) / 60 * Duur * Voorziening.RefOppervlak / 1000);
                     }
-                    else if (v.Par("elm_ovl", 0) > 0 && v.MaaiveldOppervlak > 0)
+                    else if (Voorziening.Par("elm_ovl", 0) > 0 && Voorziening.MaaiveldOppervlak > 0)
                     {
                         // Overstortformule Q = 1,7 b h^1,5 (m3/s), h de waterhoogte boven de straatberging.
-                        double h = beschikbaar / v.MaaiveldOppervlak;
-                        volume = Math.Min(beschikbaar, 1.7 * v.Par("elm_ovl", 0) / 1000 * Math.Pow(h, 1.5) * dt * 60);
+                        double Waterhoogte = Beschikbaar / Voorziening.MaaiveldOppervlak;
+                        Volume = Math.Min(Beschikbaar, 1.7 * Voorziening.Par("elm_ovl", 0) / 1000 * Math.Pow(Waterhoogte, 1.5) * Duur * 60);
                     }
-                    v.Maaiveld -= volume;
-                    v.Tel("Vrz.ovl", volume);
-                    Afvoeren(afvoer, volume, dt);
+                    Voorziening.Maaiveld -= Volume;
+                    Voorziening.Tel("Vrz.ovl", Volume);
+                    Afvoeren(Afvoer, Volume, Duur);
                 }
 
                 // Doorlaat (bst_drl): uitwisseling van water op maaiveld door een buis met diameter
                 // drl_hoogte (mm), van het hoogste naar het laagste peil boven de drempel; bij drl_type -3
                 // houdt een klep de stroming terug naar deze voorziening tegen.
-                foreach (Relatie afvoer in v.Afvoeren.Where(Afvoer => Afvoer.Soort.Equals("drl") && Afvoer.Naar != null))
+                foreach (Relatie Afvoer in Voorziening.Afvoeren.Where(Relatie => Relatie.Soort.Equals("drl") && Relatie.Naar != null))
                 {
-                    Voorziening doel = afvoer.Naar;
-                    double peilVan = v.Peil(), peilNaar = doel.Peil();
-                    double drempel = Math.Max(v.Par("drl_drempel_h", 0), v.Par("drl_drempel_h_c", 0));
-                    double hoogste = Math.Max(peilVan, peilNaar);
-                    double verschil = Math.Abs(peilVan - peilNaar);
-                    if (hoogste <= drempel || verschil <= 0 || v.MaaiveldOppervlak <= 0 || doel.MaaiveldOppervlak <= 0) { continue; }
-                    if (peilNaar > peilVan && v.Par("drl_type", 0) == -3) { continue; }
+                    Voorziening Doel = Afvoer.Naar;
+                    double PeilVan = Voorziening.Peil();
+                    double PeilNaar = Doel.Peil();
+                    double Drempel = Math.Max(Voorziening.Par("drl_drempel_h", 0), Voorziening.Par("drl_drempel_h_c", 0));
+                    double Hoogste = Math.Max(PeilVan, PeilNaar);
+                    double Verschil = Math.Abs(PeilVan - PeilNaar);
+                    if (Hoogste <= Drempel || Verschil <= 0 || Voorziening.MaaiveldOppervlak <= 0 || Doel.MaaiveldOppervlak <= 0)
+                    {
+                        continue;
+                    }
+                    if (PeilNaar > PeilVan && Voorziening.Par("drl_type", 0) == -3)
+                    {
+                        continue;
+                    }
 
-                    double diameter = v.Par("drl_hoogte", 0) / 1000;
-                    double volume = 0.6 * Math.PI * diameter * diameter / 4 * Math.Sqrt(2 * 9.81 * Math.Min(verschil, hoogste - drempel)) * dt * 60;
+                    double Diameter = Voorziening.Par("drl_hoogte", 0) / 1000;
+                    double Volume = 0.6 * Math.PI * Diameter * Diameter / 4 * Math.Sqrt(2 * 9.81 * Math.Min(Verschil, Hoogste - Drempel)) * Duur * 60;
                     // Niet verder dan tot gelijke peilen.
-                    volume = Math.Min(volume, verschil * v.MaaiveldOppervlak * doel.MaaiveldOppervlak / (v.MaaiveldOppervlak + doel.MaaiveldOppervlak));
-                    Voorziening bron = peilVan > peilNaar ? v : doel;
-                    volume = Math.Min(volume, bron.Maaiveld);
-                    double richting = bron == v ? 1 : -1;
+                    Volume = Math.Min(Volume, Verschil * Voorziening.MaaiveldOppervlak * Doel.MaaiveldOppervlak / (Voorziening.MaaiveldOppervlak + Doel.MaaiveldOppervlak));
+                    Voorziening Bron = PeilVan > PeilNaar ? Voorziening : Doel;
+                    Volume = Math.Min(Volume, Bron.Maaiveld);
+                    double Richting = Bron == Voorziening ? 1 : -1;
 
-                    bron.Maaiveld -= volume;
-                    (bron == v ? doel : v).Maaiveld += volume;
-                    v.Tel("Vrz.drl", richting * volume);
-                    doel.Tel("Vrz.drl", -richting * volume);
-                    afvoer.Volume += richting * volume;
-                    afvoer.Actueel += richting * volume / (dt * 60) * 1000;
+                    Bron.Maaiveld -= Volume;
+                    (Bron == Voorziening ? Doel : Voorziening).Maaiveld += Volume;
+                    Voorziening.Tel("Vrz.drl", Richting * Volume);
+                    Doel.Tel("Vrz.drl", -Richting * Volume);
+                    Afvoer.Volume += Richting * Volume;
+                    Afvoer.Actueel += Richting * Volume / (Duur * 60) * 1000;
                 }
             }
 
             // Wat in deze stap binnenkwam bij een voorziening die al aan de beurt was, komt nu op maaiveld
             // als de berging vol is, zodat de toestand aan het eind van de stap klopt.
-            foreach (Voorziening v in Voorzieningen) { v.Verdelen(); }
+            foreach (Voorziening Voorziening in Voorzieningen)
+            {
+                Voorziening.Verdelen();
+            }
         }
 
-        static void Afvoeren(Relatie afvoer, double volume, double dt)
+        static void Afvoeren(Relatie Afvoer, double Volume, double Duur)
         {
-            if (volume <= 0) { return; }
-            afvoer.Volume += volume;
-            afvoer.Actueel += volume / (dt * 60) * 1000;
-            if (afvoer.Naar != null)
+            if (Volume <= 0)
             {
-                afvoer.Naar.Berging += volume;
-                afvoer.Naar.Tel("Vrz.in", volume);
+                return;
+            }
+            Afvoer.Volume += Volume;
+            Afvoer.Actueel += Volume / (Duur * 60) * 1000;
+            if (Afvoer.Naar != null)
+            {
+                Afvoer.Naar.Berging += Volume;
+                Afvoer.Naar.Tel("Vrz.in", Volume);
             }
         }
     }
@@ -194,24 +214,23 @@ namespace RainToolsEngine
     /// <summary>
     /// Eén bst_-element van een voorziening: lediging (led), afvoer (led2), overloop (ovl) of doorlaat (drl).
     /// </summary>
-    public class Relatie
+    class Relatie
     {
         public int Nummer;
-        public Voorziening Van;
         public Voorziening Naar;
         public string Soort;
         public string Code;
-        // Debiet in l/s in de laatste stap en het opgetelde volume in m3 (Van naar Naar).
+        // Debiet in l/s in de laatste stap en het opgetelde volume in m3 (van de voorziening naar Naar).
         public double Actueel;
         public double Volume;
 
         /// <summary>Het voorzieningnummer in een code als E005, G005 of K003D; null voor R, O en andere.</summary>
-        public static int? Doel(string code)
+        public static int? Doel(string Code)
         {
-            if (code.Length >= 4 && char.IsLetter(code[0]) && int.TryParse(code.Substring(1, 3), NumberStyles.None, CultureInfo.InvariantCulture, out int nummer)
-                && (code.Length == 4 || code.Substring(4).Equals("D")))
+            if (Code.Length >= 4 && char.IsLetter(Code[0]) && int.TryParse(Code.Substring(1, 3), NumberStyles.None, CultureInfo.InvariantCulture, out int Nummer)
+                && (Code.Length == 4 || Code.Substring(4).Equals("D")))
             {
-                return nummer;
+                return Nummer;
             }
             return null;
         }
@@ -220,10 +239,9 @@ namespace RainToolsEngine
     /// <summary>
     /// Eén voorziening uit systeem.xml met haar toestand: water in de berging (m3) en op maaiveld (m3).
     /// </summary>
-    public class Voorziening
+    class Voorziening
     {
         public int Nr;
-        public string Groep;
         public List<Relatie> Afvoeren = new List<Relatie>();
         // Oppervlakken in m2, capaciteiten in m3.
         public double RegenOppervlak;
@@ -236,22 +254,21 @@ namespace RainToolsEngine
         public double Maaiveld;
 
         // Bij een naam die vaker voorkomt, telt de laatste (zoals Rekenen ze na elkaar schrijft).
-        readonly Dictionary<string, string> waarden = new Dictionary<string, string>();
-        readonly Dictionary<string, double> totalen = new Dictionary<string, double>();
-        readonly List<KeyValuePair<double, double>> debietHoogte = new List<KeyValuePair<double, double>>();
+        readonly Dictionary<string, string> Waarden = new Dictionary<string, string>();
+        readonly Dictionary<string, double> Totalen = new Dictionary<string, double>();
+        readonly List<KeyValuePair<double, double>> DebietHoogte = new List<KeyValuePair<double, double>>();
 
-        public Voorziening(XmlElement node, string map)
+        public Voorziening(XmlElement Node, string Map)
         {
-            Nr = int.Parse(node.GetAttribute("nr"), CultureInfo.InvariantCulture);
-            foreach (XmlElement kind in node.ChildNodes.OfType<XmlElement>())
+            Nr = int.Parse(Node.GetAttribute("nr"), CultureInfo.InvariantCulture);
+            foreach (XmlElement Kind in Node.ChildNodes.OfType<XmlElement>())
             {
-                waarden[kind.Name] = kind.InnerText.Trim();
-                if (kind.Name.StartsWith("bst_"))
+                Waarden[Kind.Name] = Kind.InnerText.Trim();
+                if (Kind.Name.StartsWith("bst_"))
                 {
-                    Afvoeren.Add(new Relatie { Van = this, Soort = kind.Name.Substring(4), Code = kind.InnerText.Trim() });
+                    Afvoeren.Add(new Relatie { Soort = Kind.Name.Substring(4), Code = Kind.InnerText.Trim() });
                 }
             }
-            Groep = waarden.TryGetValue("groep", out string groep) ? groep : string.Empty;
 
             RegenOppervlak = Par("afv_opp", 0);
             RefOppervlak = Par("ref_opp", 0) > 0 ? Par("ref_opp", 0) : RegenOppervlak;
@@ -260,39 +277,51 @@ namespace RainToolsEngine
             // Berging: de volume-hoogterelatie (vol_hgt_fNNN.xml, maal de porositeit) als die er is,
             // anders brg_bak (mm) over het referentieoppervlak.
             Capaciteit = Par("brg_bak", 0) * RefOppervlak / 1000;
-            string volumeHoogte = Path.Combine(map, $"vol_hgt_f{Nr.ToString("D3")}.xml");
-            if (File.Exists(volumeHoogte))
+            string VolumeHoogte = Path.Combine(Map, $"vol_hgt_f{Nr.ToString("D3")}.xml");
+            if (File.Exists(VolumeHoogte))
             {
-                XmlDocument xml = new XmlDocument();
-                xml.Load(volumeHoogte);
-                Capaciteit = Math.Max(0, Program.Getal(xml.SelectSingleNode("//Maxima/Vol_max").InnerText)) * Par("elm_por", 1);
-                BodemOppervlak = Program.Getal(xml.SelectSingleNode("//Maxima/Opp_vrt_max").InnerText);
+                XmlDocument Xml = new XmlDocument();
+                Xml.Load(VolumeHoogte);
+                double Volume = Program.Getal(Xml.SelectSingleNode("//Maxima/Vol_max").InnerText);
+                // Bij een voorziening met een peil loopt de tabel door tot NAP +100 m (H_max_NAP 100),
+                // alleen om hem naar boven open te houden; HoogteRelatiesInlezen laat die laatste stap ook
+                // vallen. De berging reikt dan tot de stap ervoor: het maaiveld van de voorziening.
+                XmlNodeList Stappen = Xml.SelectNodes("//Volume_h/Stap");
+                if (Program.Getal(Xml.SelectSingleNode("//Maxima/H_max_NAP").InnerText) == 100 && Stappen.Count > 1)
+                {
+                    Volume = Program.Getal(Stappen[Stappen.Count - 2]["F_volume"].InnerText);
+                }
+                Capaciteit = Math.Max(0, Volume) * Par("elm_por", 1);
+                BodemOppervlak = Program.Getal(Xml.SelectSingleNode("//Maxima/Opp_vrt_max").InnerText);
             }
             WosCapaciteit = Par("brg_wos", 0) * MaaiveldOppervlak / 1000;
 
-            string debietPad = Path.Combine(map, $"dbt_hgt_{Nr.ToString("D3")}_led.xml");
-            if (File.Exists(debietPad))
+            string DebietPad = Path.Combine(Map, $"dbt_hgt_{Nr.ToString("D3")}_led.xml");
+            if (File.Exists(DebietPad))
             {
-                XmlDocument xml = new XmlDocument();
-                xml.Load(debietPad);
-                foreach (XmlNode stap in xml.SelectNodes("/Debiet_h/Stap"))
+                XmlDocument Xml = new XmlDocument();
+                Xml.Load(DebietPad);
+                foreach (XmlNode Stap in Xml.SelectNodes("/Debiet_h/Stap"))
                 {
-                    debietHoogte.Add(new KeyValuePair<double, double>(Program.Getal(stap["F_hoogte"].InnerText), Program.Getal(stap["F_debiet"].InnerText)));
+                    DebietHoogte.Add(new KeyValuePair<double, double>(Program.Getal(Stap["F_hoogte"].InnerText), Program.Getal(Stap["F_debiet"].InnerText)));
                 }
             }
         }
 
-        public bool Heeft(string naam) { return waarden.ContainsKey(naam); }
-
-        public double Par(string naam, double standaard)
+        public bool Heeft(string Naam)
         {
-            return waarden.TryGetValue(naam, out string tekst) && !string.IsNullOrEmpty(tekst) ? Program.Getal(tekst) : standaard;
+            return Waarden.ContainsKey(Naam);
         }
 
-        public void Tel(string naam, double volume)
+        public double Par(string Naam, double Standaard)
         {
-            totalen.TryGetValue(naam, out double totaal);
-            totalen[naam] = totaal + volume;
+            return Waarden.TryGetValue(Naam, out string Tekst) && !string.IsNullOrEmpty(Tekst) ? Program.Getal(Tekst) : Standaard;
+        }
+
+        public void Tel(string Naam, double Volume)
+        {
+            Totalen.TryGetValue(Naam, out double Totaal);
+            Totalen[Naam] = Totaal + Volume;
         }
 
         /// <summary>
@@ -301,24 +330,37 @@ namespace RainToolsEngine
         /// </summary>
         public double DebietFactor()
         {
-            if (debietHoogte.Count == 0 || Capaciteit <= 0) { return 1; }
-            double vulling = Math.Min(1, Berging / Capaciteit);
-            for (int i = 1; i < debietHoogte.Count; i++)
+            if (DebietHoogte.Count == 0 || Capaciteit <= 0)
             {
-                if (vulling <= debietHoogte[i].Key)
+                return 1;
+            }
+            double Vulling = Math.Min(1, Berging / Capaciteit);
+            for (int Index = 1; Index < DebietHoogte.Count; Index++)
+            {
+                if (Vulling <= DebietHoogte[Index].Key)
                 {
-                    KeyValuePair<double, double> a = debietHoogte[i - 1], b = debietHoogte[i];
-                    return b.Key > a.Key ? a.Value + (b.Value - a.Value) * (vulling - a.Key) / (b.Key - a.Key) : b.Value;
+                    KeyValuePair<double, double> Onder = DebietHoogte[Index - 1];
+                    KeyValuePair<double, double> Boven = DebietHoogte[Index];
+                    return Boven.Key > Onder.Key ? Onder.Value + (Boven.Value - Onder.Value) * (Vulling - Onder.Key) / (Boven.Key - Onder.Key) : Boven.Value;
                 }
             }
-            return debietHoogte[debietHoogte.Count - 1].Value;
+            return DebietHoogte[DebietHoogte.Count - 1].Value;
         }
 
         /// <summary>Wat boven de capaciteit staat, gaat op maaiveld; water op maaiveld zakt terug waar plaats is.</summary>
         public void Verdelen()
         {
-            if (Berging > Capaciteit) { Maaiveld += Berging - Capaciteit; Berging = Capaciteit; }
-            else if (Maaiveld > 0) { double terug = Math.Min(Maaiveld, Capaciteit - Berging); Maaiveld -= terug; Berging += terug; }
+            if (Berging > Capaciteit)
+            {
+                Maaiveld += Berging - Capaciteit;
+                Berging = Capaciteit;
+            }
+            else if (Maaiveld > 0)
+            {
+                double Terug = Math.Min(Maaiveld, Capaciteit - Berging);
+                Maaiveld -= Terug;
+                Berging += Terug;
+            }
         }
 
         /// <summary>Waterpeil op maaiveld in m: mvd_niv (mm) plus de waterhoogte daarop.</summary>
@@ -328,20 +370,26 @@ namespace RainToolsEngine
         }
 
         /// <summary>De uitvoerwaarde met deze naam: opgetelde volumes, of de toestand aan het eind van de stap.</summary>
-        public double Waarde(string naam)
+        public double Waarde(string Naam)
         {
-            double waterhoogte = MaaiveldOppervlak > 0 ? Maaiveld / MaaiveldOppervlak * 1000 : 0;
-            switch (naam)
+            double Waterhoogte = MaaiveldOppervlak > 0 ? Maaiveld / MaaiveldOppervlak * 1000 : 0;
+            switch (Naam)
             {
-                case "Vrz.brg_sys": return Berging;
-                case "Vrz.vcht": return Math.Min(Berging, Par("led1_aan", 0) * RefOppervlak / 1000);
-                case "Vrz.brg_wos": return Math.Min(Maaiveld, WosCapaciteit);
-                case "Vrz.brg_lst": return Math.Max(0, Maaiveld - WosCapaciteit);
-                case "Vrz.wos": return waterhoogte;
-                case "Vrz.mvd": return Par("mvd_niv", 0) + waterhoogte;
+                case "Vrz.brg_sys":
+                    return Berging;
+                case "Vrz.vcht":
+                    return Math.Min(Berging, Par("led1_aan", 0) * RefOppervlak / 1000);
+                case "Vrz.brg_wos":
+                    return Math.Min(Maaiveld, WosCapaciteit);
+                case "Vrz.brg_lst":
+                    return Math.Max(0, Maaiveld - WosCapaciteit);
+                case "Vrz.wos":
+                    return Waterhoogte;
+                case "Vrz.mvd":
+                    return Par("mvd_niv", 0) + Waterhoogte;
                 default:
-                    totalen.TryGetValue(naam, out double totaal);
-                    return totaal;
+                    Totalen.TryGetValue(Naam, out double Totaal);
+                    return Totaal;
             }
         }
     }

@@ -23,13 +23,10 @@ namespace MahApps.Metro
 
     public class AppTheme
     {
-        internal AppTheme(string name, Uri resourceAddress)
+        internal AppTheme(Uri resourceAddress)
         {
-            Name = name;
             Resources = new ResourceDictionary() { Source = resourceAddress };
         }
-
-        public string Name { get; private set; }
 
         public ResourceDictionary Resources { get; private set; }
     }
@@ -48,7 +45,7 @@ namespace MahApps.Metro
                 {
                     Themas = new List<AppTheme>()
                     {
-                        new AppTheme("BaseLight", new Uri("pack://application:,,,/MahApps.Metro;component/Styles/BaseLight.xaml"))
+                        new AppTheme(new Uri("pack://application:,,,/MahApps.Metro;component/Styles/BaseLight.xaml"))
                     };
                 }
                 return Themas;

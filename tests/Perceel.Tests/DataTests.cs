@@ -37,7 +37,9 @@ namespace Perceel.Tests
             // omschrijving, code, eenheid and an invariant number; the category is the file name.
             string[] Categorieen = Directory.GetFiles(Path.Combine(Basis, "parameters")).Select(Path.GetFileNameWithoutExtension).ToArray();
             foreach (string Categorie in new[] { "tuin", "cunet_porositeit", "laagteberging", "verharding", "cunet", "porositeit", "dak_substraat", "dak_drainage", "dak_afvoer", "breedte", "dikte", "infiltratie_voorziening", "volume_voorziening", "watervraag", "riool", "grondsoort", "overloopleiding" })
+            {
                 Assert.Contains(Categorie, Categorieen);
+            }
             foreach (string Bestand in Directory.GetFiles(Path.Combine(Basis, "parameters")))
             {
                 XmlNodeList Typen = Laden(Bestand).SelectNodes("//typen//type");
@@ -63,7 +65,9 @@ namespace Perceel.Tests
             {
                 XmlNode Bui = Laden(BuiPad).SelectSingleNode("//bui");
                 foreach (string Naam in new[] { "naam", "plaats", "datum", "lat", "lng", "toelichting", "versie" })
+                {
                     Assert.NotNull(Bui.Attributes[Naam]);
+                }
                 int Vorige = -1;
                 foreach (XmlNode BuiData in Bui)
                 {
@@ -107,7 +111,9 @@ namespace Perceel.Tests
                     }
                 }
                 foreach (XmlNode ParameterNode in Element.ChildNodes)
+                {
                     Assert.True(ParameterNode.InnerText.Length == 0 || Getal(ParameterNode.InnerText), Omschrijving + ": " + ParameterNode.OuterXml);
+                }
             }
 
             // Soil and overflow pipe are indices into their categories as well.
@@ -115,13 +121,23 @@ namespace Perceel.Tests
             Assert.InRange(int.Parse(Parameters["grondsoort"].InnerText), 0, Laden(Path.Combine(Basis, "parameters", "grondsoort.xml")).SelectNodes("//typen//type").Count - 1);
             Assert.InRange(int.Parse(Parameters["doorlaat_type"].InnerText), 0, Laden(Path.Combine(Basis, "parameters", "overloopleiding.xml")).SelectNodes("//typen//type").Count - 1);
 
+            // The series run reads default\reeksen\DIG_15m\D260.r15 from datum_begin to datum_eind: the
+            // shipped series covers that period.
+            string[] Regels = File.ReadAllLines(Path.Combine(Basis, "default", "reeksen", "DIG_15m", "D260.r15")).Where(Regel => !Regel.StartsWith("#")).ToArray();
+            Assert.True(DateTime.ParseExact(Regels.First().Substring(0, 10), "yyyy MM dd", CultureInfo.InvariantCulture) <= DateTime.ParseExact(Parameters["datum_begin"].InnerText, "yyyyMMdd", CultureInfo.InvariantCulture));
+            Assert.True(DateTime.ParseExact(Regels.Last().Substring(0, 10), "yyyy MM dd", CultureInfo.InvariantCulture) >= DateTime.ParseExact(Parameters["datum_eind"].InnerText, "yyyyMMdd", CultureInfo.InvariantCulture));
+
             // Measures map to the eight Maatregelen by position, each with the attributes of version 0.4+.
             foreach (XmlNode Maatregel in Perceel.SelectNodes("//gegevens//maatregelen//element"))
             {
                 Assert.Equal(8, Maatregel.ChildNodes.Count);
                 foreach (XmlNode Maatregel2 in Maatregel.ChildNodes)
+                {
                     foreach (string Naam in new[] { "actief", "variant1", "variant2", "variant3", "ref", "v1", "v2", "v3" })
+                    {
                         Assert.NotNull(Maatregel2.Attributes[Naam]);
+                    }
+                }
             }
         }
     }

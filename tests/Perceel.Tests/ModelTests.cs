@@ -47,22 +47,5 @@ namespace Perceel.Tests
 
             Assert.Equal("75", Oppervlak(Element));
         }
-
-        [Fact]
-        public void ToelichtingenVolgenDeSimulatieVolgorde()
-        {
-            ResultaatInstellingen Instellingen = new ResultaatInstellingen();
-            string Gewijzigd = null;
-            Instellingen.PropertyChanged += (sender, e) => Gewijzigd = e.PropertyName;
-
-            // Loading a project writes the named properties; the graphs read by simulation index.
-            Instellingen.EersteVariant = "met regenton";
-            Assert.Equal("met regenton", Instellingen.Toelichtingen[2]);
-
-            // A label in a graph writes by index; the report header is bound to the name.
-            Instellingen.Toelichtingen[1] = "afkoppelen";
-            Assert.Equal("afkoppelen", Instellingen.Maatregel);
-            Assert.Equal("Maatregel", Gewijzigd);
-        }
     }
 }

@@ -10,9 +10,7 @@ namespace MahApps.Metro.Controls
     public enum Position
     {
         Left,
-        Right,
-        Top,
-        Bottom
+        Right
     }
 
     public class Flyout : HeaderedContentControl

@@ -62,7 +62,8 @@ namespace MahApps.Metro.Controls.Dialogs
         }
 
         /// <summary>
-        /// The user name and password typed, or null when the dialog is cancelled.
+        /// The password typed, or null when the dialog is cancelled. Perceel always hides the user
+        /// name (ShouldHideUsername), so only the password field is shown.
         /// </summary>
         public static Task<LoginDialogData> ShowLoginAsync(this MetroWindow window, string title, string message, LoginDialogSettings settings = null)
         {
@@ -73,29 +74,17 @@ namespace MahApps.Metro.Controls.Dialogs
             settings = settings ?? new LoginDialogSettings();
             var Uitkomst = new TaskCompletionSource<LoginDialogData>();
             var Vlak = new DialogVlak(title, message, settings);
-            var Gebruikersnaam = new TextBox() { FontSize = 15 };
             var Wachtwoord = new PasswordBox() { FontSize = 15 };
-            if (!settings.ShouldHideUsername)
-            {
-                Vlak.Toevoegen(Gebruikersnaam);
-            }
             Vlak.Toevoegen(Wachtwoord);
             Action<LoginDialogData> Kiezen = Gegevens =>
             {
                 window.DialoogSluiten(Vlak);
                 Uitkomst.TrySetResult(Gegevens);
             };
-            Vlak.Knop(settings.AffirmativeButtonText, () => Kiezen(new LoginDialogData() { Username = Gebruikersnaam.Text, Password = Wachtwoord.Password }));
+            Vlak.Knop(settings.AffirmativeButtonText, () => Kiezen(new LoginDialogData() { Password = Wachtwoord.Password }));
             Vlak.Knop(settings.NegativeButtonText, () => Kiezen(null));
             Vlak.Annuleren = () => Kiezen(null);
-            if (settings.ShouldHideUsername)
-            {
-                Vlak.FocusOp(Wachtwoord);
-            }
-            else
-            {
-                Vlak.FocusOp(Gebruikersnaam);
-            }
+            Vlak.FocusOp(Wachtwoord);
             window.DialoogTonen(Vlak);
             return Uitkomst.Task;
         }

@@ -51,8 +51,6 @@ namespace MahApps.Metro.Controls.Dialogs
 
     public class LoginDialogData
     {
-        public string Username { get; internal set; }
-
         public string Password { get; internal set; }
     }
 }
