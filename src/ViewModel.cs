@@ -590,7 +590,7 @@ namespace Perceel
                     Rij = new []{5,5,5,5,5},
                     Rijen = new []{5,5,5,5,5},
                     Kolom = new []{8,8,8,8,8},
-                    Kolommen = new []{ 21, 21, 21, 21, 12},
+                    Kolommen = new []{ 21, 21, 21, 21, 21},
                     Kleur = (SolidColorBrush)new BrushConverter().ConvertFrom("#FF5C8E3A"),
                     DoorsnedeIndex = 3,
                     ToplaagOnderdeel = Onderdelen[0],
