@@ -339,10 +339,7 @@ namespace Perceel
         /// </summary>
         public void ActiefMaatregelKlaar(object sender, EventArgs e)
         {
-            for (int PlattegrondIndex = 1; PlattegrondIndex < 5; PlattegrondIndex++)
-            {
-                MainWindow.Window.ElementMaatregelWaardeSchakelen(sender, e, this, PlattegrondIndex);
-            }
+            MainWindow.Window.ElementMaatregelWaardeSchakelen(sender, e, this, 1);
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace Perceel
     {
         /// <summary>
         /// Applies the per-variant switch value of Maatregelen[0] to the other measures of an
-        /// element when that switch is in use, and redraws the given plot view.
+        /// element when that switch is in use, and redraws the plot views from the given one on.
         /// </summary>
         internal void ElementMaatregelWaardeSchakelen(object sender, EventArgs e, Element SchakelElement, int PlattegrondIndex)
         {
@@ -44,9 +44,13 @@ namespace Perceel
             {
                 if (SchakelElement.Maatregelen[0].Actief)
                 {
-                    // Uit/aan heeft geen eigen varianten: de waarde van deze plattegrond volgt die van de maatregel.
-                    SchakelElement.Maatregelen[0].Waarden[PlattegrondIndex - 1].Bool = SchakelElement.Maatregelen[0].Waarden[0].Bool;
-                    PlattegrondSchakelen(SchakelElement, PlattegrondIndex, true);
+                    // Uit/aan heeft geen eigen varianten: vanaf deze plattegrond volgen die van de
+                    // maatregel en de drie varianten de waarde; daarna één keer tekenen.
+                    for (int Index = PlattegrondIndex; Index < 5; Index++)
+                    {
+                        SchakelElement.Maatregelen[0].Waarden[Index - 1].Bool = SchakelElement.Maatregelen[0].Waarden[0].Bool;
+                        PlattegrondSchakelen(SchakelElement, Index, Index.Equals(4));
+                    }
 
                     // The flags are read by measure index: entry i decides whether Maatregelen[i]
                     // follows the switch. Entry 0 is never used because index 0 is the switch
@@ -228,26 +232,7 @@ namespace Perceel
 
                 foreach (Element Element in ViewModel.Elementen.Where(Parameter => Parameter.Zichtbaar && Parameter.Tekenen))
                 {
-                    bool Actief;
-                    if (VariantIndex.Equals(0))
-                    {
-                        Actief = Element.Actief;
-                    }
-                    else
-                    {
-                        // In the measures grid an element with a variant switch is drawn by the
-                        // value of variant 0, not by its own Actief.
-                        if (Element.Maatregelen[0].Actief)
-                        {
-                            Actief = Element.Maatregelen[0].Waarden[0].Bool.Value;
-                        }
-                        else
-                        {
-                            Actief = Element.Actief;
-                        }
-                    }
-
-                    if (Actief)
+                    if (PlattegrondActief(Element, VariantIndex))
                     {
                         Border ElementBorder = new Border
                         {
@@ -420,11 +405,13 @@ namespace Perceel
         }
 
         /// <summary>
-        /// Aan of uit op plattegrond 0 (uitgangssituatie) of 1 (maatregel), op dezelfde manier als
-        /// in PlattegrondTekenen.
+        /// Aan of uit op plattegrond 0 (uitgangssituatie) of 1 (maatregel), voor PlattegrondTekenen
+        /// en BestemmingenTekenen.
         /// </summary>
         private bool PlattegrondActief(Element Element, int VariantIndex)
         {
+            // In the measures grid an element with a variant switch is drawn by the
+            // value of variant 0, not by its own Actief.
             if (VariantIndex.Equals(1) && Element.Maatregelen[0].Actief)
             {
                 return Element.Maatregelen[0].Waarden[0].Bool.Value;

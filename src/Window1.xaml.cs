@@ -609,7 +609,7 @@ namespace Perceel
                         {
                             for (int i = 0; i < 5; i++)
                             {
-                                PlattegrondSchakelen(null, i, true);
+                                PlattegrondSchakelen(null, i, i.Equals(4));
                             }
                         }
                     }
