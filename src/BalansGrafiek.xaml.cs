@@ -160,7 +160,8 @@ namespace Perceel
                                 });
                                 MultiBinding.Bindings.Add(new Binding
                                 {
-                                    Source = ResultaatCollectie.Simulatie
+                                    Source = ResultaatCollectie.Simulatie,
+                                    Mode = BindingMode.OneWay
                                 });
                                 Label.SetBinding(ContentProperty, MultiBinding);
                             }

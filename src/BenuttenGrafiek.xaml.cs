@@ -110,7 +110,8 @@ namespace Perceel
 
                                 ToelichtingBinding.Bindings.Add(new Binding
                                 {
-                                    Source = Scenario.Simulatie
+                                    Source = Scenario.Simulatie,
+                                    Mode = BindingMode.OneWay
                                 });
 
                                 NaamLabel.SetBinding(ContentProperty, ToelichtingBinding);

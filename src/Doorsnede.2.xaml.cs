@@ -58,19 +58,26 @@ namespace Perceel
             Task<string> task = DialogManager.ShowInputAsync(
                 this, "SCHERMDUMP MAKEN", "Geef een resolutie factor op (1-10).", null);
             // The dialog result arrives off the UI thread, so rendering is marshalled back through
-            // the Dispatcher. Cancel gives null; text that does not parse leaves Factor at 0 and
-            // nothing is saved.
+            // the Dispatcher. Cancel gives null; text that does not parse leaves Factor at 0, and
+            // then, as with a factor above 10, nothing is saved. A failed save is shown.
             task.ContinueWith((Parameter) =>
             {
                 if (Parameter.Result != null)
                 {
                     int Factor;
                     int.TryParse(Parameter.Result, out Factor);
-                    if (Factor > 0)
+                    if (Factor > 0 && Factor <= 10)
                     {
                         this.Dispatcher.Invoke(() =>
                         {
-                            this.Screenshot(Factor);
+                            try
+                            {
+                                this.Screenshot(Factor);
+                            }
+                            catch (Exception Fout)
+                            {
+                                DialogManager.ShowMessageAsync(this, "SCHERMDUMP MAKEN", Fout.Message);
+                            }
                         });
                     }
                 }
@@ -153,6 +160,14 @@ namespace Perceel
                 // The frames are built on a background worker so the dialog closes straight away;
                 // each render step is pushed back to the UI thread.
                 Worker.DoWork += new DoWorkEventHandler(this.AnimatieMaken);
+                // A failed export is shown; the completion runs on the UI thread.
+                Worker.RunWorkerCompleted += (Afzender, Argumenten) =>
+                {
+                    if (Argumenten.Error != null)
+                    {
+                        DialogManager.ShowMessageAsync(this, "ANIMATIE MAKEN", Argumenten.Error.Message);
+                    }
+                };
                 Worker.RunWorkerAsync(VensterAnimatie);
             }
         }
@@ -278,15 +293,17 @@ namespace Perceel
                 Encoder.SetRepeat(0);
                 foreach (string Frame in FrameArray)
                 {
-                    Encoder.AddFrame(System.Drawing.Image.FromFile(Frame));
+                    using (System.Drawing.Image Afbeelding = System.Drawing.Image.FromFile(Frame))
+                    {
+                        Encoder.AddFrame(Afbeelding);
+                    }
                 }
                 Encoder.Finish();
                 Encoder = null;
             }, DispatcherPriority.ContextIdle);
 
-            // Image.FromFile keeps each PNG locked until the image is finalised; forcing
-            // collection and finalisation twice releases those handles so the temp folder can be
-            // deleted.
+            // Image.FromFile keeps each PNG locked until the image is disposed, which happens as
+            // soon as its frame is added, so the temp folder can be deleted.
             GC.Collect();
             GC.WaitForPendingFinalizers();
             GC.Collect();

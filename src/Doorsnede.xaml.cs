@@ -756,9 +756,8 @@ namespace Perceel
                                             // This is the same interpolation as for the top layer,
                                             // but on FunderingHoogteRelaties. It has the same rule
                                             // that a point at or below the volume must exist, or
-                                            // OnderRelatie is null. Here BovenRelatie has no
-                                            // fallback, so a volume above the last point leaves it
-                                            // null.
+                                            // OnderRelatie is null. A volume above the last point
+                                            // takes the top point as both bounds, as there.
                                             HoogteRelatie OnderRelatie = Element.FunderingHoogteRelaties[SimulatieOpties.IndexOf(this.Resultaat.Simulatie)].Where(Parameter => Parameter.Volume <= CunetVolume).LastOrDefault();
                                             HoogteRelatie BovenRelatie = Element.FunderingHoogteRelaties[SimulatieOpties.IndexOf(this.Resultaat.Simulatie)].Where(Parameter => Parameter.Volume >= CunetVolume).FirstOrDefault();
                                             ObservableCollection<HoogteRelatie> OnderRelaties = new ObservableCollection<HoogteRelatie>(Element.FunderingHoogteRelaties[SimulatieOpties.IndexOf(this.Resultaat.Simulatie)].Where(Parameter => Parameter.Volume.Equals(OnderRelatie.Volume)));
@@ -766,6 +765,11 @@ namespace Perceel
                                             if (OnderRelaties.Count > 0)
                                             {
                                                 OnderRelatie = OnderRelaties.FirstOrDefault();
+                                            }
+
+                                            if (BovenRelatie == null)
+                                            {
+                                                BovenRelatie = Element.FunderingHoogteRelaties[SimulatieOpties.IndexOf(this.Resultaat.Simulatie)].Where(Parameter => Parameter.Volume <= CunetVolume).LastOrDefault();
                                             }
 
                                             // De som van de onder-volumes moeten eerstvolgende Sub-volume opleveren
@@ -1161,8 +1165,8 @@ namespace Perceel
                                 else
                                 {
                                     // If no non-"Voor" level element was found, SorteerDaken is
-                                    // still -1, which makes the height negative.
-                                    SchaalHoogte = SorteerDaken;
+                                    // still -1, and the roof is drawn empty.
+                                    SchaalHoogte = Math.Max(SorteerDaken, 0.0);
                                 }
 
                                 // This caps the fill at the roof's maximum so it cannot go past

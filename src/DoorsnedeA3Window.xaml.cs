@@ -76,7 +76,8 @@ namespace Perceel
 
                 // First pass: measure only, nothing is drawn. The scenario resolution here must
                 // match the one in the drawing pass, or the axes will not fit the shapes drawn.
-                foreach (Element element in ViewModel.Elementen)
+                // Both go in DoorsnedeIndex order, so straatRijen is the street's drawn column.
+                foreach (Element element in ViewModel.Elementen.OrderBy(Parameter => Parameter.DoorsnedeIndex))
                 {
                     // Maatregelen[0] switches the element on or off per scenario. Bool.Value
                     // throws when the chosen value holds no bool.

@@ -111,7 +111,7 @@ namespace Perceel
                                 // StringEmptyConverter.
                                 MultiBinding LabelMultiBinding = new MultiBinding() { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, Converter = new StringEmptyConverter() };
                                 LabelMultiBinding.Bindings.Add(new Binding() { Source = ViewModel.ResultaatInstellingen, Path = new PropertyPath("Toelichtingen[" + Array.IndexOf(Directories, ResultaatCollectie.Simulatie) + "]"), Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
-                                LabelMultiBinding.Bindings.Add(new Binding() { Source = ResultaatCollectie.Simulatie });
+                                LabelMultiBinding.Bindings.Add(new Binding() { Source = ResultaatCollectie.Simulatie, Mode = BindingMode.OneWay });
                                 StaafLabel.SetBinding(ContentProperty, LabelMultiBinding);
                             }
                             Canvas.SetLeft(StaafLabel, PositieX);

@@ -621,7 +621,7 @@ namespace Perceel
         private void ScreenshotMaken(object sender, RoutedEventArgs e)
         {
             // Cancelling gives a null result, and input that is not a number gives 0. Both are
-            // ignored. There is no upper limit of 10 here, even though the prompt mentions one.
+            // ignored, as is a factor above the 10 the prompt mentions. A failed save is shown.
             MahApps.Metro.Controls.Dialogs.DialogManager.ShowInputAsync(this, "SCHERMDUMP MAKEN", "Geef een resolutie factor op (1-10).").ContinueWith(Parameter =>
             {
                 if (Parameter.Result != null)
@@ -629,11 +629,15 @@ namespace Perceel
                     Int32 Factor;
                     Int32.TryParse(Parameter.Result, out Factor);
 
-                    if (Factor > 0)
+                    if (Factor > 0 && Factor <= 10)
                     {
                         // The continuation runs off the UI thread, and rendering the window needs
                         // the dispatcher.
-                        Dispatcher.Invoke(() => { Screenshot(Factor); });
+                        Dispatcher.Invoke(() =>
+                        {
+                            try { Screenshot(Factor); }
+                            catch (Exception Fout) { ShowMessage("SCHERMDUMP MAKEN", Fout.Message).ConfigureAwait(false); }
+                        });
                     }
                 }
             });

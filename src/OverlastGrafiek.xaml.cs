@@ -225,7 +225,7 @@ namespace Perceel
                                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
                                 });
                                 
-                                LabelBinding.Bindings.Add(new Binding { Source = ResultaatCollectie.Simulatie });
+                                LabelBinding.Bindings.Add(new Binding { Source = ResultaatCollectie.Simulatie, Mode = BindingMode.OneWay });
 
                                 Label.SetBinding(ContentControl.ContentProperty, LabelBinding);
                             }

@@ -1388,11 +1388,10 @@ namespace Perceel
                         {
                             // The "#80" prefix gives alpha 128, about 50% opacity. This lets the
                             // requested amount show as a pale version of the "benut" colour,
-                            // #953735. The RGB text here repeats the rainfall value and does not
-                            // match this brush.
+                            // #953735.
                             Kleur = (SolidColorBrush)new BrushConverter().ConvertFrom("#80953735"),
                             Term = "watervraag",
-                            RGB = "055,096,146",
+                            RGB = "149,055,053",
                             Omschrijving = "gewenste hoeveelheid regenwater om te benutten voor huishoudelijk gebruik."
                         },
                         new LegendaKleur
