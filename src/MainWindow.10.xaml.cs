@@ -58,8 +58,8 @@ namespace Perceel
                 {
                     // A missing or unparsable actief attribute leaves the type active.
                     bool Actief = true;
-                    if (XmlType.Attributes["actief"] != null)
-                        bool.TryParse(XmlType.Attributes["actief"].Value, out Actief);
+                    if (XmlType.Attributes["actief"] != null && !bool.TryParse(XmlType.Attributes["actief"].Value, out Actief))
+                        Actief = true;
                     string Omschrijving = XmlType.Attributes["omschrijving"].Value;
                     string Toelichting = XmlType.Attributes["toelichting"].Value;
 
@@ -167,13 +167,14 @@ namespace Perceel
                 {
                     if (InputParameter.Naam.Equals("afv_opp"))
                     {
-                        // If no element owns this parameter, PassEl is null and the Fouten access
-                        // below throws before the null check further down is reached.
+                        // If no element owns this parameter, PassEl is null and there is no element
+                        // to update.
                         Element PassEl = ViewModel.Elementen.Where((Element Parameter) => Parameter.Parameters.Contains(InputParameter)).FirstOrDefault();
-                        PassEl.Fouten[0] = false;
+                        if (PassEl != null)
+                            PassEl.Fouten[0] = false;
                         // Only an edit typed by the user clears length and width, so values set
                         // through binding keep them.
-                        if(((TextBox)sender).IsKeyboardFocused)
+                        if(PassEl != null && ((TextBox)sender).IsKeyboardFocused)
                         {
                             //Wanneer de afvoerende oppervlakte met de hand is aangepast worden de lengte en de breedte verwijderd.
                             PassEl.Lengte = string.Empty;
@@ -197,7 +198,8 @@ namespace Perceel
                     else if (InputParameter.Naam.Equals("mvd_niv"))
                     {
                         Element PassEl = ViewModel.Elementen.Where((Element Parameter) => Parameter.Parameters.Contains(InputParameter)).FirstOrDefault();
-                        PassEl.Fouten[1] = false;
+                        if (PassEl != null)
+                            PassEl.Fouten[1] = false;
                     }
                     else if (InputParameter.Naam.Equals("doorlaat_niveau"))
                     {
@@ -712,8 +714,8 @@ namespace Perceel
                 MetroDialogSettings QuitDialogSettings = new MetroDialogSettings();
                 QuitDialogSettings.AffirmativeButtonText = "Ja";
                 QuitDialogSettings.NegativeButtonText = "Nee";
-                // After ConfigureAwait(false), the code below can run off the UI thread.
-                MessageDialogResult QuitResult = await DialogManager.ShowMessageAsync(this, "PERCEEL OPENEN", "Er zijn onopgeslagen wijzigingen in uw huidige perceel." + Environment.NewLine + Environment.NewLine + "Wilt u toch doorgaan?", MessageDialogStyle.AffirmativeAndNegative, QuitDialogSettings).ConfigureAwait(false);
+                // ConfigureAwait(true) keeps the code below on the UI thread, which the file dialog needs.
+                MessageDialogResult QuitResult = await DialogManager.ShowMessageAsync(this, "PERCEEL OPENEN", "Er zijn onopgeslagen wijzigingen in uw huidige perceel." + Environment.NewLine + Environment.NewLine + "Wilt u toch doorgaan?", MessageDialogStyle.AffirmativeAndNegative, QuitDialogSettings).ConfigureAwait(true);
                 if (QuitResult.Equals(MessageDialogResult.Negative))
                 {
                     Doorgaan = false;

@@ -287,10 +287,9 @@ namespace Perceel
                                 ViewModel.ReeksParameters[0].Bool = true;
                                 ViewModel.BuiParameters[2].Bool = false;
 
-                                // Dispatcher.Invoke with an async lambda returns at the first
-                                // await, so the worker can start before VoortgangsDialoog has been
-                                // assigned. RekenThreadCompleet therefore checks it for null.
-                                Dispatcher.Invoke(async () => { VoortgangsDialoog = await ShowProgressMessage("REKENMODEL", "Bezig met het simuleren." + Environment.NewLine + Environment.NewLine + Environment.NewLine + Environment.NewLine, MessageDialogStyle.Affirmative); });
+                                // The dialog is open and assigned before the worker starts, so
+                                // RekenThreadCompleet closes this run's dialog.
+                                VoortgangsDialoog = await ShowProgressMessage("REKENMODEL", "Bezig met het simuleren." + Environment.NewLine + Environment.NewLine + Environment.NewLine + Environment.NewLine, MessageDialogStyle.Affirmative);
 
                                 // This is a running count of series runs. Nothing in this method
                                 // saves the setting.
@@ -517,7 +516,7 @@ namespace Perceel
                             ViewModel.BuiParameters[2].Bool = true;
                             ViewModel.ReeksParameters[0].Bool = false;
 
-                            Dispatcher.Invoke(async () => { VoortgangsDialoog = await ShowProgressMessage("REKENMODEL", "Bezig met het simuleren." + Environment.NewLine + Environment.NewLine + Environment.NewLine + Environment.NewLine, MessageDialogStyle.Affirmative); });
+                            VoortgangsDialoog = await ShowProgressMessage("REKENMODEL", "Bezig met het simuleren." + Environment.NewLine + Environment.NewLine + Environment.NewLine + Environment.NewLine, MessageDialogStyle.Affirmative);
 
                             Perceel.Properties.Settings.Default.AantalBuien += 1;
 
@@ -546,12 +545,11 @@ namespace Perceel
             //  MessageBox om te melden dat rekenen is afgerond
             if (VoortgangsDialoog != null)
             {
-                // The dialog may still be null if the progress dialog had not finished opening
-                // before the worker completed.
                 await VoortgangsDialoog.CloseAsync();
             }
 
-            ShowMessage("REKENMODEL", "Berekening voltooid.").ConfigureAwait(false);
+            // A run that failed is reported as such, with the error.
+            ShowMessage("REKENMODEL", e.Error == null ? "Berekening voltooid." : "Berekening mislukt." + Environment.NewLine + Environment.NewLine + e.Error.Message).ConfigureAwait(false);
         }
 
         private void TijdstipAanpassen(object sender, EventArgs e)

@@ -246,7 +246,6 @@ namespace Perceel
                             ValidatesOnExceptions = true,
                             UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                             Mode = BindingMode.TwoWay,
-                            Converter = new BoolInverseConverter(),
                         };
                         MultiBinding visibiltyOptie = new MultiBinding
                         {
@@ -1602,6 +1601,11 @@ namespace Perceel
                         row2++;
                     }
                 }
+                // An element without measure rows gets no backdrop: a row span of 0 is invalid.
+                if (oz.Equals(0))
+                {
+                    continue;
+                }
                 // The A and B backdrops take their colour from the Actief values of all measures
                 // of the element through AchtergrondKleurConverter. The C backdrop under column 4
                 // always stays grey.
@@ -1613,8 +1617,7 @@ namespace Perceel
                 Panel.SetZIndex(mGrA, -1);
                 // The backdrop borders start oz rows above the current row and span oz rows. oz
                 // counts the measure rows just added for this element, so the colour covers
-                // exactly that element's block. If an element has no enabled measures, oz is 0 and
-                // the span is 0.
+                // exactly that element's block.
                 Grid.SetRow(mGrA, row2 - oz);
                 Grid.SetRowSpan(mGrA, oz);
                 Grid.SetColumnSpan(mGrA, 6);

@@ -650,7 +650,12 @@ namespace Perceel
             OpenenOverride = false;
             ViewModel.Instellingen.Tijdstip = 60;
 
-            if (BestaatOpslaan)
+            // A plot that failed to load is reported, and no parameter file is rewritten from it.
+            if (e.Error != null)
+            {
+                ShowMessage("PERCEEL OPENEN", "Het perceel kon niet worden geopend." + Environment.NewLine + Environment.NewLine + e.Error.Message, MessageDialogStyle.Affirmative).ConfigureAwait(false);
+            }
+            else if (BestaatOpslaan)
             {
                 // The option lists are rebuilt from ViewModel.ElementTypen before the files are
                 // written, so each dropdown offers the types as they stand now, filtered on the

@@ -651,9 +651,10 @@ namespace Perceel
                                     string elementSub = element.Omschrijving;
 
                                     // The lowland part is numbered two past the element, skipping
-                                    // the foundation number. Example: an element numbered 4 has
-                                    // its lowland at 6.
-                                    if (subElement.Equals(1)) { rwzi += 2; elementSub = $"{element.Omschrijving} laagte"; }
+                                    // the foundation number, or one past it when the element has
+                                    // no foundation part, as the counting pass numbers it. Example:
+                                    // an element numbered 4 with a foundation has its lowland at 6.
+                                    if (subElement.Equals(1)) { rwzi += element.FunderingOnderdeel != null ? 2 : 1; elementSub = $"{element.Omschrijving} laagte"; }
 
                                     // The top layer is written only when the element has a
                                     // top-layer part and the resolved top layer is not "geen".
@@ -1001,11 +1002,10 @@ namespace Perceel
                                                         if (parameter.Naam.Equals("led")) { controlParameter = $"{controlParameter}2"; if (!ViewModel.Elementen.IndexOf(element).Equals(elementnummer) && !elementnummer.Equals(0)) { gegevensWriter.WriteElementString($"{controlParameter}_aan", true.ToString()); } else { gegevensWriter.WriteElementString($"{controlParameter}_aan", false.ToString()); } }
                                                         if (elementnummer > 0)
                                                         {
-                                                            // A lowland overflow points three below its own
-                                                            // number, which in gegevens.xml numbering is its
-                                                            // parent element. Example: lowland 6 writes 3, the
-                                                            // element numbered 4.
-                                                            if (subElement.Equals(1) && parameter.Naam.Equals("ovl")) { gegevensWriter.WriteElementString(controlParameter, (rwzi - 3).ToString()); }
+                                                            // A lowland overflow points to its parent element,
+                                                            // in gegevens.xml numbering. Example: the lowland of
+                                                            // the element numbered 4 writes 3.
+                                                            if (subElement.Equals(1) && parameter.Naam.Equals("ovl")) { gegevensWriter.WriteElementString(controlParameter, (element.Nummer - 1).ToString()); }
                                                             else if (ViewModel.Elementen[elementnummer].Omschrijving.Equals("riool") && parameter.Naam.Equals("ovl"))
                                                             { gegevensWriter.WriteElementString(controlParameter, (ViewModel.Elementen[2].Nummer - 1).ToString()); }//rioolnr
                                                             else { gegevensWriter.WriteElementString(controlParameter, (ViewModel.Elementen[elementnummer].Nummer - 1).ToString()); }
@@ -1039,10 +1039,10 @@ namespace Perceel
                                                                 }
                                                             }
 
-                                                            // A lowland overflow goes to "E" plus its own number
-                                                            // minus 2, the parent's top layer.
+                                                            // A lowland overflow goes to "E" plus the parent's
+                                                            // number, its top layer.
                                                             if (subElement.Equals(1) && parameter.Naam.Equals("ovl"))
-                                                            { systeemWriter.WriteElementString($"bst_{controlParameter}", $"E{(rwzi - 2).ToString("D3")}"); }
+                                                            { systeemWriter.WriteElementString($"bst_{controlParameter}", $"E{element.Nummer.ToString("D3")}"); }
                                                             else if (!aanwezigMonteursPut || !(parameter.Naam.Equals("ovl")))
                                                             {
                                                                 if (ViewModel.Elementen[elementnummer].Omschrijving.Equals("riool") && parameter.Naam.Equals("ovl"))
@@ -1683,8 +1683,8 @@ namespace Perceel
                                     // Only group "A" gets a "soort" when there is no hard surface.
                                     if (element.RainToolsGroep.Equals("A"))
                                     {
-                                        if (fundering.Omschrijving.Equals("hellend dak") || fundering.Omschrijving.Equals("plat dak")) { gegevensWriter.WriteAttributeString("soort", "a"); }
-                                        else if (bestemming.Omschrijving.Equals("geen limiet")) { gegevensWriter.WriteAttributeString("soort", "a"); }
+                                        if (fundering != null && (fundering.Omschrijving.Equals("hellend dak") || fundering.Omschrijving.Equals("plat dak"))) { gegevensWriter.WriteAttributeString("soort", "a"); }
+                                        else if (bestemming != null && bestemming.Omschrijving.Equals("geen limiet")) { gegevensWriter.WriteAttributeString("soort", "a"); }
                                         else { gegevensWriter.WriteAttributeString("soort", "c"); }
                                     }
                                 }
@@ -1862,7 +1862,7 @@ namespace Perceel
                         ProcessStartInfo start = new ProcessStartInfo();
                         start.CreateNoWindow = false;
                         start.UseShellExecute = false;
-                        start.FileName = @"engine\RainTools Engine.exe";
+                        start.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "engine", "RainTools Engine.exe");
                         start.WindowStyle = ProcessWindowStyle.Hidden;
                         start.Arguments = $"\"{OutputDirectory}\"  \"{PipeNaam}\"";
                         processStartInfo = start;

@@ -232,7 +232,7 @@ namespace Perceel
 
             // This is the total number of measure blocks. The margin logic uses it to give the
             // first block no top gap and the last block no bottom gap.
-            int CurrentGridBlocks = ViewModel.Elementen.Where(Parameter => Parameter.Maatregelen.Where(SubParameter => SubParameter.Actief).Count() > 0).Count() + ViewModel.OnderwaterElementen.Where(Parameter => Parameter.Maatregelen.Where(SubParameter => SubParameter.Actief).Count() > 0).Count(); int CurrentGridBlock = 0;
+            int CurrentGridBlocks = AlleElementen.Where(Parameter => Parameter.Maatregelen.Where(SubParameter => SubParameter.Actief).Count() > 0).Count(); int CurrentGridBlock = 0;
             foreach (Element Element in AlleElementen)
             {
                 // Row 0 of each block holds the column headers, so value rows start at 1.

@@ -207,8 +207,9 @@ namespace Perceel
                 // Hoogte is stepped in 0.01 increments, with one extra row so that height 0 and
                 // the top are both written. For example, Hoogte 0.5 gives Floor(50) + 1 = 51 rows.
                 // Because i is advanced by repeated addition of 0.01, the NAP heights can carry
-                // small floating-point drift.
-                for (int j = 0; j < (int)(Math.Floor(Hoogte / 0.01) + 1); j++)
+                // small floating-point drift. The quotient is rounded first, so 0.29 / 0.01 =
+                // 28.999999999999996 still counts 29 steps.
+                for (int j = 0; j < (int)(Math.Floor(Math.Round(Hoogte / 0.01, 6)) + 1); j++)
                 {
                     double TempHoogte = (i - StartHoogte);
                     double TempHoogteNap = i;
@@ -333,13 +334,13 @@ namespace Perceel
                             TimeSpan Ts = TimeSpan.FromSeconds(Elapsed);
                             TimeSpan Tr = TimeSpan.FromSeconds(Remaining);
 
-                            Bui NeerslagBui = ViewModel.Buien.Where(Parameter => VoortgangArray[0].Equals("a_" + Parameter.Code)).FirstOrDefault();
+                            Bui NeerslagBui = ViewModel.Buien.Where(Parameter => VoortgangArray[0].Length > 2 && VoortgangArray[0].Substring(2).Equals(Parameter.Code)).FirstOrDefault();
                             string SimulatieNaam = string.Empty;
                             // Codes with these prefixes take their name from the matching rainfall
-                            // event. NeerslagBui is only found for codes of the form "a_" + Code,
-                            // so other prefixes rely on a match being present. Any other code is
-                            // shown as a series run, with the code in brackets.
-                            if (VoortgangArray[0].Contains("s_") || VoortgangArray[0].Contains("e_") || VoortgangArray[0].Contains("a_") || VoortgangArray[0].Contains("l_"))
+                            // event, the code after the prefix. Any other code, or one that
+                            // matches no event, is shown as a series run, with the code in
+                            // brackets.
+                            if (NeerslagBui != null && (VoortgangArray[0].Contains("s_") || VoortgangArray[0].Contains("e_") || VoortgangArray[0].Contains("a_") || VoortgangArray[0].Contains("l_")))
                             {
                                 SimulatieNaam = ActieveSimulatie + " - " + NeerslagBui.Naam;
                             }
@@ -397,6 +398,8 @@ namespace Perceel
                         currentfile = null;
                         GC.Collect();
                         GC.WaitForPendingFinalizers();
+                        // The engine's failure goes on to the caller.
+                        throw;
                     }
                 }
             }

@@ -748,8 +748,8 @@ namespace Perceel
                                         // Public emptying goes to row 0. Private emptying feeds
                                         // the usage row as a percentage of the demand over the
                                         // series. For example, wat_vra 120 and 364 days between
-                                        // the series dates give 0.12 * 364 + 1 = 44.68, so Waarde
-                                        // 22.34 adds 50 to row 5.
+                                        // the series dates give 0.12 * (364 + 1) = 43.8, so Waarde
+                                        // 21.9 adds 50 to row 5.
                                         if (ResultaatParameter.Naam.Equals("Vrz.led"))
                                         {
                                             if (Element.Openbaar)
@@ -769,9 +769,9 @@ namespace Perceel
                                                     double.TryParse(SecundaireOptie.Parameters.Where(Parameter => Parameter.Naam.Equals("wat_vra")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out WatervraagVoorziening);
 
                                                     var parameter = ParticulierResultaatParameters.Where(Parameter => Parameter.Naam.Equals("Vrz.led_ref")).FirstOrDefault();
-                                                    parameter.Double = parameter.Double + ((WatervraagVoorziening / 1000) * (ViewModel.ReeksParameters[4].DateTime.Value - ViewModel.ReeksParameters[3].DateTime.Value).TotalDays + 1);
+                                                    parameter.Double = parameter.Double + ((WatervraagVoorziening / 1000) * ((ViewModel.ReeksParameters[4].DateTime.Value - ViewModel.ReeksParameters[3].DateTime.Value).TotalDays + 1));
                                                    ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[5].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double =
-                                                        ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[5].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double + ((Waarde / ((WatervraagVoorziening / 1000) * (ViewModel.ReeksParameters[4].DateTime.Value - ViewModel.ReeksParameters[3].DateTime.Value).TotalDays + 1)) * 100);
+                                                        ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[5].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double + ((Waarde / ((WatervraagVoorziening / 1000) * ((ViewModel.ReeksParameters[4].DateTime.Value - ViewModel.ReeksParameters[3].DateTime.Value).TotalDays + 1))) * 100);
                                                 }
                                             }
                                         }

@@ -16,9 +16,6 @@ namespace Perceel
         /// </summary>
         private void GegevensOpslaan()
         {
-            // Na opslaan is er geen sprake van gewijzigde gegevens.
-            Gewijzigd = false;
-            
             // Maak het projectbestand aan in de projectendirectory.
             using (XmlWriter writer = XmlWriter.Create(Path.Combine(ViewModel.Instellingen.ProjectenDirectory, BestandNaam + ".perceel")))
             {
@@ -461,6 +458,9 @@ namespace Perceel
                 // and closed when the using block disposes the writer.
                 writer.WriteEndDocument();
             }
+
+            // Na opslaan is er geen sprake van gewijzigde gegevens.
+            Gewijzigd = false;
         }
 
         /// <summary>
@@ -488,9 +488,13 @@ namespace Perceel
                     });
             }
 
-            // This runs after the awaited dialog and continuation have completed. It is reached
-            // whether or not a name was entered.
-            GegevensOpslaan();
+            // This runs on the UI thread after the awaited dialog and continuation have completed.
+            // Without a name nothing is saved; a failed save is shown.
+            if (!string.IsNullOrWhiteSpace(BestandNaam))
+            {
+                try { GegevensOpslaan(); }
+                catch (Exception Fout) { ShowMessage("PERCEEL OPSLAAN", Fout.Message).ConfigureAwait(false); }
+            }
         }
 
         /// <summary>
@@ -514,15 +518,22 @@ namespace Perceel
                         // De resultaten gaan mee naar de nieuwe naam, zodat ResultatenVerwijderen ze daar
                         // vindt; het oude project houdt de zijne.
                         string RainToolsMap = Path.Combine(ViewModel.Instellingen.ProjectenDirectory, "RainTools");
-                        if (Directory.Exists(Path.Combine(RainToolsMap, OudeNaam, "wijk")) && !OudeNaam.Equals(BestandNaam))
+                        try
                         {
-                            Microsoft.VisualBasic.FileIO.FileSystem.CopyDirectory(Path.Combine(RainToolsMap, OudeNaam), Path.Combine(RainToolsMap, BestandNaam), true);
+                            if (Directory.Exists(Path.Combine(RainToolsMap, OudeNaam, "wijk")) && !OudeNaam.Equals(BestandNaam))
+                            {
+                                Microsoft.VisualBasic.FileIO.FileSystem.CopyDirectory(Path.Combine(RainToolsMap, OudeNaam), Path.Combine(RainToolsMap, BestandNaam), true);
+                            }
+
+                            // Saving happens only after non-empty input, on the UI thread, so the
+                            // data is not read while it is edited. Cancelling or leaving the field
+                            // blank writes nothing and keeps the old name. A failed save is shown.
+                            Dispatcher.Invoke(() => GegevensOpslaan());
                         }
-                        
-                        // Saving happens only after non-empty input, inside the continuation.
-                        // Cancelling or leaving the field blank writes nothing and keeps the old
-                        // name.
-                        GegevensOpslaan();
+                        catch (Exception Fout)
+                        {
+                            Dispatcher.Invoke(() => ShowMessage("PERCEEL OPSLAAN", Fout.Message).ConfigureAwait(false));
+                        }
                     }
                 });
         }

@@ -261,8 +261,7 @@ namespace Perceel
                     string maatregelOmschrijving = string.Empty;
 
                     // Pass 0 is the existing situation and gets no suffix. Pass 2 is labelled
-                    // "variant 2", which matches vi, not the variant number used in the four-pass
-                    // loops above.
+                    // "variant 1", the same variant number as in the four-pass loops above.
                     if (vi > 0)
                     {
                         if (vi.Equals(1))
@@ -271,7 +270,7 @@ namespace Perceel
                         }
                         else
                         {
-                            maatregelOmschrijving = " (variant " + vi.ToString() + ")";
+                            maatregelOmschrijving = " (variant " + (vi - 1).ToString() + ")";
                         }
                     }
                     
@@ -405,7 +404,7 @@ namespace Perceel
                             }
                             else
                             {
-                                maatregelOmschrijving = " (variant " + vi.ToString() + ")";
+                                maatregelOmschrijving = " (variant " + (vi - 1).ToString() + ")";
                             }
                         }
                         
@@ -621,7 +620,7 @@ namespace Perceel
                             }
                             else
                             {
-                                maatregelOmschrijving = " (variant " + vi.ToString() + ")";
+                                maatregelOmschrijving = " (variant " + (vi - 1).ToString() + ")";
                             }
                         }
                         
@@ -883,7 +882,7 @@ namespace Perceel
                     }
                     else
                     {
-                        maatregelOmschrijving = " (variant " + vi.ToString() + ")";
+                        maatregelOmschrijving = " (variant " + (vi - 1).ToString() + ")";
                     }
                 }
 
