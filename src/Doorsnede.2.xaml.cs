@@ -304,10 +304,6 @@ namespace Perceel
 
             // Image.FromFile keeps each PNG locked until the image is disposed, which happens as
             // soon as its frame is added, so the temp folder can be deleted.
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
             if(Directory.Exists(TempPad))
             {
                 Directory.Delete(TempPad, true);
