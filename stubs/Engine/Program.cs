@@ -1,5 +1,5 @@
 // Staat in voor de rekenkern van de maker (engine\RainTools Engine.exe), die de eerste commit niet
-// bevat. Rekenen (MainWindow.6.xaml.cs) start hem als: "RainTools Engine.exe" "<simulatiemap>" "<pipenaam>";
+// bevat. Rekenen (MainWindow.Rekenen.cs) start hem als: "RainTools Engine.exe" "<simulatiemap>" "<pipenaam>";
 // wat hij leest en schrijft staat in README.md. Volumes in m3, niveaus en neerslag in mm, debieten in l/s.
 using System;
 using System.Collections.Generic;

@@ -28,7 +28,7 @@ namespace RainToolsEngine
             }
             // Relaties worden vanaf 1 genummerd in de volgorde van de bst_-elementen in systeem.xml die
             // naar een voorziening wijzen: een letter en drie cijfers, zoals E005, G005 of K003D.
-            // RelatiesInlezen (MainWindow.9.xaml.cs) nummert op dezelfde manier. "R" (rioolwaterzuivering)
+            // RelatiesInlezen (MainWindow.ResultatenInlezen.cs) nummert op dezelfde manier. "R" (rioolwaterzuivering)
             // en "O" (oppervlaktewater) voeren af uit het systeem en krijgen geen nummer.
             foreach (Voorziening Voorziening in Voorzieningen)
             {

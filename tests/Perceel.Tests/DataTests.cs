@@ -9,8 +9,8 @@ namespace Perceel.Tests
 {
     /// <summary>
     /// The data folders shipped beside Perceel.exe (copied to the test output as well), read with the
-    /// selections of their readers: ParametersInlezen and BuienInlezen (MainWindow.10.xaml.cs) at the
-    /// start, PerceelOpenen (MainWindow.5.xaml.cs) for default\default.perceel. The readers themselves
+    /// selections of their readers: ParametersInlezen and BuienInlezen (MainWindow.SimulatieWijziging.cs) at the
+    /// start, PerceelOpenen (MainWindow.PerceelOpenen.cs) for default\default.perceel. The readers themselves
     /// live on the WPF window, so only their selection paths are repeated here.
     /// </summary>
     public class DataTests

@@ -5,8 +5,8 @@ using Xunit;
 namespace Perceel.Tests
 {
     /// <summary>
-    /// Rules the model types carry for the input pages, saving and the report (MainWindow.10,
-    /// MainWindow.5, MainWindow.Opslaan, the graphs).
+    /// Rules the model types carry for the input pages, saving and the report
+    /// (MainWindow.SimulatieWijziging, MainWindow.PerceelOpenen, MainWindow.Opslaan, the graphs).
     /// </summary>
     public class ModelTests
     {
