@@ -325,12 +325,12 @@ namespace Perceel
         /// </summary>
         public void Ja(object sender, EventArgs e)
         {
-            MainWindow.Window.ElementMaatregelSchakelen(sender, e, this, 1);
+            MainWindow.Window.ElementMaatregelSchakelen(sender, e, this, (int)SimulatieNrs.Maatregel);
         }
 
         public void Nee(object sender, EventArgs e)
         {
-            MainWindow.Window.ElementMaatregelSchakelen(sender, e, this, 1);
+            MainWindow.Window.ElementMaatregelSchakelen(sender, e, this, (int)SimulatieNrs.Maatregel);
         }
 
         /// <summary>
@@ -339,7 +339,7 @@ namespace Perceel
         /// </summary>
         public void ActiefMaatregelKlaar(object sender, EventArgs e)
         {
-            MainWindow.Window.ElementMaatregelWaardeSchakelen(sender, e, this, 1);
+            MainWindow.Window.ElementMaatregelWaardeSchakelen(sender, e, this, (int)SimulatieNrs.Maatregel);
         }
 
         /// <summary>
@@ -396,11 +396,11 @@ namespace Perceel
             }
             // The switch values of uit/aan and the destination choices are read with .Value, so
             // they start as "off" and "geen".
-            foreach (Parameter Waarde in Maatregelen[0].Waarden)
+            foreach (Parameter Waarde in Maatregelen[(int)ElementMaatregelen.Actief].Waarden)
             {
                 Waarde.Bool = false;
             }
-            foreach (Parameter Waarde in Maatregelen[6].Waarden.Concat(Maatregelen[7].Waarden))
+            foreach (Parameter Waarde in Maatregelen[(int)ElementMaatregelen.Afvoeren].Waarden.Concat(Maatregelen[(int)ElementMaatregelen.Overstorten].Waarden))
             {
                 Waarde.Int = 0;
             }

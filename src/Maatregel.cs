@@ -45,7 +45,7 @@ namespace Perceel
         /// </summary>
         public void MaatregelKlaar(object sender, EventArgs e)
         {
-            MainWindow.Window.VariantWijzigen(sender, e, this, 1);
+            MainWindow.Window.VariantWijzigen(sender, e, this, (int)SimulatieNrs.Maatregel);
         }
 
         /// <summary>
