@@ -106,10 +106,10 @@ namespace Perceel
                         // matches the forced area header above.
                         if (SubParameter.Zichtbaar || SubParameter.Naam.Equals("afv_opp") && Groep.Omschrijving.Equals("riool"))
                         {
-                            Binding ActiefBool = new Binding { Source = SubParameter, Path = new PropertyPath("Double"), ValidatesOnExceptions = true, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, Mode = BindingMode.TwoWay };
+                            Binding WaardeBinding = new Binding { Source = SubParameter, Path = new PropertyPath("Double"), ValidatesOnExceptions = true, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, Mode = BindingMode.TwoWay };
                             Label Label6 = new Label() { Height = 25, HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Center };
                             Label6.SetBinding(VisibilityProperty, ZichtbaarBinding);
-                            Label6.SetBinding(ContentProperty, ActiefBool);
+                            Label6.SetBinding(ContentProperty, WaardeBinding);
                             Grid.SetRow(Label6, Counter);
                             // The column comes from the parameter's position in Element.Parameters
                             // plus one, so the parameter at index 0 lands in column 1. Reordering
@@ -228,7 +228,7 @@ namespace Perceel
             Grid MaatregelenGrid = RapportMaatregelenGrid;
             MaatregelenGrid.Children.Clear();
             MaatregelenGrid.RowDefinitions.Clear();
-            Grid GroepOverzichtGrid = GroepOverzichtGrid = new Grid();
+            Grid GroepOverzichtGrid = new Grid();
 
             // This is the total number of measure blocks. The margin logic uses it to give the
             // first block no top gap and the last block no bottom gap.
@@ -387,8 +387,7 @@ namespace Perceel
                         // Slot 0 shows the current switch state as text.
                         if (j.Equals(0))
                         {
-                            Binding Binding2 = new Binding { Source = Element, Path = new PropertyPath(ParameterNames[j]), ValidatesOnExceptions = true, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, Mode = BindingMode.TwoWay, Converter = new BoolStringConverter() };
-                            ElementBinding = Binding2; //Bool
+                            ElementBinding = new Binding { Source = Element, Path = new PropertyPath(ParameterNames[j]), ValidatesOnExceptions = true, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, Mode = BindingMode.TwoWay, Converter = new BoolStringConverter() }; //Bool
                             Label5.SetBinding(ContentProperty, ElementBinding);
                         }
                         else if (j.Equals(1) || j.Equals(2))
@@ -421,8 +420,7 @@ namespace Perceel
                             // This strips the trailing character of the collection name, so
                             // "PrimaireOpties" becomes "PrimaireOptie", the property holding the
                             // selected option. Renaming either property breaks this pairing.
-                            Binding Binding2 = new Binding { Source = Element, Path = new PropertyPath(ParameterNames[j].Substring(0, ParameterNames[j].Length - 1)), ValidatesOnExceptions = true, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, Mode = BindingMode.TwoWay, Converter = new OmschrijvingConverter() };
-                            ElementBinding = Binding2; //string
+                            ElementBinding = new Binding { Source = Element, Path = new PropertyPath(ParameterNames[j].Substring(0, ParameterNames[j].Length - 1)), ValidatesOnExceptions = true, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, Mode = BindingMode.TwoWay, Converter = new OmschrijvingConverter() }; //string
                             Label5.SetBinding(ContentProperty, ElementBinding);
                         }
                         GroepOverzichtGrid.Children.Add(Label5);

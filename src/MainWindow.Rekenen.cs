@@ -34,7 +34,7 @@ namespace Perceel
 
             // Shared scratch value that many TryParse calls below overwrite. Do not rely on its
             // value carrying over between blocks.
-            double m = 0;
+            double waarde = 0;
 
             // The pipe name carries the start time to the second, so every run gets its own name.
             // The engine receives it as its second argument and OpenPipeReader uses the same
@@ -70,25 +70,25 @@ namespace Perceel
             // reads Waarden[0]. Indexes 2 to 4 read Varianten[index - 2] as the on-switch and
             // Waarden[index - 1] as the value. For example "variant 2" has index 3, so it checks
             // Varianten[1] and reads Waarden[2].
-            List<string> variantens = new List<string>() { "uitgangssituatie", "maatregel", "variant 1", "variant 2", "variant 3" };
+            List<string> varianten = new List<string>() { "uitgangssituatie", "maatregel", "variant 1", "variant 2", "variant 3" };
 
             //Welke uitvoeringen worden gerekend
-            bool[] Project = new bool[variantens.Count];
+            bool[] Project = new bool[varianten.Count];
 
             // First pass: decide per variant whether it has anything to compute and, if it is also
             // selected, write all of its input files.
-            foreach (string variant in variantens)
+            foreach (string variant in varianten)
             {
                 // IndexOf is safe here only because the five names are unique. A duplicate name
                 // would make two entries share one index.
-                int index = variantens.IndexOf(variant);
+                int index = varianten.IndexOf(variant);
 
                 switch (index)
                 {
                     // The current situation is always marked as computable, even when no measure
                     // exists at all.
                     case 0:
-                        Project[variantens.IndexOf(variant)] = true;
+                        Project[varianten.IndexOf(variant)] = true;
                         break;
 
                     // The measure run counts as computable as soon as any measure on a surface or
@@ -98,14 +98,14 @@ namespace Perceel
                         {
                             foreach (Maatregel maatregel in element.Maatregelen)
                             {
-                                if (maatregel.Actief) { Project[variantens.IndexOf(variant)] = true; }
+                                if (maatregel.Actief) { Project[varianten.IndexOf(variant)] = true; }
                             }
                         }
                         foreach (Element onderwaterElement in ViewModel.OnderwaterElementen)
                         {
                             foreach (Maatregel waterMaatregel in onderwaterElement.Maatregelen)
                             {
-                                if (waterMaatregel.Actief) { Project[variantens.IndexOf(variant)] = true; }
+                                if (waterMaatregel.Actief) { Project[varianten.IndexOf(variant)] = true; }
                             }
                         }
 
@@ -120,14 +120,14 @@ namespace Perceel
                             {
                                 // Example: for "variant 1" (index 2) this reads Varianten[0]. Each
                                 // Varianten array therefore needs at least three entries.
-                                if (maatregel.Actief && maatregel.Varianten[variantens.IndexOf(variant) - 2]) { Project[variantens.IndexOf(variant)] = true; }
+                                if (maatregel.Actief && maatregel.Varianten[varianten.IndexOf(variant) - 2]) { Project[varianten.IndexOf(variant)] = true; }
                             }
                         }
                         foreach (Element onderwaterElement in ViewModel.OnderwaterElementen)
                         {
                             foreach (Maatregel waterMaatregel in onderwaterElement.Maatregelen)
                             {
-                                if (waterMaatregel.Actief && waterMaatregel.Varianten[variantens.IndexOf(variant) - 2]) { Project[variantens.IndexOf(variant)] = true; }
+                                if (waterMaatregel.Actief && waterMaatregel.Varianten[varianten.IndexOf(variant) - 2]) { Project[varianten.IndexOf(variant)] = true; }
                             }
                         }
 
@@ -135,7 +135,7 @@ namespace Perceel
                 }
                 // Input is written only when the variant is both selected and has something to
                 // compute. The second loop applies the same test before it starts the engine.
-                if (VariantenRekenen[variantens.IndexOf(variant)] && Project[variantens.IndexOf(variant)])
+                if (VariantenRekenen[varianten.IndexOf(variant)] && Project[varianten.IndexOf(variant)])
                 {
                     string outputDirectory = Path.Combine(wateroverlastDirectory, variant);
                     if (!Directory.Exists(outputDirectory)) { Directory.CreateDirectory(outputDirectory); }
@@ -239,7 +239,7 @@ namespace Perceel
                         controlWriter.WriteElementString("Pad_simulatie", outputDirectory);
                         // Writes Bui_regulier, Bui_extreem and Bui_aangepast from the two parallel
                         // arrays, which must both hold three entries.
-                        for (int i = 0; i < 3; i++) { controlWriter.WriteElementString($"Bui_{neerslagReeksNaam[i]}", neerslagReeksSoort[i].ToString()); }
+                        for (int i = 0; i < neerslagReeksNaam.Length; i++) { controlWriter.WriteElementString($"Bui_{neerslagReeksNaam[i]}", neerslagReeksSoort[i].ToString()); }
                         controlWriter.WriteElementString("Bui_reeks", ViewModel.ReeksParameters[0].Bool.ToString());
                         // The series block is written only when the series is switched on. With it
                         // off, the engine receives Bui_reeks False and none of the dates, pauses
@@ -305,9 +305,9 @@ namespace Perceel
                     // Water-element measures are indexed by position: 3 is the pump or soil type
                     // on element 0, and on element 1 they are 0 for passage on/off, 1 for level, 2
                     // for diameter and 3 for pump type.
-                    if (variantens.IndexOf(variant) > 0 && ViewModel.OnderwaterElementen[0].Maatregelen[3].Actief) //tussenbemaling
+                    if (varianten.IndexOf(variant) > 0 && ViewModel.OnderwaterElementen[0].Maatregelen[3].Actief) //tussenbemaling
                     {
-                        switch (variantens.IndexOf(variant))
+                        switch (varianten.IndexOf(variant))
                         {
                             case 1:
                                 // The measure run takes Waarden[0]. A variant whose switch is off
@@ -316,7 +316,7 @@ namespace Perceel
                                 tussenbemalingGemaal = ViewModel.OnderwaterElementen[0].Maatregelen[3].Waarden[0].ElementType;
                                 break;
                             default:
-                                if (ViewModel.OnderwaterElementen[0].Maatregelen[3].Varianten[variantens.IndexOf(variant) - 2]) { tussenbemalingGemaal = ViewModel.OnderwaterElementen[0].Maatregelen[3].Waarden[variantens.IndexOf(variant) - 1].ElementType; }
+                                if (ViewModel.OnderwaterElementen[0].Maatregelen[3].Varianten[varianten.IndexOf(variant) - 2]) { tussenbemalingGemaal = ViewModel.OnderwaterElementen[0].Maatregelen[3].Waarden[varianten.IndexOf(variant) - 1].ElementType; }
                                 else { tussenbemalingGemaal = ViewModel.OnderwaterElementen[0].Maatregelen[3].Waarden[0].ElementType; }
                                 break;
                         }
@@ -324,9 +324,9 @@ namespace Perceel
 
                     // The passage is on by default when the second water element is active.
                     bool doorlaatAan = ViewModel.OnderwaterElementen[1].Actief;
-                    if (variantens.IndexOf(variant) > 0 && ViewModel.OnderwaterElementen[1].Maatregelen[0].Actief) //doorlaat
+                    if (varianten.IndexOf(variant) > 0 && ViewModel.OnderwaterElementen[1].Maatregelen[0].Actief) //doorlaat
                     {
-                        switch (variantens.IndexOf(variant))
+                        switch (varianten.IndexOf(variant))
                         {
                             case 1:
                                 // Bool.Value throws when the stored value is null, so a measure
@@ -334,21 +334,21 @@ namespace Perceel
                                 doorlaatAan = ViewModel.OnderwaterElementen[1].Maatregelen[0].Waarden[0].Bool.Value;
                                 break;
                             default:
-                                if (ViewModel.OnderwaterElementen[1].Maatregelen[0].Varianten[variantens.IndexOf(variant) - 2]) { doorlaatAan = ViewModel.OnderwaterElementen[1].Maatregelen[0].Waarden[variantens.IndexOf(variant) - 1].Bool.Value; }
+                                if (ViewModel.OnderwaterElementen[1].Maatregelen[0].Varianten[varianten.IndexOf(variant) - 2]) { doorlaatAan = ViewModel.OnderwaterElementen[1].Maatregelen[0].Waarden[varianten.IndexOf(variant) - 1].Bool.Value; }
                                 else { doorlaatAan = ViewModel.OnderwaterElementen[1].Maatregelen[0].Waarden[0].Bool.Value; }
                                 break;
                         }
                     }
                     ElementType doorlaatGemaal = ViewModel.OnderwaterElementen[1].PrimaireOptie;
-                    if (variantens.IndexOf(variant) > 0 && ViewModel.OnderwaterElementen[1].Maatregelen[3].Actief) //tussenbemaling
+                    if (varianten.IndexOf(variant) > 0 && ViewModel.OnderwaterElementen[1].Maatregelen[3].Actief) //tussenbemaling
                     {
-                        switch (variantens.IndexOf(variant))
+                        switch (varianten.IndexOf(variant))
                         {
                             case 1:
                                 doorlaatGemaal = ViewModel.OnderwaterElementen[1].Maatregelen[3].Waarden[0].ElementType;
                                 break;
                             default:
-                                if (ViewModel.OnderwaterElementen[1].Maatregelen[3].Varianten[variantens.IndexOf(variant) - 2]) { doorlaatGemaal = ViewModel.OnderwaterElementen[1].Maatregelen[3].Waarden[variantens.IndexOf(variant) - 1].ElementType; }
+                                if (ViewModel.OnderwaterElementen[1].Maatregelen[3].Varianten[varianten.IndexOf(variant) - 2]) { doorlaatGemaal = ViewModel.OnderwaterElementen[1].Maatregelen[3].Waarden[varianten.IndexOf(variant) - 1].ElementType; }
                                 else { doorlaatGemaal = ViewModel.OnderwaterElementen[1].Maatregelen[3].Waarden[0].ElementType; }
                                 break;
                         }
@@ -358,9 +358,9 @@ namespace Perceel
                     double.TryParse(ViewModel.OnderwaterElementen[1].Parameters.Where(Parameter => Parameter.Naam.Equals("doorlaat_niveau")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out double DrempelniveauDoorlaat);
                     double.TryParse(ViewModel.OnderwaterElementen[1].Parameters.Where(Parameter => Parameter.Naam.Equals("doorlaat_diameter")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out double diameterDoorlaat);
 
-                    if (variantens.IndexOf(variant) > 0 && ViewModel.OnderwaterElementen[1].Maatregelen[1].Actief) //doorlaatniveau
+                    if (varianten.IndexOf(variant) > 0 && ViewModel.OnderwaterElementen[1].Maatregelen[1].Actief) //doorlaatniveau
                     {
-                        switch (variantens.IndexOf(variant))
+                        switch (varianten.IndexOf(variant))
                         {
                             case 1:
                                 // An empty measure field keeps the base value. Only text that is
@@ -368,21 +368,21 @@ namespace Perceel
                                 if (!string.IsNullOrWhiteSpace(ViewModel.OnderwaterElementen[1].Maatregelen[1].Waarden[0].Double)) { double.TryParse(ViewModel.OnderwaterElementen[1].Maatregelen[1].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out DrempelniveauDoorlaat); }
                                 break;
                             default:
-                                if (ViewModel.OnderwaterElementen[1].Maatregelen[1].Varianten[variantens.IndexOf(variant) - 2]) { if (!string.IsNullOrWhiteSpace(ViewModel.OnderwaterElementen[1].Maatregelen[1].Waarden[variantens.IndexOf(variant) - 1].Double)) { double.TryParse(ViewModel.OnderwaterElementen[1].Maatregelen[1].Waarden[variantens.IndexOf(variant) - 1].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out DrempelniveauDoorlaat); } }
+                                if (ViewModel.OnderwaterElementen[1].Maatregelen[1].Varianten[varianten.IndexOf(variant) - 2]) { if (!string.IsNullOrWhiteSpace(ViewModel.OnderwaterElementen[1].Maatregelen[1].Waarden[varianten.IndexOf(variant) - 1].Double)) { double.TryParse(ViewModel.OnderwaterElementen[1].Maatregelen[1].Waarden[varianten.IndexOf(variant) - 1].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out DrempelniveauDoorlaat); } }
                                 else { if (!string.IsNullOrWhiteSpace(ViewModel.OnderwaterElementen[1].Maatregelen[1].Waarden[0].Double)) { double.TryParse(ViewModel.OnderwaterElementen[1].Maatregelen[1].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out DrempelniveauDoorlaat); } }
                                 break;
                         }
                     }
 
-                    if (variantens.IndexOf(variant) > 0 && ViewModel.OnderwaterElementen[1].Maatregelen[2].Actief) //diameter doorlaat
+                    if (varianten.IndexOf(variant) > 0 && ViewModel.OnderwaterElementen[1].Maatregelen[2].Actief) //diameter doorlaat
                     {
-                        switch (variantens.IndexOf(variant))
+                        switch (varianten.IndexOf(variant))
                         {
                             case 1:
                                 if (!string.IsNullOrWhiteSpace(ViewModel.OnderwaterElementen[1].Maatregelen[2].Waarden[0].Double)) { double.TryParse(ViewModel.OnderwaterElementen[1].Maatregelen[2].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out diameterDoorlaat); }
                                 break;
                             default:
-                                if (ViewModel.OnderwaterElementen[1].Maatregelen[2].Varianten[variantens.IndexOf(variant) - 2]) { if (!string.IsNullOrWhiteSpace(ViewModel.OnderwaterElementen[1].Maatregelen[2].Waarden[variantens.IndexOf(variant) - 1].Double)) { double.TryParse(ViewModel.OnderwaterElementen[1].Maatregelen[2].Waarden[variantens.IndexOf(variant) - 1].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out diameterDoorlaat); } }
+                                if (ViewModel.OnderwaterElementen[1].Maatregelen[2].Varianten[varianten.IndexOf(variant) - 2]) { if (!string.IsNullOrWhiteSpace(ViewModel.OnderwaterElementen[1].Maatregelen[2].Waarden[varianten.IndexOf(variant) - 1].Double)) { double.TryParse(ViewModel.OnderwaterElementen[1].Maatregelen[2].Waarden[varianten.IndexOf(variant) - 1].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out diameterDoorlaat); } }
                                 else { if (!string.IsNullOrWhiteSpace(ViewModel.OnderwaterElementen[1].Maatregelen[2].Waarden[0].Double)) { double.TryParse(ViewModel.OnderwaterElementen[1].Maatregelen[2].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out diameterDoorlaat); } }
                                 break;
 
@@ -405,15 +405,15 @@ namespace Perceel
                         // The element on/off measure sits at index 0 of Maatregelen. The same
                         // resolution is repeated in the two passes below, and all three must agree
                         // or numbers will not line up.
-                        if (variantens.IndexOf(variant) > 0 && element.Maatregelen[0].Actief) //elementen
+                        if (varianten.IndexOf(variant) > 0 && element.Maatregelen[0].Actief) //elementen
                         {
-                            switch (variantens.IndexOf(variant))
+                            switch (varianten.IndexOf(variant))
                             {
                                 case 1:
                                     ElementActief = element.Maatregelen[0].Waarden[0].Bool.Value;
                                     break;
                                 default:
-                                    if (element.Maatregelen[0].Varianten[variantens.IndexOf(variant) - 2]) { ElementActief = element.Maatregelen[0].Waarden[variantens.IndexOf(variant) - 1].Bool.Value; }
+                                    if (element.Maatregelen[0].Varianten[varianten.IndexOf(variant) - 2]) { ElementActief = element.Maatregelen[0].Waarden[varianten.IndexOf(variant) - 1].Bool.Value; }
                                     else { ElementActief = element.Maatregelen[0].Waarden[0].Bool.Value; }
                                     break;
                             }
@@ -424,30 +424,30 @@ namespace Perceel
                             ElementType gemaal = element.PrimaireOptie;
                             ElementType bestemming = element.TertiaireOptie;
 
-                            if (variantens.IndexOf(variant) > 0)
+                            if (varianten.IndexOf(variant) > 0)
                             {
                                 if (element.Maatregelen[3].Actief) //gemaal
                                 {
-                                    switch (variantens.IndexOf(variant))
+                                    switch (varianten.IndexOf(variant))
                                     {
                                         case 1:
                                             gemaal = element.Maatregelen[3].Waarden[0].ElementType;
                                             break;
                                         default:
-                                            if (element.Maatregelen[3].Varianten[variantens.IndexOf(variant) - 2]) { gemaal = element.Maatregelen[3].Waarden[variantens.IndexOf(variant) - 1].ElementType; }
+                                            if (element.Maatregelen[3].Varianten[varianten.IndexOf(variant) - 2]) { gemaal = element.Maatregelen[3].Waarden[varianten.IndexOf(variant) - 1].ElementType; }
                                             else { gemaal = element.Maatregelen[3].Waarden[0].ElementType; }
                                             break;
                                     }
                                 }
                                 if (element.Maatregelen[5].Actief) //bestemming
                                 {
-                                    switch (variantens.IndexOf(variant))
+                                    switch (varianten.IndexOf(variant))
                                     {
                                         case 1:
                                             bestemming = element.Maatregelen[5].Waarden[0].ElementType;
                                             break;
                                         default:
-                                            if (element.Maatregelen[5].Varianten[variantens.IndexOf(variant) - 2]) { bestemming = element.Maatregelen[5].Waarden[variantens.IndexOf(variant) - 1].ElementType; }
+                                            if (element.Maatregelen[5].Varianten[varianten.IndexOf(variant) - 2]) { bestemming = element.Maatregelen[5].Waarden[varianten.IndexOf(variant) - 1].ElementType; }
                                             else { bestemming = element.Maatregelen[5].Waarden[0].ElementType; }
                                             break;
                                     }
@@ -515,15 +515,15 @@ namespace Perceel
                         {
                             bool ElementActief = element.Actief;
 
-                            if (variantens.IndexOf(variant) > 0 && element.Maatregelen[0].Actief) //elementen
+                            if (varianten.IndexOf(variant) > 0 && element.Maatregelen[0].Actief) //elementen
                             {
-                                switch (variantens.IndexOf(variant))
+                                switch (varianten.IndexOf(variant))
                                 {
                                     case 1:
                                         ElementActief = element.Maatregelen[0].Waarden[0].Bool.Value;
                                         break;
                                     default:
-                                        if (element.Maatregelen[0].Varianten[variantens.IndexOf(variant) - 2]) { ElementActief = element.Maatregelen[0].Waarden[variantens.IndexOf(variant) - 1].Bool.Value; }
+                                        if (element.Maatregelen[0].Varianten[varianten.IndexOf(variant) - 2]) { ElementActief = element.Maatregelen[0].Waarden[varianten.IndexOf(variant) - 1].Bool.Value; }
                                         else { ElementActief = element.Maatregelen[0].Waarden[0].Bool.Value; }
                                         break;
                                 }
@@ -549,43 +549,43 @@ namespace Perceel
                                 ElementType fundering = element.SecundaireOptie;
                                 ElementType bestemming = element.TertiaireOptie;
 
-                                if (variantens.IndexOf(variant) > 0)
+                                if (varianten.IndexOf(variant) > 0)
                                 {
                                     if (element.Maatregelen[3].Actief) //gemaal
                                     {
-                                        switch (variantens.IndexOf(variant))
+                                        switch (varianten.IndexOf(variant))
                                         {
                                             case 1:
                                                 toplaagOnderdeel = element.Maatregelen[3].Waarden[0].ElementType;
                                                 break;
                                             default:
-                                                if (element.Maatregelen[3].Varianten[variantens.IndexOf(variant) - 2]) { toplaagOnderdeel = element.Maatregelen[3].Waarden[variantens.IndexOf(variant) - 1].ElementType; }
+                                                if (element.Maatregelen[3].Varianten[varianten.IndexOf(variant) - 2]) { toplaagOnderdeel = element.Maatregelen[3].Waarden[varianten.IndexOf(variant) - 1].ElementType; }
                                                 else { toplaagOnderdeel = element.Maatregelen[3].Waarden[0].ElementType; }
                                                 break;
                                         }
                                     }
                                     if (element.Maatregelen[4].Actief) //fundering
                                     {
-                                        switch (variantens.IndexOf(variant))
+                                        switch (varianten.IndexOf(variant))
                                         {
                                             case 1:
                                                 fundering = element.Maatregelen[4].Waarden[0].ElementType;
                                                 break;
                                             default:
-                                                if (element.Maatregelen[4].Varianten[variantens.IndexOf(variant) - 2]) { fundering = element.Maatregelen[4].Waarden[variantens.IndexOf(variant) - 1].ElementType; }
+                                                if (element.Maatregelen[4].Varianten[varianten.IndexOf(variant) - 2]) { fundering = element.Maatregelen[4].Waarden[varianten.IndexOf(variant) - 1].ElementType; }
                                                 else { fundering = element.Maatregelen[4].Waarden[0].ElementType; }
                                                 break;
                                         }
                                     }
                                     if (element.Maatregelen[5].Actief) //bestemming
                                     {
-                                        switch (variantens.IndexOf(variant))
+                                        switch (varianten.IndexOf(variant))
                                         {
                                             case 1:
                                                 bestemming = element.Maatregelen[5].Waarden[0].ElementType;
                                                 break;
                                             default:
-                                                if (element.Maatregelen[5].Varianten[variantens.IndexOf(variant) - 2]) { bestemming = element.Maatregelen[5].Waarden[variantens.IndexOf(variant) - 1].ElementType; }
+                                                if (element.Maatregelen[5].Varianten[varianten.IndexOf(variant) - 2]) { bestemming = element.Maatregelen[5].Waarden[varianten.IndexOf(variant) - 1].ElementType; }
                                                 else { bestemming = element.Maatregelen[5].Waarden[0].ElementType; }
                                                 break;
                                         }
@@ -744,15 +744,15 @@ namespace Perceel
                                                     // measure at index 7. A target of 0 means no
                                                     // coupling.
                                                     if (element.Parameters.Where(SubParameter => SubParameter.Naam.Equals("ovl")).FirstOrDefault() != null) { if (element.Parameters.Where(SubParameter => SubParameter.Naam.Equals("ovl")).FirstOrDefault().Int.HasValue) { elementnummer = element.Parameters.Where(SubParameter => SubParameter.Naam.Equals("ovl")).FirstOrDefault().Int.Value; } }
-                                                    if (variantens.IndexOf(variant) > 0 && element.Maatregelen[7].Actief) //ovl koppelingsmogelijkheid
+                                                    if (varianten.IndexOf(variant) > 0 && element.Maatregelen[7].Actief) //ovl koppelingsmogelijkheid
                                                     {
-                                                        switch (variantens.IndexOf(variant))
+                                                        switch (varianten.IndexOf(variant))
                                                         {
                                                             case 1:
                                                                 elementnummer = element.Maatregelen[7].Waarden[0].Int.Value;
                                                                 break;
                                                             default:
-                                                                if (element.Maatregelen[7].Varianten[variantens.IndexOf(variant) - 2]) { elementnummer = element.Maatregelen[7].Waarden[variantens.IndexOf(variant) - 1].Int.Value; }
+                                                                if (element.Maatregelen[7].Varianten[varianten.IndexOf(variant) - 2]) { elementnummer = element.Maatregelen[7].Waarden[varianten.IndexOf(variant) - 1].Int.Value; }
                                                                 else { elementnummer = element.Maatregelen[7].Waarden[0].Int.Value; }
                                                                 break;
                                                         }
@@ -775,15 +775,15 @@ namespace Perceel
                                                                     if (element_.Parameters.Where(SubParameter => SubParameter.Naam.Equals("ovl")).FirstOrDefault().Int.HasValue)
                                                                     { elementnummer_ = element_.Parameters.Where(SubParameter => SubParameter.Naam.Equals("ovl")).FirstOrDefault().Int.Value; }
                                                                 }
-                                                                if (variantens.IndexOf(variant) > 0 && element_.Maatregelen[7].Actief) //ovl koppelingsmogelijkheid
+                                                                if (varianten.IndexOf(variant) > 0 && element_.Maatregelen[7].Actief) //ovl koppelingsmogelijkheid
                                                                 {
-                                                                    switch (variantens.IndexOf(variant))
+                                                                    switch (varianten.IndexOf(variant))
                                                                     {
                                                                         case 1:
                                                                             elementnummer_ = element_.Maatregelen[7].Waarden[0].Int.Value;
                                                                             break;
                                                                         default:
-                                                                            if (element_.Maatregelen[7].Varianten[variantens.IndexOf(variant) - 2]) { elementnummer_ = element_.Maatregelen[7].Waarden[variantens.IndexOf(variant) - 1].Int.Value; }
+                                                                            if (element_.Maatregelen[7].Varianten[varianten.IndexOf(variant) - 2]) { elementnummer_ = element_.Maatregelen[7].Waarden[varianten.IndexOf(variant) - 1].Int.Value; }
                                                                             else { elementnummer_ = element_.Maatregelen[7].Waarden[0].Int.Value; }
                                                                             break;
                                                                     }
@@ -793,29 +793,29 @@ namespace Perceel
                                                                 // measure (index 1) for this variant before the two
                                                                 // are compared.
                                                                 double.TryParse(element.Parameters.Where(SubParameter => SubParameter.Naam.Equals("afv_opp")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out double element_oppervlak_1);
-                                                                if (variantens.IndexOf(variant) > 0 && element.Maatregelen[1].Actief) //element Oppervlak
+                                                                if (varianten.IndexOf(variant) > 0 && element.Maatregelen[1].Actief) //element Oppervlak
                                                                 {
-                                                                    switch (variantens.IndexOf(variant))
+                                                                    switch (varianten.IndexOf(variant))
                                                                     {
                                                                         case 1:
                                                                             if (!string.IsNullOrWhiteSpace(element.Maatregelen[1].Waarden[0].Double)) { double.TryParse(element.Maatregelen[1].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out element_oppervlak_1); }
                                                                             break;
                                                                         default:
-                                                                            if (element.Maatregelen[1].Varianten[variantens.IndexOf(variant) - 2]) { if (!string.IsNullOrWhiteSpace(element.Maatregelen[1].Waarden[variantens.IndexOf(variant) - 1].Double)) { double.TryParse(element.Maatregelen[1].Waarden[variantens.IndexOf(variant) - 1].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out element_oppervlak_1); } }
+                                                                            if (element.Maatregelen[1].Varianten[varianten.IndexOf(variant) - 2]) { if (!string.IsNullOrWhiteSpace(element.Maatregelen[1].Waarden[varianten.IndexOf(variant) - 1].Double)) { double.TryParse(element.Maatregelen[1].Waarden[varianten.IndexOf(variant) - 1].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out element_oppervlak_1); } }
                                                                             else { if (!string.IsNullOrWhiteSpace(element.Maatregelen[1].Waarden[0].Double)) { double.TryParse(element.Maatregelen[1].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out element_oppervlak_1); } }
                                                                             break;
                                                                     }
                                                                 }
                                                                 double.TryParse(element_.Parameters.Where(SubParameter => SubParameter.Naam.Equals("afv_opp")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out double element_oppervlak_2);
-                                                                if (variantens.IndexOf(variant) > 0 && element_.Maatregelen[1].Actief) //ovl2 Oppervlak
+                                                                if (varianten.IndexOf(variant) > 0 && element_.Maatregelen[1].Actief) //ovl2 Oppervlak
                                                                 {
-                                                                    switch (variantens.IndexOf(variant))
+                                                                    switch (varianten.IndexOf(variant))
                                                                     {
                                                                         case 1:
                                                                             if (!string.IsNullOrWhiteSpace(element_.Maatregelen[1].Waarden[0].Double)) { double.TryParse(element_.Maatregelen[1].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out element_oppervlak_2); }
                                                                             break;
                                                                         default:
-                                                                            if (element_.Maatregelen[1].Varianten[variantens.IndexOf(variant) - 2]) { if (!string.IsNullOrWhiteSpace(element_.Maatregelen[1].Waarden[variantens.IndexOf(variant) - 1].Double)) { double.TryParse(element_.Maatregelen[1].Waarden[variantens.IndexOf(variant) - 1].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out element_oppervlak_2); } }
+                                                                            if (element_.Maatregelen[1].Varianten[varianten.IndexOf(variant) - 2]) { if (!string.IsNullOrWhiteSpace(element_.Maatregelen[1].Waarden[varianten.IndexOf(variant) - 1].Double)) { double.TryParse(element_.Maatregelen[1].Waarden[varianten.IndexOf(variant) - 1].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out element_oppervlak_2); } }
                                                                             else { if (!string.IsNullOrWhiteSpace(element_.Maatregelen[1].Waarden[0].Double)) { double.TryParse(element_.Maatregelen[1].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out element_oppervlak_2); } }
                                                                             break;
                                                                     }
@@ -866,9 +866,9 @@ namespace Perceel
                                                 {
                                                     foreach (Parameter gemaalParameter in tussenbemalingGemaal.Parameters)
                                                     {
-                                                        double.TryParse(gemaalParameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out double element_doorlaat_hoogte);
-                                                        systeemWriter.WriteElementString(gemaalParameter.Naam, element_doorlaat_hoogte.ToString(CultureInfo.InvariantCulture));
-                                                        gegevensWriter.WriteElementString(gemaalParameter.Naam, element_doorlaat_hoogte.ToString(CultureInfo.InvariantCulture));
+                                                        double.TryParse(gemaalParameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out double gemaalWaarde);
+                                                        systeemWriter.WriteElementString(gemaalParameter.Naam, gemaalWaarde.ToString(CultureInfo.InvariantCulture));
+                                                        gegevensWriter.WriteElementString(gemaalParameter.Naam, gemaalWaarde.ToString(CultureInfo.InvariantCulture));
                                                     }
                                                 }
                                             }
@@ -898,26 +898,26 @@ namespace Perceel
                                         {
                                             if (parameter.Naam.Equals("vocht_brg") || parameter.Naam.Equals("opp_brg"))
                                             {
-                                                double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out m);
-                                                DeelsysteemWatergang += m;
+                                                double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out waarde);
+                                                DeelsysteemWatergang += waarde;
 
-                                                if (parameter.Naam.Equals("vocht_brg")) { berging = m; gegevensWriter.WriteElementString("vocht_brg", m.ToString(CultureInfo.InvariantCulture)); }
-                                                else { gegevensWriter.WriteElementString("brg_bak", m.ToString(CultureInfo.InvariantCulture)); }
+                                                if (parameter.Naam.Equals("vocht_brg")) { berging = waarde; gegevensWriter.WriteElementString("vocht_brg", waarde.ToString(CultureInfo.InvariantCulture)); }
+                                                else { gegevensWriter.WriteElementString("brg_bak", waarde.ToString(CultureInfo.InvariantCulture)); }
                                             }
                                             else if (parameter.Naam.Equals("inh_brg"))
                                             {
-                                                double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out m);
+                                                double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out waarde);
                                                 // inh_brg replaces any sum built so far. For
                                                 // example, inh_brg 2.5 gives brg_bak 2500.
-                                                DeelsysteemWatergang = m * 1000;
+                                                DeelsysteemWatergang = waarde * 1000;
                                                 gegevensWriter.WriteElementString("brg_bak", DeelsysteemWatergang.ToString(CultureInfo.InvariantCulture));
-                                                gegevensWriter.WriteElementString("inh_bak", m.ToString(CultureInfo.InvariantCulture));
+                                                gegevensWriter.WriteElementString("inh_bak", waarde.ToString(CultureInfo.InvariantCulture));
                                             }
                                             else if (parameter.Naam.Equals("wat_vra"))
                                             { double.TryParse(parameters[0].Where(Parameter => Parameter.Naam.Equals("wat_vra")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out double waterstand); systeemWriter.WriteElementString("deb_led", (waterstand / 24).ToString(CultureInfo.InvariantCulture)); gegevensWriter.WriteElementString("deb_led", (waterstand / 24).ToString(CultureInfo.InvariantCulture)); gegevensWriter.WriteElementString("wat_vra", waterstand.ToString(CultureInfo.InvariantCulture)); }
                                             else if (!(parameter.Naam.Equals("laa_prc")) && !(parameter.Naam.Equals("laa_niv")))
                                             {
-                                                double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out m);
+                                                double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out waarde);
                                                 // Length, width, height and ground level go to
                                                 // systeem.xml only for top layers whose type is not
                                                 // "N" or "W". Those two types get their shape from a
@@ -925,14 +925,14 @@ namespace Perceel
                                                 // gegevens.xml.
                                                 if ((!(parameter.Naam.Equals("elm_len")) && !(parameter.Naam.Equals("elm_bre")) && !(parameter.Naam.Equals("elm_hoo")) && !(parameter.Naam.Equals("mvd_niv")))
                                                    || (!((element.ToplaagOnderdeel.Parameters.Where(OnderdeelParameter => OnderdeelParameter.Code.Equals("type")).FirstOrDefault().BeginWaarde.Equals("N")))
-                                                   && !((element.ToplaagOnderdeel.Parameters.Where(OnderdeelParameter => OnderdeelParameter.Code.Equals("type")).FirstOrDefault().BeginWaarde.Equals("W"))))) { systeemWriter.WriteElementString(parameter.Naam, m.ToString(CultureInfo.InvariantCulture)); }
-                                                gegevensWriter.WriteElementString(parameter.Naam, m.ToString(CultureInfo.InvariantCulture));
+                                                   && !((element.ToplaagOnderdeel.Parameters.Where(OnderdeelParameter => OnderdeelParameter.Code.Equals("type")).FirstOrDefault().BeginWaarde.Equals("W"))))) { systeemWriter.WriteElementString(parameter.Naam, waarde.ToString(CultureInfo.InvariantCulture)); }
+                                                gegevensWriter.WriteElementString(parameter.Naam, waarde.ToString(CultureInfo.InvariantCulture));
                                                 if (parameter.Naam.Equals("elm_bre"))
-                                                { if (element.ToplaagOnderdeel.Parameters.Where(OnderdeelParameter => OnderdeelParameter.Code.Equals("type")).FirstOrDefault().BeginWaarde.Equals("W")) { gegevensWriter.WriteElementString("elm_bre2", m.ToString(CultureInfo.InvariantCulture)); } }
+                                                { if (element.ToplaagOnderdeel.Parameters.Where(OnderdeelParameter => OnderdeelParameter.Code.Equals("type")).FirstOrDefault().BeginWaarde.Equals("W")) { gegevensWriter.WriteElementString("elm_bre2", waarde.ToString(CultureInfo.InvariantCulture)); } }
                                                 if (parameter.Naam.Equals("elm_len")) { double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out neerslagLengte); }
                                                 else if (parameter.Naam.Equals("elm_bre")) { double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out neerslagBreedte); }
                                                 else if (parameter.Naam.Equals("elm_hoo")) { double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out neerslagHoogte); }
-                                                else if (parameter.Naam.Equals("elm_por")) { double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out m); DeelsysteemWatergang = neerslagHoogte * m; }
+                                                else if (parameter.Naam.Equals("elm_por")) { double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out waarde); DeelsysteemWatergang = neerslagHoogte * waarde; }
                                             }
                                         }
                                         // brg_bak is derived only when the top layer gives no
@@ -965,22 +965,22 @@ namespace Perceel
                                                 if (parameter.Int.HasValue)
                                                 {
                                                     int elementnummer = parameter.Int.Value;
-                                                    int substap = 0;
+                                                    int maatregelIndex = 0;
                                                     // Maatregelen index 6 overrides the drain target and
                                                     // index 7 the overflow target.
-                                                    if (parameter.Naam.Equals("led")) { substap = 6; }//led
-                                                    else if (parameter.Naam.Equals("ovl")) { substap = 7; }//ovl
-                                                    if (variantens.IndexOf(variant) > 0 && element.Maatregelen[substap].Actief)
+                                                    if (parameter.Naam.Equals("led")) { maatregelIndex = 6; }//led
+                                                    else if (parameter.Naam.Equals("ovl")) { maatregelIndex = 7; }//ovl
+                                                    if (varianten.IndexOf(variant) > 0 && element.Maatregelen[maatregelIndex].Actief)
                                                     {
-                                                        switch (variantens.IndexOf(variant))
+                                                        switch (varianten.IndexOf(variant))
                                                         {
                                                             case 1:
-                                                                elementnummer = element.Maatregelen[substap].Waarden[0].Int.Value;
+                                                                elementnummer = element.Maatregelen[maatregelIndex].Waarden[0].Int.Value;
                                                                 break;
                                                             default:
-                                                                if (element.Maatregelen[substap].Varianten[variantens.IndexOf(variant) - 2])
-                                                                { elementnummer = element.Maatregelen[substap].Waarden[variantens.IndexOf(variant) - 1].Int.Value; }
-                                                                else { elementnummer = element.Maatregelen[substap].Waarden[0].Int.Value; }
+                                                                if (element.Maatregelen[maatregelIndex].Varianten[varianten.IndexOf(variant) - 2])
+                                                                { elementnummer = element.Maatregelen[maatregelIndex].Waarden[varianten.IndexOf(variant) - 1].Int.Value; }
+                                                                else { elementnummer = element.Maatregelen[maatregelIndex].Waarden[0].Int.Value; }
                                                                 break;
                                                         }
                                                     }
@@ -1055,27 +1055,27 @@ namespace Perceel
                                             }
                                             else
                                             {
-                                                double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out m);
+                                                double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out waarde);
                                                 // The area is resolved with the area measure, then
                                                 // split for a lowland. Example: 100 m² with laa_prc
                                                 // 25 gives 75 for the main part and 25 for the
                                                 // lowland.
                                                 if (parameter.Naam.Equals("afv_opp"))
                                                 {
-                                                    if (variantens.IndexOf(variant) > 0 && element.Maatregelen[1].Actief) //element Oppervlak
+                                                    if (varianten.IndexOf(variant) > 0 && element.Maatregelen[1].Actief) //element Oppervlak
                                                     {
-                                                        switch (variantens.IndexOf(variant))
+                                                        switch (varianten.IndexOf(variant))
                                                         {
                                                             case 1:
-                                                                if (!string.IsNullOrWhiteSpace(element.Maatregelen[1].Waarden[0].Double)) { double.TryParse(element.Maatregelen[1].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out m); }
+                                                                if (!string.IsNullOrWhiteSpace(element.Maatregelen[1].Waarden[0].Double)) { double.TryParse(element.Maatregelen[1].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out waarde); }
                                                                 break;
                                                             default:
-                                                                if (element.Maatregelen[1].Varianten[variantens.IndexOf(variant) - 2]) { if (!string.IsNullOrWhiteSpace(element.Maatregelen[1].Waarden[variantens.IndexOf(variant) - 1].Double)) { double.TryParse(element.Maatregelen[1].Waarden[variantens.IndexOf(variant) - 1].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out m); } }
-                                                                else { if (!string.IsNullOrWhiteSpace(element.Maatregelen[1].Waarden[0].Double)) { double.TryParse(element.Maatregelen[1].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out m); } }
+                                                                if (element.Maatregelen[1].Varianten[varianten.IndexOf(variant) - 2]) { if (!string.IsNullOrWhiteSpace(element.Maatregelen[1].Waarden[varianten.IndexOf(variant) - 1].Double)) { double.TryParse(element.Maatregelen[1].Waarden[varianten.IndexOf(variant) - 1].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out waarde); } }
+                                                                else { if (!string.IsNullOrWhiteSpace(element.Maatregelen[1].Waarden[0].Double)) { double.TryParse(element.Maatregelen[1].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out waarde); } }
                                                                 break;
                                                         }
                                                     }
-                                                    neerslagOppervlak = m;
+                                                    neerslagOppervlak = waarde;
                                                     if (bestemming != null)
                                                     {
                                                         if (bestemming.Parameters.Where(SubParameter => SubParameter.Naam.Equals("laa_prc")).FirstOrDefault() != null)
@@ -1099,22 +1099,22 @@ namespace Perceel
                                                 }
                                                 else if (parameter.Naam.Equals("mvd_niv"))
                                                 {
-                                                    if (variantens.IndexOf(variant) > 0 && element.Maatregelen[2].Actief) //maaiveldniveau
+                                                    if (varianten.IndexOf(variant) > 0 && element.Maatregelen[2].Actief) //maaiveldniveau
                                                     {
-                                                        switch (variantens.IndexOf(variant))
+                                                        switch (varianten.IndexOf(variant))
                                                         {
                                                             case 1:
-                                                                if (!string.IsNullOrWhiteSpace(element.Maatregelen[2].Waarden[0].Double)) { double.TryParse(element.Maatregelen[2].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out m); }
+                                                                if (!string.IsNullOrWhiteSpace(element.Maatregelen[2].Waarden[0].Double)) { double.TryParse(element.Maatregelen[2].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out waarde); }
                                                                 break;
                                                             default:
-                                                                if (element.Maatregelen[2].Varianten[variantens.IndexOf(variant) - 2]) { if (!string.IsNullOrWhiteSpace(element.Maatregelen[2].Waarden[variantens.IndexOf(variant) - 1].Double)) { double.TryParse(element.Maatregelen[2].Waarden[variantens.IndexOf(variant) - 1].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out m); } }
-                                                                else { if (!string.IsNullOrWhiteSpace(element.Maatregelen[2].Waarden[0].Double)) { double.TryParse(element.Maatregelen[2].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out m); } }
+                                                                if (element.Maatregelen[2].Varianten[varianten.IndexOf(variant) - 2]) { if (!string.IsNullOrWhiteSpace(element.Maatregelen[2].Waarden[varianten.IndexOf(variant) - 1].Double)) { double.TryParse(element.Maatregelen[2].Waarden[varianten.IndexOf(variant) - 1].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out waarde); } }
+                                                                else { if (!string.IsNullOrWhiteSpace(element.Maatregelen[2].Waarden[0].Double)) { double.TryParse(element.Maatregelen[2].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out waarde); } }
                                                                 break;
                                                         }
                                                     }
                                                     // The lowland sits laa_niv below the resolved ground
                                                     // level.
-                                                    double maaiveld = m;
+                                                    double maaiveld = waarde;
                                                     double bergingWos;
                                                     if (bestemming != null)
                                                     {
@@ -1138,8 +1138,8 @@ namespace Perceel
                                                 }
                                                 else
                                                 {
-                                                    systeemWriter.WriteElementString(parameter.Naam, m.ToString(CultureInfo.InvariantCulture));
-                                                    gegevensWriter.WriteElementString(parameter.Naam, m.ToString(CultureInfo.InvariantCulture));
+                                                    systeemWriter.WriteElementString(parameter.Naam, waarde.ToString(CultureInfo.InvariantCulture));
+                                                    gegevensWriter.WriteElementString(parameter.Naam, waarde.ToString(CultureInfo.InvariantCulture));
                                                 }
                                             }
                                         }
@@ -1187,22 +1187,22 @@ namespace Perceel
                                                                         neerslagLengte / 1000,
                                                                         neerslagBreedte / 1000,
                                                                         neerslagHoogte / 1000,
-                                                                        0, 0, 0, element, 0, variantens.IndexOf(variant));
+                                                                        0, 0, 0, element, 0, varianten.IndexOf(variant));
                                         }
                                         // The passage is written only on the main part and only
                                         // toward an element earlier in the list.
                                         if (element.Doorlaat && subElement.Equals(0) && element.DoorlaatBestemming != null)
                                         {
                                             double.TryParse(element.DoorlaatBestemming.Parameters.Where(Parameter => Parameter.Naam.Equals("mvd_niv")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out double bestemming_Waterstand);
-                                            if (variantens.IndexOf(variant) > 0 && element.DoorlaatBestemming.Maatregelen[2].Actief) //bestemming Doorlaatniveau
+                                            if (varianten.IndexOf(variant) > 0 && element.DoorlaatBestemming.Maatregelen[2].Actief) //bestemming Doorlaatniveau
                                             {
-                                                switch (variantens.IndexOf(variant))
+                                                switch (varianten.IndexOf(variant))
                                                 {
                                                     case 1:
                                                         if (!string.IsNullOrWhiteSpace(element.DoorlaatBestemming.Maatregelen[2].Waarden[0].Double)) { double.TryParse(element.DoorlaatBestemming.Maatregelen[2].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out bestemming_Waterstand); }
                                                         break;
                                                     default:
-                                                        if (element.DoorlaatBestemming.Maatregelen[2].Varianten[variantens.IndexOf(variant) - 2]) { if (!string.IsNullOrWhiteSpace(element.DoorlaatBestemming.Maatregelen[2].Waarden[variantens.IndexOf(variant) - 1].Double)) { double.TryParse(element.DoorlaatBestemming.Maatregelen[2].Waarden[variantens.IndexOf(variant) - 1].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out bestemming_Waterstand); } }
+                                                        if (element.DoorlaatBestemming.Maatregelen[2].Varianten[varianten.IndexOf(variant) - 2]) { if (!string.IsNullOrWhiteSpace(element.DoorlaatBestemming.Maatregelen[2].Waarden[varianten.IndexOf(variant) - 1].Double)) { double.TryParse(element.DoorlaatBestemming.Maatregelen[2].Waarden[varianten.IndexOf(variant) - 1].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out bestemming_Waterstand); } }
                                                         else { if (!string.IsNullOrWhiteSpace(element.DoorlaatBestemming.Maatregelen[2].Waarden[0].Double)) { double.TryParse(element.DoorlaatBestemming.Maatregelen[2].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out bestemming_Waterstand); } }
                                                         break;
                                                 }
@@ -1276,15 +1276,15 @@ namespace Perceel
                                         if (toplaagOnderdeel.Omschrijving.Equals("geen"))//harde voorziening is geen
                                         {
                                             double.TryParse(element.Parameters.Where(Parameter => Parameter.Naam.Equals("afv_opp")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out neerslagOppervlak);
-                                            if (variantens.IndexOf(variant) > 0 && element.Maatregelen[1].Actief) //element Oppervlak
+                                            if (varianten.IndexOf(variant) > 0 && element.Maatregelen[1].Actief) //element Oppervlak
                                             {
-                                                switch (variantens.IndexOf(variant))
+                                                switch (varianten.IndexOf(variant))
                                                 {
                                                     case 1:
                                                         if (!string.IsNullOrWhiteSpace(element.Maatregelen[1].Waarden[0].Double)) { double.TryParse(element.Maatregelen[1].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out neerslagOppervlak); }
                                                         break;
                                                     default:
-                                                        if (element.Maatregelen[1].Varianten[variantens.IndexOf(variant) - 2]) { if (!string.IsNullOrWhiteSpace(element.Maatregelen[1].Waarden[variantens.IndexOf(variant) - 1].Double)) { double.TryParse(element.Maatregelen[1].Waarden[variantens.IndexOf(variant) - 1].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out neerslagOppervlak); } }
+                                                        if (element.Maatregelen[1].Varianten[varianten.IndexOf(variant) - 2]) { if (!string.IsNullOrWhiteSpace(element.Maatregelen[1].Waarden[varianten.IndexOf(variant) - 1].Double)) { double.TryParse(element.Maatregelen[1].Waarden[varianten.IndexOf(variant) - 1].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out neerslagOppervlak); } }
                                                         else { if (!string.IsNullOrWhiteSpace(element.Maatregelen[1].Waarden[0].Double)) { double.TryParse(element.Maatregelen[1].Waarden[0].Double, NumberStyles.Any, CultureInfo.InvariantCulture, out neerslagOppervlak); } }
                                                         break;
                                                 }
@@ -1360,15 +1360,15 @@ namespace Perceel
 
                                         if (parameters[1].Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault() != null)
                                         {
-                                            double.TryParse(parameters[1].Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out m);
+                                            double.TryParse(parameters[1].Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out waarde);
 
                                             if (element.ToplaagOnderdeel.Parameters.Where(OnderdeelParameter => OnderdeelParameter.Code.Equals("type")).FirstOrDefault().BeginWaarde.Equals("N"))
                                             {
                                                 // Under type "N" the foundation extends by its
                                                 // height on every side. Example: 4000 by 3000 with
                                                 // height 300 gives 4600 by 3600.
-                                                voorzieningLengte = (neerslagLengte + m * 2);
-                                                voorzieningBreedte = (neerslagBreedte + m * 2);
+                                                voorzieningLengte = (neerslagLengte + waarde * 2);
+                                                voorzieningBreedte = (neerslagBreedte + waarde * 2);
                                             }
                                             else
                                             {
@@ -1386,13 +1386,13 @@ namespace Perceel
                                             double brg_bak_creat = 0;
                                             foreach (Parameter parameter in parameters[1])
                                             {
-                                                double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out m);
+                                                double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out waarde);
                                                 if (parameter.Naam.Equals("vocht_brg") || parameter.Naam.Equals("brg_bak"))
                                                 {
-                                                    bergingOppervlakte += m;
+                                                    bergingOppervlakte += waarde;
                                                     if (parameter.Naam.Equals("vocht_brg"))
                                                     {
-                                                        brg_bak_creat = m;
+                                                        brg_bak_creat = waarde;
 
                                                         gegevensWriter.WriteElementString("vocht_brg", brg_bak_creat.ToString(CultureInfo.InvariantCulture));
                                                         systeemWriter.WriteElementString("led1_aan", brg_bak_creat.ToString(CultureInfo.InvariantCulture));
@@ -1403,27 +1403,27 @@ namespace Perceel
                                                         // Writes the running sum of storage, while
                                                         // gegevens.xml gets only a positive brg_bak.
                                                         systeemWriter.WriteElementString("brg_bak", bergingOppervlakte.ToString(CultureInfo.InvariantCulture));
-                                                        if (m > 0)
-                                                        { gegevensWriter.WriteElementString("brg_bak", m.ToString(CultureInfo.InvariantCulture)); }
+                                                        if (waarde > 0)
+                                                        { gegevensWriter.WriteElementString("brg_bak", waarde.ToString(CultureInfo.InvariantCulture)); }
                                                     }
                                                 }
                                                 else if (parameter.Naam.Equals("elm_hoo"))
                                                 {
                                                     double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out funderingHoogte);
-                                                    voorzieningHoogte = m + neerslagHoogte;
+                                                    voorzieningHoogte = waarde + neerslagHoogte;
                                                     if (element.ToplaagOnderdeel.Parameters.Where(SubParameter => SubParameter.Code.Equals("type")).FirstOrDefault().BeginWaarde.Equals("N"))
                                                     {
                                                         systeemWriter.WriteElementString("bgh_rel", (-1).ToString(CultureInfo.InvariantCulture));
                                                         // Type "N" gets a height table for the outer block
                                                         // with the inner rain part subtracted, one number
                                                         // above the top layer.
-                                                        BergingHoogteRelatiesAanmaken(outputDirectory, rwzi + 1, m * -1 / 1000,
-                                                                                     (neerslagLengte + 2 * m) / 1000,
-                                                                                     (neerslagBreedte + 2 * m) / 1000,
-                                                                                     (neerslagHoogte + m) / 1000,
+                                                        BergingHoogteRelatiesAanmaken(outputDirectory, rwzi + 1, waarde * -1 / 1000,
+                                                                                     (neerslagLengte + 2 * waarde) / 1000,
+                                                                                     (neerslagBreedte + 2 * waarde) / 1000,
+                                                                                     (neerslagHoogte + waarde) / 1000,
                                                                                      neerslagLengte / 1000,
                                                                                      neerslagBreedte / 1000,
-                                                                                     neerslagHoogte / 1000, element, 1, variantens.IndexOf(variant));
+                                                                                     neerslagHoogte / 1000, element, 1, varianten.IndexOf(variant));
                                                     }
                                                     else
                                                     {
@@ -1468,7 +1468,7 @@ namespace Perceel
                                                     double doorlaat_Debiet = 0;
                                                     // A width of -1 means unlimited and is written as
                                                     // flow 999.
-                                                    if (m.Equals(-1))
+                                                    if (waarde.Equals(-1))
                                                     {
                                                         doorlaat_Debiet = 999;
                                                     }
@@ -1482,7 +1482,7 @@ namespace Perceel
                                                         // Weir-style flow toward the area. Example: width
                                                         // 100, storages 300 and 0, height 150 gives X = 200
                                                         // and a flow of about 7.5.
-                                                        doorlaat_Debiet = (m / 1000) * (doorlaat_Hoogte * 2 / 3) / 1000 * Math.Sqrt((2 * 9.81 * doorlaat_X) / 1000) / neerslagOppervlak * 60 * 60 * 1000;
+                                                        doorlaat_Debiet = (waarde / 1000) * (doorlaat_Hoogte * 2 / 3) / 1000 * Math.Sqrt((2 * 9.81 * doorlaat_X) / 1000) / neerslagOppervlak * 60 * 60 * 1000;
                                                     }
 
                                                     systeemWriter.WriteElementString("deb_led", doorlaat_Debiet.ToString(CultureInfo.InvariantCulture));
@@ -1497,10 +1497,10 @@ namespace Perceel
 
                                                     if (!fundering.Omschrijving.Equals("geen"))
                                                     {
-                                                        por_Colo = por_Colo * m;
+                                                        por_Colo = por_Colo * waarde;
 
-                                                        systeemWriter.WriteElementString(parameter.Naam, m.ToString(CultureInfo.InvariantCulture));
-                                                        gegevensWriter.WriteElementString(parameter.Naam, m.ToString(CultureInfo.InvariantCulture));
+                                                        systeemWriter.WriteElementString(parameter.Naam, waarde.ToString(CultureInfo.InvariantCulture));
+                                                        gegevensWriter.WriteElementString(parameter.Naam, waarde.ToString(CultureInfo.InvariantCulture));
                                                     }
                                                     else
                                                     {
@@ -1515,16 +1515,16 @@ namespace Perceel
                                                     {
                                                         // Without a hard surface the evaporation factor gets
                                                         // 1 added.
-                                                        systeemWriter.WriteElementString(parameter.Naam, (m + 1).ToString(CultureInfo.InvariantCulture));//harde voorziening is geen
-                                                        gegevensWriter.WriteElementString(parameter.Naam, (m + 1).ToString(CultureInfo.InvariantCulture));
+                                                        systeemWriter.WriteElementString(parameter.Naam, (waarde + 1).ToString(CultureInfo.InvariantCulture));//harde voorziening is geen
+                                                        gegevensWriter.WriteElementString(parameter.Naam, (waarde + 1).ToString(CultureInfo.InvariantCulture));
                                                     }
                                                     else
                                                     {
-                                                        systeemWriter.WriteElementString(parameter.Naam, m.ToString(CultureInfo.InvariantCulture));
-                                                        gegevensWriter.WriteElementString(parameter.Naam, m.ToString(CultureInfo.InvariantCulture));
+                                                        systeemWriter.WriteElementString(parameter.Naam, waarde.ToString(CultureInfo.InvariantCulture));
+                                                        gegevensWriter.WriteElementString(parameter.Naam, waarde.ToString(CultureInfo.InvariantCulture));
                                                     }
                                                 }
-                                                else if (!parameter.Naam.Equals("drl_hoo")) { systeemWriter.WriteElementString(parameter.Naam, m.ToString(CultureInfo.InvariantCulture)); gegevensWriter.WriteElementString(parameter.Naam, m.ToString(CultureInfo.InvariantCulture)); }
+                                                else if (!parameter.Naam.Equals("drl_hoo")) { systeemWriter.WriteElementString(parameter.Naam, waarde.ToString(CultureInfo.InvariantCulture)); gegevensWriter.WriteElementString(parameter.Naam, waarde.ToString(CultureInfo.InvariantCulture)); }
                                             }
 
                                             // A drainage-layer foundation takes the element's
@@ -1534,26 +1534,26 @@ namespace Perceel
                                             {
                                                 foreach (Parameter parameter in element.Parameters.Where(Parameter => Parameter.Actief))
                                                 {
-                                                    double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out m);
+                                                    double.TryParse(parameter.Double, NumberStyles.Any, CultureInfo.InvariantCulture, out waarde);
                                                     if (parameter.Naam.Equals("led") || parameter.Naam.Equals("ovl"))
                                                     {
                                                         if (parameter.Int.HasValue)
                                                         {
                                                             int elementnummer = parameter.Int.Value;
-                                                            int substap = 0;
-                                                            if (parameter.Naam.Equals("led")) { substap = 6; }//led
-                                                            else if (parameter.Naam.Equals("ovl")) { substap = 7; }//ovl
-                                                            if (variantens.IndexOf(variant) > 0 && element.Maatregelen[substap].Actief)
+                                                            int maatregelIndex = 0;
+                                                            if (parameter.Naam.Equals("led")) { maatregelIndex = 6; }//led
+                                                            else if (parameter.Naam.Equals("ovl")) { maatregelIndex = 7; }//ovl
+                                                            if (varianten.IndexOf(variant) > 0 && element.Maatregelen[maatregelIndex].Actief)
                                                             {
-                                                                switch (variantens.IndexOf(variant))
+                                                                switch (varianten.IndexOf(variant))
                                                                 {
                                                                     case 1:
-                                                                        elementnummer = element.Maatregelen[substap].Waarden[0].Int.Value;
+                                                                        elementnummer = element.Maatregelen[maatregelIndex].Waarden[0].Int.Value;
                                                                         break;
                                                                     default:
-                                                                        if (element.Maatregelen[substap].Varianten[variantens.IndexOf(variant) - 2])
-                                                                        { elementnummer = element.Maatregelen[substap].Waarden[variantens.IndexOf(variant) - 1].Int.Value; }
-                                                                        else { elementnummer = element.Maatregelen[substap].Waarden[0].Int.Value; }
+                                                                        if (element.Maatregelen[maatregelIndex].Varianten[varianten.IndexOf(variant) - 2])
+                                                                        { elementnummer = element.Maatregelen[maatregelIndex].Waarden[varianten.IndexOf(variant) - 1].Int.Value; }
+                                                                        else { elementnummer = element.Maatregelen[maatregelIndex].Waarden[0].Int.Value; }
                                                                         break;
                                                                 }
                                                             }
@@ -1597,15 +1597,15 @@ namespace Perceel
                     {
                         bool ElementActief = element.Actief;
 
-                        if (variantens.IndexOf(variant) > 0 && element.Maatregelen[0].Actief) //elementen
+                        if (varianten.IndexOf(variant) > 0 && element.Maatregelen[0].Actief) //elementen
                         {
-                            switch (variantens.IndexOf(variant))
+                            switch (varianten.IndexOf(variant))
                             {
                                 case 1:
                                     ElementActief = element.Maatregelen[0].Waarden[0].Bool.Value;
                                     break;
                                 default:
-                                    if (element.Maatregelen[0].Varianten[variantens.IndexOf(variant) - 2]) { ElementActief = element.Maatregelen[0].Waarden[variantens.IndexOf(variant) - 1].Bool.Value; }
+                                    if (element.Maatregelen[0].Varianten[varianten.IndexOf(variant) - 2]) { ElementActief = element.Maatregelen[0].Waarden[varianten.IndexOf(variant) - 1].Bool.Value; }
                                     else { ElementActief = element.Maatregelen[0].Waarden[0].Bool.Value; }
                                     break;
                             }
@@ -1617,58 +1617,58 @@ namespace Perceel
                             ElementType fundering = element.SecundaireOptie;
                             ElementType bestemming = element.TertiaireOptie;
 
-                            if (variantens.IndexOf(variant) > 0)
+                            if (varianten.IndexOf(variant) > 0)
                             {
                                 if (element.Maatregelen[3].Actief) //gemaal
                                 {
-                                    switch (variantens.IndexOf(variant))
+                                    switch (varianten.IndexOf(variant))
                                     {
                                         case 1:
                                             toplaagOnderdeel = element.Maatregelen[3].Waarden[0].ElementType;
                                             break;
                                         default:
-                                            if (element.Maatregelen[3].Varianten[variantens.IndexOf(variant) - 2]) { toplaagOnderdeel = element.Maatregelen[3].Waarden[variantens.IndexOf(variant) - 1].ElementType; }
+                                            if (element.Maatregelen[3].Varianten[varianten.IndexOf(variant) - 2]) { toplaagOnderdeel = element.Maatregelen[3].Waarden[varianten.IndexOf(variant) - 1].ElementType; }
                                             else { toplaagOnderdeel = element.Maatregelen[3].Waarden[0].ElementType; }
                                             break;
                                     }
                                 }
                                 if (element.Maatregelen[4].Actief) //fundering
                                 {
-                                    switch (variantens.IndexOf(variant))
+                                    switch (varianten.IndexOf(variant))
                                     {
                                         case 1:
                                             fundering = element.Maatregelen[4].Waarden[0].ElementType;
                                             break;
                                         default:
-                                            if (element.Maatregelen[4].Varianten[variantens.IndexOf(variant) - 2]) { fundering = element.Maatregelen[4].Waarden[variantens.IndexOf(variant) - 1].ElementType; }
+                                            if (element.Maatregelen[4].Varianten[varianten.IndexOf(variant) - 2]) { fundering = element.Maatregelen[4].Waarden[varianten.IndexOf(variant) - 1].ElementType; }
                                             else { fundering = element.Maatregelen[4].Waarden[0].ElementType; }
                                             break;
                                     }
                                 }
                                 if (element.Maatregelen[5].Actief) //bestemming
                                 {
-                                    switch (variantens.IndexOf(variant))
+                                    switch (varianten.IndexOf(variant))
                                     {
                                         case 1:
                                             bestemming = element.Maatregelen[5].Waarden[0].ElementType;
                                             break;
                                         default:
-                                            if (element.Maatregelen[5].Varianten[variantens.IndexOf(variant) - 2]) { bestemming = element.Maatregelen[5].Waarden[variantens.IndexOf(variant) - 1].ElementType; }
+                                            if (element.Maatregelen[5].Varianten[varianten.IndexOf(variant) - 2]) { bestemming = element.Maatregelen[5].Waarden[varianten.IndexOf(variant) - 1].ElementType; }
                                             else { bestemming = element.Maatregelen[5].Waarden[0].ElementType; }
                                             break;
                                     }
                                 }
                             }
 
-                            // Here rwzi counts parts, not numbers: 2 means a lowland split.
-                            int rwzi = 1;
+                            // Here aantalAfvoervoorzieningen counts parts, not numbers: 2 means a lowland split.
+                            int aantalAfvoervoorzieningen = 1;
                             if (bestemming != null)
                             {
                                 if (bestemming.Parameters.Where(Parameter => Parameter.Naam.Equals("laa_prc")).FirstOrDefault() != null)
-                                { if (bestemming.Parameters.Where(Parameter => Parameter.Naam.Equals("laa_niv")).FirstOrDefault() != null && !bestemming.Omschrijving.Equals("geen")) { rwzi = 2; } }
+                                { if (bestemming.Parameters.Where(Parameter => Parameter.Naam.Equals("laa_niv")).FirstOrDefault() != null && !bestemming.Omschrijving.Equals("geen")) { aantalAfvoervoorzieningen = 2; } }
                             }
 
-                            for (int subElement = 0; subElement < rwzi; subElement++)
+                            for (int subElement = 0; subElement < aantalAfvoervoorzieningen; subElement++)
                             {
                                 string elementSub = element.Omschrijving;
                                 if (subElement.Equals(1)) { elementSub = $"{element.Omschrijving} laagte"; }
@@ -1693,32 +1693,32 @@ namespace Perceel
                                 // Lowland cells form the inner block, with a border a third as
                                 // wide. Example: 10 rows give a border of 3, so rows 3 to 6 are
                                 // lowland.
-                                int rijbeeld = (int)Math.Floor(element.Rijen[variantens.IndexOf(variant)] / 3d);
-                                int kolombeeld = (int)Math.Floor(element.Kolommen[variantens.IndexOf(variant)] / 3d);
+                                int rijbeeld = (int)Math.Floor(element.Rijen[varianten.IndexOf(variant)] / 3d);
+                                int kolombeeld = (int)Math.Floor(element.Kolommen[varianten.IndexOf(variant)] / 3d);
 
                                 gegevensWriter.WriteStartElement("rechthoeken");
-                                for (int rij = 0; rij < element.Rijen[variantens.IndexOf(variant)]; rij++)
+                                for (int rij = 0; rij < element.Rijen[varianten.IndexOf(variant)]; rij++)
                                 {
-                                    for (int kolom = 0; kolom < element.Kolommen[variantens.IndexOf(variant)]; kolom++)
+                                    for (int kolom = 0; kolom < element.Kolommen[varianten.IndexOf(variant)]; kolom++)
                                     {
-                                        if (rwzi.Equals(2))
+                                        if (aantalAfvoervoorzieningen.Equals(2))
                                         {
                                             if (subElement.Equals(0))
                                             {
-                                                if ((rij < rijbeeld || rij >= element.Rijen[variantens.IndexOf(variant)] - rijbeeld
-                                                    || kolom < kolombeeld || kolom >= element.Kolommen[variantens.IndexOf(variant)] - kolombeeld))
+                                                if ((rij < rijbeeld || rij >= element.Rijen[varianten.IndexOf(variant)] - rijbeeld
+                                                    || kolom < kolombeeld || kolom >= element.Kolommen[varianten.IndexOf(variant)] - kolombeeld))
                                                 {
                                                     gegevensWriter.WriteStartElement("rechthoek");
-                                                    gegevensWriter.WriteAttributeString("niveau", element.Niveau.ToString()); gegevensWriter.WriteAttributeString("rij", (element.Rij[variantens.IndexOf(variant)] + rij).ToString()); gegevensWriter.WriteAttributeString("kolom", (element.Kolom[variantens.IndexOf(variant)] + kolom).ToString()); gegevensWriter.WriteEndElement();
+                                                    gegevensWriter.WriteAttributeString("niveau", element.Niveau.ToString()); gegevensWriter.WriteAttributeString("rij", (element.Rij[varianten.IndexOf(variant)] + rij).ToString()); gegevensWriter.WriteAttributeString("kolom", (element.Kolom[varianten.IndexOf(variant)] + kolom).ToString()); gegevensWriter.WriteEndElement();
                                                 }
                                             }
-                                            else if (subElement.Equals(1) && (rij >= rijbeeld && rij < element.Rijen[variantens.IndexOf(variant)] - rijbeeld
-                                                                              && kolom >= kolombeeld && kolom < element.Kolommen[variantens.IndexOf(variant)] - kolombeeld))
+                                            else if (subElement.Equals(1) && (rij >= rijbeeld && rij < element.Rijen[varianten.IndexOf(variant)] - rijbeeld
+                                                                              && kolom >= kolombeeld && kolom < element.Kolommen[varianten.IndexOf(variant)] - kolombeeld))
                                             {
                                                 gegevensWriter.WriteStartElement("rechthoek");
                                                 gegevensWriter.WriteAttributeString("niveau", element.Niveau.ToString());
-                                                gegevensWriter.WriteAttributeString("rij", (element.Rij[variantens.IndexOf(variant)] + rij).ToString());
-                                                gegevensWriter.WriteAttributeString("kolom", (element.Kolom[variantens.IndexOf(variant)] + kolom).ToString());
+                                                gegevensWriter.WriteAttributeString("rij", (element.Rij[varianten.IndexOf(variant)] + rij).ToString());
+                                                gegevensWriter.WriteAttributeString("kolom", (element.Kolom[varianten.IndexOf(variant)] + kolom).ToString());
                                                 gegevensWriter.WriteEndElement();
                                             }
                                         }
@@ -1726,8 +1726,8 @@ namespace Perceel
                                         {
                                             gegevensWriter.WriteStartElement("rechthoek");
                                             gegevensWriter.WriteAttributeString("niveau", element.Niveau.ToString());
-                                            gegevensWriter.WriteAttributeString("rij", (element.Rij[variantens.IndexOf(variant)] + rij).ToString());
-                                            gegevensWriter.WriteAttributeString("kolom", (element.Kolom[variantens.IndexOf(variant)] + kolom).ToString());
+                                            gegevensWriter.WriteAttributeString("rij", (element.Rij[varianten.IndexOf(variant)] + rij).ToString());
+                                            gegevensWriter.WriteAttributeString("kolom", (element.Kolom[varianten.IndexOf(variant)] + kolom).ToString());
                                             gegevensWriter.WriteEndElement();
                                         }
                                     }
@@ -1843,14 +1843,14 @@ namespace Perceel
                 }
             }
             // Second pass runs the engine one variant at a time.
-            foreach (string variant in variantens)
+            foreach (string variant in varianten)
             {
                 ActieveSimulatie = variant;
                 OutputDirectory = Path.Combine(wateroverlastDirectory, variant);
 
-                if (Project[variantens.IndexOf(variant)])
+                if (Project[varianten.IndexOf(variant)])
                 {
-                    if (VariantenRekenen[variantens.IndexOf(variant)])
+                    if (VariantenRekenen[varianten.IndexOf(variant)])
                     {
                         // The pipe reader starts before the engine so it can connect.
                         BackgroundWorker backgroundWorker = new BackgroundWorker();
@@ -1858,14 +1858,12 @@ namespace Perceel
                         backgroundWorker.WorkerReportsProgress = false;
                         backgroundWorker.RunWorkerAsync();
 
-                        ProcessStartInfo processStartInfo;
-                        ProcessStartInfo start = new ProcessStartInfo();
-                        start.CreateNoWindow = false;
-                        start.UseShellExecute = false;
-                        start.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "engine", "RainTools Engine.exe");
-                        start.WindowStyle = ProcessWindowStyle.Hidden;
-                        start.Arguments = $"\"{OutputDirectory}\"  \"{PipeNaam}\"";
-                        processStartInfo = start;
+                        ProcessStartInfo processStartInfo = new ProcessStartInfo();
+                        processStartInfo.CreateNoWindow = false;
+                        processStartInfo.UseShellExecute = false;
+                        processStartInfo.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "engine", "RainTools Engine.exe");
+                        processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                        processStartInfo.Arguments = $"\"{OutputDirectory}\"  \"{PipeNaam}\"";
 
                         // Blocks until the engine exits. Start failures go to log_ui.txt.
                         try { using (Process exeProcess = Process.Start(processStartInfo)) { exeProcess.WaitForExit(); } }
