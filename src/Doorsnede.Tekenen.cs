@@ -67,9 +67,9 @@ namespace Perceel
                 {
                     switch (simulatieOpties.IndexOf(Resultaat.Simulatie))
                     {
-                        case 1: PMplaatsingElementType = ViewModel.OnderwaterElementen[0].Maatregelen[3].Waarden[0].ElementType; break;
+                        case (int)SimulatieNrs.Maatregel: PMplaatsingElementType = ViewModel.OnderwaterElementen[0].Maatregelen[3].Waarden[(int)MaatregelVarianten.PrimairComplex].ElementType; break;
                         default: if (ViewModel.OnderwaterElementen[0].Maatregelen[3].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2]) { PMplaatsingElementType = ViewModel.OnderwaterElementen[0].Maatregelen[3].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].ElementType; }
-                            else { PMplaatsingElementType = ViewModel.OnderwaterElementen[0].Maatregelen[3].Waarden[0].ElementType; }
+                            else { PMplaatsingElementType = ViewModel.OnderwaterElementen[0].Maatregelen[3].Waarden[(int)MaatregelVarianten.PrimairComplex].ElementType; }
                             break;
                     }
                 }
@@ -77,18 +77,18 @@ namespace Perceel
                 // First pass: measure only, nothing is drawn. The scenario resolution here must
                 // match the one in the drawing pass, or the axes will not fit the shapes drawn.
                 // Both go in DoorsnedeIndex order, so straatRijen is the street's drawn column.
-                foreach (Element element in ViewModel.Elementen.OrderBy(Parameter => Parameter.DoorsnedeIndex))
+                foreach (Element element in ViewModel.Elementen.OrderBy(Element => Element.DoorsnedeIndex))
                 {
                     // Maatregelen[0] switches the element on or off per scenario. Bool.Value
                     // throws when the chosen value holds no bool.
                     bool actief = element.Actief;
-                    if (simulatieOpties.IndexOf(Resultaat.Simulatie) > 0 && element.Maatregelen[0].Actief)
+                    if (simulatieOpties.IndexOf(Resultaat.Simulatie) > 0 && element.Maatregelen[(int)ElementMaatregelen.Actief].Actief)
                     {
                         switch (simulatieOpties.IndexOf(Resultaat.Simulatie))
                         {
-                            case 1: actief = element.Maatregelen[0].Waarden[0].Bool.Value; break;
-                            default: if (element.Maatregelen[0].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2]) { actief = element.Maatregelen[0].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Bool.Value; }
-                                else { actief = element.Maatregelen[0].Waarden[0].Bool.Value; }
+                            case (int)SimulatieNrs.Maatregel: actief = element.Maatregelen[(int)ElementMaatregelen.Actief].Waarden[(int)MaatregelVarianten.PrimairComplex].Bool.Value; break;
+                            default: if (element.Maatregelen[(int)ElementMaatregelen.Actief].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2]) { actief = element.Maatregelen[(int)ElementMaatregelen.Actief].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Bool.Value; }
+                                else { actief = element.Maatregelen[(int)ElementMaatregelen.Actief].Waarden[(int)MaatregelVarianten.PrimairComplex].Bool.Value; }
                                 break;
                         }
                     }
@@ -97,7 +97,7 @@ namespace Perceel
                     {
                         // An unset row count of 0 falls back to the element's first allowed value,
                         // so it never divides into a zero width.
-                        switch ((int)element.DoorsnedeRijen)
+                        switch (element.DoorsnedeRijen)
                         {
                             case 0: element.DoorsnedeRijen = element.Rijen[0]; break;
                         }
@@ -110,9 +110,9 @@ namespace Perceel
                         }
                         // Only level-0 elements take horizontal room. Deeper levels are drawn
                         // under earlier columns, so they add no width.
-                        switch ((int)element.Niveau)
+                        switch (element.Niveau)
                         {
-                            case 0: AantalRijen += (int)element.DoorsnedeRijen;
+                            case 0: AantalRijen += element.DoorsnedeRijen;
                                 break;
                         }
 
@@ -146,15 +146,15 @@ namespace Perceel
                         // element has a visible level of its own.
                         if (simulatieOpties.IndexOf(Resultaat.Simulatie) > 0)
                         {
-                            if (element.Maatregelen[2].Actief & markeringsPeil)
+                            if (element.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Actief & markeringsPeil)
                             {
                                 switch (simulatieOpties.IndexOf(Resultaat.Simulatie))
                                 {
-                                    case 1: double.TryParse(element.Maatregelen[2].Waarden[0].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out MarkeringsPeil); break;
+                                    case (int)SimulatieNrs.Maatregel: double.TryParse(element.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Waarden[(int)MaatregelVarianten.PrimairComplex].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out MarkeringsPeil); break;
                                     default:
-                                        if (element.Maatregelen[2].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2])
-                                        { double.TryParse(element.Maatregelen[2].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out MarkeringsPeil); }
-                                        else { double.TryParse(element.Maatregelen[2].Waarden[0].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out MarkeringsPeil); }
+                                        if (element.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2])
+                                        { double.TryParse(element.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out MarkeringsPeil); }
+                                        else { double.TryParse(element.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Waarden[(int)MaatregelVarianten.PrimairComplex].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out MarkeringsPeil); }
                                         break;
                                 }
                             }
@@ -163,9 +163,9 @@ namespace Perceel
                             {
                                 switch (simulatieOpties.IndexOf(Resultaat.Simulatie))
                                 {
-                                    case 1: elementType = element.Maatregelen[3].Waarden[0].ElementType; break;
+                                    case (int)SimulatieNrs.Maatregel: elementType = element.Maatregelen[3].Waarden[(int)MaatregelVarianten.PrimairComplex].ElementType; break;
                                     default: if (element.Maatregelen[3].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2]) { elementType = element.Maatregelen[3].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].ElementType; }
-                                        else { elementType = element.Maatregelen[3].Waarden[0].ElementType; }
+                                        else { elementType = element.Maatregelen[3].Waarden[(int)MaatregelVarianten.PrimairComplex].ElementType; }
                                         break;
                                 }
                             }
@@ -174,9 +174,9 @@ namespace Perceel
                             {
                                 switch (simulatieOpties.IndexOf(Resultaat.Simulatie))
                                 {
-                                    case 1: elementTypeSecundair = element.Maatregelen[4].Waarden[0].ElementType; break;
+                                    case (int)SimulatieNrs.Maatregel: elementTypeSecundair = element.Maatregelen[4].Waarden[(int)MaatregelVarianten.PrimairComplex].ElementType; break;
                                     default: if (element.Maatregelen[4].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2]) { elementTypeSecundair = element.Maatregelen[4].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].ElementType; }
-                                        else { elementTypeSecundair = element.Maatregelen[4].Waarden[0].ElementType; }
+                                        else { elementTypeSecundair = element.Maatregelen[4].Waarden[(int)MaatregelVarianten.PrimairComplex].ElementType; }
                                         break;
                                 }
                             }
@@ -185,9 +185,9 @@ namespace Perceel
                             {
                                 switch (simulatieOpties.IndexOf(Resultaat.Simulatie))
                                 {
-                                    case 1: elementTypeTertiair = element.Maatregelen[5].Waarden[0].ElementType; break;
+                                    case (int)SimulatieNrs.Maatregel: elementTypeTertiair = element.Maatregelen[5].Waarden[(int)MaatregelVarianten.PrimairComplex].ElementType; break;
                                     default: if (element.Maatregelen[5].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2]) { elementTypeTertiair = element.Maatregelen[5].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].ElementType; }
-                                        else { elementTypeTertiair = element.Maatregelen[5].Waarden[0].ElementType; }
+                                        else { elementTypeTertiair = element.Maatregelen[5].Waarden[(int)MaatregelVarianten.PrimairComplex].ElementType; }
                                         break;
                                 }
                             }
@@ -294,7 +294,7 @@ namespace Perceel
                         {
                             double ELMhoo;
                             double.TryParse(SecundairPM.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault().Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out ELMhoo);
-                            switch ((int)element.Niveau)
+                            switch (element.Niveau)
                             {
                                 case 0: MarkeringsPeil -= ELMhoo / 4; break;
                             }
@@ -303,7 +303,7 @@ namespace Perceel
                         {
                             double ELMhoo;
                             double.TryParse(PrimairePM.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault().Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out ELMhoo);
-                            switch ((int)element.Niveau)
+                            switch (element.Niveau)
                             {
                                 case 0: MarkeringsPeil -= ELMhoo / 4; break;
                             }
@@ -342,8 +342,8 @@ namespace Perceel
                 // Turns the maximum into a span in mm from the minimum. From here on, (level -
                 // MaaiveldAsMinimum) * 1000 / MaaiveldAsMaximum is a 0..1 fraction of
                 // grafiekHeight. Example: minimum -2.0 m and maximum 600 mm give a span of 2600
-                // mm, so a level of -0.7 m lands at 1300 / 2600 = 0.5. These fields are not reset
-                // in the code shown, so on a repeat call the subtraction runs on values that were
+                // mm, so a level of -0.7 m lands at 1300 / 2600 = 0.5. These fields are not reset,
+                // so on a repeat call the subtraction runs on values that were
                 // already shifted.
                 MaaiveldAsMaximum -= MaaiveldAsMinimum * 1000;
                 // 2 px kept back for the ground line. The 25 px and 20 px that are subtracted
@@ -397,21 +397,21 @@ namespace Perceel
                     int aantalRijen = 0;
                     // Drawing order follows DoorsnedeIndex, not list order. A level-1 element has
                     // to follow the column it sits under.
-                    foreach (Element element in ViewModel.Elementen.OrderBy(Parameter => Parameter.DoorsnedeIndex))
+                    foreach (Element element in ViewModel.Elementen.OrderBy(Element => Element.DoorsnedeIndex))
                     {
                         // Overflow pipe from this element to DoorlaatBestemming.
                         // OnderwaterElementen[1] switches it per scenario and holds its threshold
                         // "doorlaat_niveau".
                         if (element.Doorlaat && element.DoorlaatBestemming != null)
                         {
-                            bool doorlaatActief = ViewModel.OnderwaterElementen[1].Actief;
-                            if (simulatieOpties.IndexOf(Resultaat.Simulatie) > 0 && ViewModel.OnderwaterElementen[1].Maatregelen[0].Actief)
+                            bool doorlaatActief = ViewModel.OnderwaterElementen[(int)OnderwaterElementen.Wier].Actief;
+                            if (simulatieOpties.IndexOf(Resultaat.Simulatie) > 0 && ViewModel.OnderwaterElementen[(int)OnderwaterElementen.Wier].Maatregelen[(int)OnderwaterMaatregelen.Actief].Actief)
                             {
                                 switch (simulatieOpties.IndexOf(Resultaat.Simulatie))
                                 {
-                                    case 1: doorlaatActief = ViewModel.OnderwaterElementen[1].Maatregelen[0].Waarden[0].Bool.Value; break;
-                                    default: if (ViewModel.OnderwaterElementen[1].Maatregelen[0].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2]) { doorlaatActief = ViewModel.OnderwaterElementen[1].Maatregelen[0].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Bool.Value; }
-                                        else { doorlaatActief = ViewModel.OnderwaterElementen[1].Maatregelen[0].Waarden[0].Bool.Value; }
+                                    case (int)SimulatieNrs.Maatregel: doorlaatActief = ViewModel.OnderwaterElementen[(int)OnderwaterElementen.Wier].Maatregelen[(int)OnderwaterMaatregelen.Actief].Waarden[(int)MaatregelVarianten.PrimairComplex].Bool.Value; break;
+                                    default: if (ViewModel.OnderwaterElementen[(int)OnderwaterElementen.Wier].Maatregelen[(int)OnderwaterMaatregelen.Actief].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2]) { doorlaatActief = ViewModel.OnderwaterElementen[(int)OnderwaterElementen.Wier].Maatregelen[(int)OnderwaterMaatregelen.Actief].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Bool.Value; }
+                                        else { doorlaatActief = ViewModel.OnderwaterElementen[(int)OnderwaterElementen.Wier].Maatregelen[(int)OnderwaterMaatregelen.Actief].Waarden[(int)MaatregelVarianten.PrimairComplex].Bool.Value; }
                                         break;
                                 }
                             }
@@ -419,26 +419,26 @@ namespace Perceel
                             if (doorlaatActief)
                             {
                                 double doorlaatNiveau;
-                                double.TryParse(ViewModel.OnderwaterElementen[1].Parameters.Where(Parameter => Parameter.Naam.Equals("doorlaat_niveau")).FirstOrDefault().Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out doorlaatNiveau);
-                                if (simulatieOpties.IndexOf(Resultaat.Simulatie) > 0 && ViewModel.OnderwaterElementen[1].Maatregelen[1].Actief)
+                                double.TryParse(ViewModel.OnderwaterElementen[(int)OnderwaterElementen.Wier].Parameters.Where(Parameter => Parameter.Naam.Equals("doorlaat_niveau")).FirstOrDefault().Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out doorlaatNiveau);
+                                if (simulatieOpties.IndexOf(Resultaat.Simulatie) > 0 && ViewModel.OnderwaterElementen[(int)OnderwaterElementen.Wier].Maatregelen[(int)OnderwaterMaatregelen.NiveauRegeling].Actief)
                                 {
                                     switch (simulatieOpties.IndexOf(Resultaat.Simulatie))
                                     {
                                         // An empty scenario value keeps the baseline threshold, so
                                         // the other branches, which may parse an empty string,
                                         // differ here.
-                                        case 1:
-                                            if (!string.IsNullOrWhiteSpace(ViewModel.OnderwaterElementen[1].Maatregelen[1].Waarden[0].Double))
-                                            { double.TryParse(ViewModel.OnderwaterElementen[1].Maatregelen[1].Waarden[0].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out doorlaatNiveau); }
+                                        case (int)SimulatieNrs.Maatregel:
+                                            if (!string.IsNullOrWhiteSpace(ViewModel.OnderwaterElementen[(int)OnderwaterElementen.Wier].Maatregelen[(int)OnderwaterMaatregelen.NiveauRegeling].Waarden[(int)MaatregelVarianten.PrimairComplex].Double))
+                                            { double.TryParse(ViewModel.OnderwaterElementen[(int)OnderwaterElementen.Wier].Maatregelen[(int)OnderwaterMaatregelen.NiveauRegeling].Waarden[(int)MaatregelVarianten.PrimairComplex].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out doorlaatNiveau); }
                                             break;
                                         default:
-                                            if (ViewModel.OnderwaterElementen[1].Maatregelen[1].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2])
+                                            if (ViewModel.OnderwaterElementen[(int)OnderwaterElementen.Wier].Maatregelen[(int)OnderwaterMaatregelen.NiveauRegeling].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2])
                                             {
-                                                if (!string.IsNullOrWhiteSpace(ViewModel.OnderwaterElementen[1].Maatregelen[1].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Double))
-                                                { double.TryParse(ViewModel.OnderwaterElementen[1].Maatregelen[1].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out doorlaatNiveau); }
+                                                if (!string.IsNullOrWhiteSpace(ViewModel.OnderwaterElementen[(int)OnderwaterElementen.Wier].Maatregelen[(int)OnderwaterMaatregelen.NiveauRegeling].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Double))
+                                                { double.TryParse(ViewModel.OnderwaterElementen[(int)OnderwaterElementen.Wier].Maatregelen[(int)OnderwaterMaatregelen.NiveauRegeling].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out doorlaatNiveau); }
                                             }
-                                            else if (!string.IsNullOrWhiteSpace(ViewModel.OnderwaterElementen[1].Maatregelen[1].Waarden[0].Double))
-                                            { double.TryParse(ViewModel.OnderwaterElementen[1].Maatregelen[1].Waarden[0].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out doorlaatNiveau); }
+                                            else if (!string.IsNullOrWhiteSpace(ViewModel.OnderwaterElementen[(int)OnderwaterElementen.Wier].Maatregelen[(int)OnderwaterMaatregelen.NiveauRegeling].Waarden[(int)MaatregelVarianten.PrimairComplex].Double))
+                                            { double.TryParse(ViewModel.OnderwaterElementen[(int)OnderwaterElementen.Wier].Maatregelen[(int)OnderwaterMaatregelen.NiveauRegeling].Waarden[(int)MaatregelVarianten.PrimairComplex].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out doorlaatNiveau); }
                                             break;
                                     }
                                 }
@@ -447,22 +447,22 @@ namespace Perceel
                                 // FirstOrDefault() is null and this line throws.
                                 double bestemmingsPeil;
                                 double.TryParse(element.DoorlaatBestemming.Parameters.Where(Parameter => Parameter.Naam.Equals("mvd_niv")).FirstOrDefault().Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out bestemmingsPeil);
-                                if (simulatieOpties.IndexOf(Resultaat.Simulatie) > 0 && element.DoorlaatBestemming.Maatregelen[2].Actief)
+                                if (simulatieOpties.IndexOf(Resultaat.Simulatie) > 0 && element.DoorlaatBestemming.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Actief)
                                 {
                                     switch (simulatieOpties.IndexOf(Resultaat.Simulatie))
                                     {
-                                        case 1:
-                                            if (!string.IsNullOrWhiteSpace(element.DoorlaatBestemming.Maatregelen[2].Waarden[0].Double))
-                                            { double.TryParse(element.DoorlaatBestemming.Maatregelen[2].Waarden[0].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out bestemmingsPeil); }
+                                        case (int)SimulatieNrs.Maatregel:
+                                            if (!string.IsNullOrWhiteSpace(element.DoorlaatBestemming.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Waarden[(int)MaatregelVarianten.PrimairComplex].Double))
+                                            { double.TryParse(element.DoorlaatBestemming.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Waarden[(int)MaatregelVarianten.PrimairComplex].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out bestemmingsPeil); }
                                             break;
                                         default:
-                                            if (element.DoorlaatBestemming.Maatregelen[2].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2])
+                                            if (element.DoorlaatBestemming.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2])
                                             {
-                                                if (!string.IsNullOrWhiteSpace(element.DoorlaatBestemming.Maatregelen[2].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Double))
-                                                { double.TryParse(element.DoorlaatBestemming.Maatregelen[2].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out bestemmingsPeil); }
+                                                if (!string.IsNullOrWhiteSpace(element.DoorlaatBestemming.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Double))
+                                                { double.TryParse(element.DoorlaatBestemming.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out bestemmingsPeil); }
                                             }
-                                            else if (!string.IsNullOrWhiteSpace(element.DoorlaatBestemming.Maatregelen[2].Waarden[0].Double))
-                                            { double.TryParse(element.DoorlaatBestemming.Maatregelen[2].Waarden[0].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out bestemmingsPeil); }
+                                            else if (!string.IsNullOrWhiteSpace(element.DoorlaatBestemming.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Waarden[(int)MaatregelVarianten.PrimairComplex].Double))
+                                            { double.TryParse(element.DoorlaatBestemming.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Waarden[(int)MaatregelVarianten.PrimairComplex].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out bestemmingsPeil); }
                                             break;
                                     }
                                 }
@@ -548,13 +548,13 @@ namespace Perceel
                         // Same scenario resolution as in the first pass, repeated because that
                         // pass kept no per-element result.
                         bool actief = element.Actief;
-                        if (simulatieOpties.IndexOf(Resultaat.Simulatie) > 0 && element.Maatregelen[0].Actief)
+                        if (simulatieOpties.IndexOf(Resultaat.Simulatie) > 0 && element.Maatregelen[(int)ElementMaatregelen.Actief].Actief)
                         {
                             switch (simulatieOpties.IndexOf(Resultaat.Simulatie))
                             {
-                                case 1: actief = element.Maatregelen[0].Waarden[0].Bool.Value; break;
-                                default: if (element.Maatregelen[0].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2]) { actief = element.Maatregelen[0].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Bool.Value; }
-                                    else { actief = element.Maatregelen[0].Waarden[0].Bool.Value; }
+                                case (int)SimulatieNrs.Maatregel: actief = element.Maatregelen[(int)ElementMaatregelen.Actief].Waarden[(int)MaatregelVarianten.PrimairComplex].Bool.Value; break;
+                                default: if (element.Maatregelen[(int)ElementMaatregelen.Actief].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2]) { actief = element.Maatregelen[(int)ElementMaatregelen.Actief].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Bool.Value; }
+                                    else { actief = element.Maatregelen[(int)ElementMaatregelen.Actief].Waarden[(int)MaatregelVarianten.PrimairComplex].Bool.Value; }
                                     break;
                             }
                         }
@@ -582,17 +582,17 @@ namespace Perceel
 
                             if (simulatieOpties.IndexOf(Resultaat.Simulatie) > 0)
                             {
-                                if (element.Maatregelen[2].Actief & markeringsPeil)
+                                if (element.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Actief & markeringsPeil)
                                 {
                                     switch (simulatieOpties.IndexOf(Resultaat.Simulatie))
                                     {
                                         // The parsed value is in mm, and the division below turns
                                         // it into metres.
-                                        case 1: double.TryParse(element.Maatregelen[2].Waarden[0].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out MarkeringsPeil); break;
+                                        case (int)SimulatieNrs.Maatregel: double.TryParse(element.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Waarden[(int)MaatregelVarianten.PrimairComplex].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out MarkeringsPeil); break;
                                         default:
-                                            if (element.Maatregelen[2].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2])
-                                            { double.TryParse(element.Maatregelen[2].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out MarkeringsPeil); }
-                                            else { double.TryParse(element.Maatregelen[2].Waarden[0].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out MarkeringsPeil); }
+                                            if (element.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2])
+                                            { double.TryParse(element.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out MarkeringsPeil); }
+                                            else { double.TryParse(element.Maatregelen[(int)ElementMaatregelen.NiveauRegeling].Waarden[(int)MaatregelVarianten.PrimairComplex].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out MarkeringsPeil); }
                                             break;
                                     }
                                     MarkeringsPeil /= 1000;
@@ -602,9 +602,9 @@ namespace Perceel
                                 {
                                     switch (simulatieOpties.IndexOf(Resultaat.Simulatie))
                                     {
-                                        case 1: elementType = element.Maatregelen[3].Waarden[0].ElementType; break;
+                                        case (int)SimulatieNrs.Maatregel: elementType = element.Maatregelen[3].Waarden[(int)MaatregelVarianten.PrimairComplex].ElementType; break;
                                         default: if (element.Maatregelen[3].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2]) { elementType = element.Maatregelen[3].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].ElementType; }
-                                            else { elementType = element.Maatregelen[3].Waarden[0].ElementType; }
+                                            else { elementType = element.Maatregelen[3].Waarden[(int)MaatregelVarianten.PrimairComplex].ElementType; }
                                             break;
                                     }
                                 }
@@ -613,9 +613,9 @@ namespace Perceel
                                 {
                                     switch (simulatieOpties.IndexOf(Resultaat.Simulatie))
                                     {
-                                        case 1: elementTypeSecundair = element.Maatregelen[4].Waarden[0].ElementType; break;
+                                        case (int)SimulatieNrs.Maatregel: elementTypeSecundair = element.Maatregelen[4].Waarden[(int)MaatregelVarianten.PrimairComplex].ElementType; break;
                                         default: if (element.Maatregelen[4].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2]) { elementTypeSecundair = element.Maatregelen[4].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].ElementType; }
-                                            else { elementTypeSecundair = element.Maatregelen[4].Waarden[0].ElementType; }
+                                            else { elementTypeSecundair = element.Maatregelen[4].Waarden[(int)MaatregelVarianten.PrimairComplex].ElementType; }
                                             break;
                                     }
                                 }
@@ -624,9 +624,9 @@ namespace Perceel
                                 {
                                     switch (simulatieOpties.IndexOf(Resultaat.Simulatie))
                                     {
-                                        case 1: elementTypeTertiair = element.Maatregelen[5].Waarden[0].ElementType; break;
+                                        case (int)SimulatieNrs.Maatregel: elementTypeTertiair = element.Maatregelen[5].Waarden[(int)MaatregelVarianten.PrimairComplex].ElementType; break;
                                         default: if (element.Maatregelen[5].Varianten[simulatieOpties.IndexOf(Resultaat.Simulatie) - 2]) { elementTypeTertiair = element.Maatregelen[5].Waarden[simulatieOpties.IndexOf(Resultaat.Simulatie) - 1].ElementType; }
-                                            else { elementTypeTertiair = element.Maatregelen[5].Waarden[0].ElementType; }
+                                            else { elementTypeTertiair = element.Maatregelen[5].Waarden[(int)MaatregelVarianten.PrimairComplex].ElementType; }
                                             break;
                                     }
                                 }
@@ -898,7 +898,7 @@ namespace Perceel
                                             }
                                             else
                                             {
-                                                switch ((int)element.Niveau)
+                                                switch (element.Niveau)
                                                 {
                                                     case 0:
                                                         // Level 0: the element bottom is the level lowered
@@ -1137,10 +1137,10 @@ namespace Perceel
                                             // A level-1 element over a foundation is 80% of the
                                             // column wide and indented 10%. It gets no dashed edge
                                             // lines.
-                                            if ((int)element.Niveau == 1 && element.FunderingOnderdeel != null)
+                                            if (element.Niveau == 1 && element.FunderingOnderdeel != null)
                                             {
                                                 elementRectangle.Width = ((double)element.DoorsnedeRijen / (double)AantalRijen) * canvas.ActualWidth * 0.8;
-                                                Canvas.SetLeft(elementRectangle, ((double)(aantalRijen - 0.9 * element.DoorsnedeRijen) / AantalRijen) * canvas.ActualWidth);
+                                                Canvas.SetLeft(elementRectangle, ((aantalRijen - 0.9 * element.DoorsnedeRijen) / AantalRijen) * canvas.ActualWidth);
                                             }
                                             else
                                             {
@@ -1195,7 +1195,7 @@ namespace Perceel
                                                 Canvas.SetLeft(elementRectangle, ((double)aantalRijen / (double)AantalRijen) * canvas.ActualWidth);
                                             }
 
-                                            if ((int)element.Niveau == 1 && element.FunderingOnderdeel != null)
+                                            if (element.Niveau == 1 && element.FunderingOnderdeel != null)
                                             {
                                                 // Stored positions are for other parts of the
                                                 // window, and they line up with ViewModel.Elementen
@@ -1221,7 +1221,7 @@ namespace Perceel
                                             }
                                             else
                                             {
-                                                switch ((int)element.Niveau)
+                                                switch (element.Niveau)
                                                 {
                                                     case 0:
                                                         Canvas.SetBottom(elementRectangle, beganGrondHeight - beganGrondPaalHeight + 2 + 25);
@@ -1297,7 +1297,7 @@ namespace Perceel
                                             // Level-0 legends go to LegendaCanvas, stacked from
                                             // the bottom. Deeper levels go to
                                             // OndergrondLegendaCanvas, from the top.
-                                            switch ((int)element.Niveau)
+                                            switch (element.Niveau)
                                             {
                                                 case 0:
                                                     Canvas.SetLeft(elementRectangleLegende, ((double)aantalRijen / (double)AantalRijen) * canvas.ActualWidth);
@@ -1323,12 +1323,12 @@ namespace Perceel
                                                 default:
                                                     if (element.FunderingOnderdeel != null)
                                                     {
-                                                        Canvas.SetLeft(elementRectangleLegende, ((double)(aantalRijen - 0.9 * element.DoorsnedeRijen)) / AantalRijen * canvas.ActualWidth);
-                                                        Canvas.SetLeft(elementTekstLegende, ((double)(aantalRijen - 0.9 * element.DoorsnedeRijen)) / AantalRijen * canvas.ActualWidth);
+                                                        Canvas.SetLeft(elementRectangleLegende, (aantalRijen - 0.9 * element.DoorsnedeRijen) / AantalRijen * canvas.ActualWidth);
+                                                        Canvas.SetLeft(elementTekstLegende, (aantalRijen - 0.9 * element.DoorsnedeRijen) / AantalRijen * canvas.ActualWidth);
                                                         switch (element.Code.Split('/').Count())
                                                         {
                                                             case 2:
-                                                                Canvas.SetLeft(elementTekstSubLegende, ((double)(aantalRijen - 0.9 * element.DoorsnedeRijen)) / AantalRijen * canvas.ActualWidth);
+                                                                Canvas.SetLeft(elementTekstSubLegende, (aantalRijen - 0.9 * element.DoorsnedeRijen) / AantalRijen * canvas.ActualWidth);
                                                                 break;
                                                         }
                                                     }
@@ -1481,7 +1481,7 @@ namespace Perceel
                                                 // The red band fills from the top of the green band
                                                 // to the top of the axis (minimum + span).
                                                 double boveneindon = MaaiveldAsMinimum + MaaiveldAsMaximum / 1000 - peilArceringStartWaarde;
-                                                double boventest = (boveneindon * 1000 / MaaiveldAsMaximum) * grafiekHeight;
+                                                double bovenHeight = (boveneindon * 1000 / MaaiveldAsMaximum) * grafiekHeight;
 
                                                 SolidColorBrush boven = Brushes.Red;
                                                 double bovenPercantage = 0.75;
@@ -1493,7 +1493,7 @@ namespace Perceel
                                                 Rectangle peilArceringsElementRectangleboven = new Rectangle
                                                 {
                                                     ToolTip = element.Omschrijving,
-                                                    Height = boventest,
+                                                    Height = bovenHeight,
                                                     Width = ((double)element.DoorsnedeRijen / (double)AantalRijen) * canvas.ActualWidth,
                                                     HorizontalAlignment = System.Windows.HorizontalAlignment.Left,
                                                     VerticalAlignment = System.Windows.VerticalAlignment.Top,
@@ -1512,7 +1512,7 @@ namespace Perceel
                                                     X1 = ((double)aantalRijen / (double)AantalRijen) * canvas.ActualWidth,
                                                     X2 = ((double)aantalRijen / (double)AantalRijen) * canvas.ActualWidth,
                                                     Y1 = canvasHeight - (beganGrondHeight + peilArceringBeganGrondHeight + 25),
-                                                    Y2 = canvasHeight - (beganGrondHeight + peilArceringBeganGrondHeight + 25 + boventest),
+                                                    Y2 = canvasHeight - (beganGrondHeight + peilArceringBeganGrondHeight + 25 + bovenHeight),
                                                     StrokeDashArray = { 2, 2 }
                                                 };
                                                 Panel.SetZIndex(verticaleboveneindonLijn, 99);
@@ -1526,14 +1526,14 @@ namespace Perceel
                                                     X1 = ((double)(aantalRijen + element.DoorsnedeRijen) / (double)AantalRijen) * canvas.ActualWidth,
                                                     X2 = ((double)(aantalRijen + element.DoorsnedeRijen) / (double)AantalRijen) * canvas.ActualWidth,
                                                     Y1 = canvasHeight - (beganGrondHeight + peilArceringBeganGrondHeight + 25),
-                                                    Y2 = canvasHeight - (beganGrondHeight + peilArceringBeganGrondHeight + 25 + boventest),
+                                                    Y2 = canvasHeight - (beganGrondHeight + peilArceringBeganGrondHeight + 25 + bovenHeight),
                                                     StrokeDashArray = { 2, 2 }
                                                 };
                                                 Panel.SetZIndex(verticaleboveneindonLijn2, 99);
                                                 RenderOptions.SetEdgeMode(verticaleboveneindonLijn2, EdgeMode.Aliased);
                                                 canvas.Children.Add(verticaleboveneindonLijn2);
                                             }
-                                            switch ((int)element.Niveau)
+                                            switch (element.Niveau)
                                             {
                                                 // Only level 0 advances the column, and it does so
                                                 // after drawing, so the shapes of this element use
