@@ -564,7 +564,7 @@ namespace Perceel
             {
                 if (Resultaten)
                 {
-                    for (int i = 1; i < 5; i++)
+                    for (int i = 1; i < VariantenOud.Count; i++)
                     {
                         VariantenOud[i] = true;
                     }

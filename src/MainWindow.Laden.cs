@@ -400,7 +400,7 @@ namespace Perceel
             row++;
             // The summary has three rows in a fixed order that matches the index tests below.
             List<string> samengevatOmschrijvingen = new List<string>() { "openbaar", "particulier", "totaal" };
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < samengevatOmschrijvingen.Count; i++)
             {
                 OnderdelenGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(35) });
                 Border border = new Border
@@ -761,8 +761,8 @@ namespace Perceel
                     if (elGr.Groep.Afvoer && elGr.AfvoerBestemmingen != null)
                     {
                         // persoonlijker: deze parameter wordt ad hoc aangemaakt, zodat de gekozen bestemming wordt onthouden, vanwege de soms op elkaar lijkende bestemmingen
-                        Parameter lblAfvoerBestemming = new Parameter() { Naam = "led", Int = 0 };
-                        elGr.Parameters.Add(lblAfvoerBestemming);
+                        Parameter afvoerBestemming = new Parameter() { Naam = "led", Int = 0 };
+                        elGr.Parameters.Add(afvoerBestemming);
                         foreach (var elem in ViewModel.Elementen)
                         {
                             bool actief = elem.Actief;
@@ -818,7 +818,7 @@ namespace Perceel
                         };
                         Binding AfvoerOphoging = new Binding
                         {
-                            Source = lblAfvoerBestemming,
+                            Source = afvoerBestemming,
                             Path = new PropertyPath("Int"),
                             ValidatesOnExceptions = true,
                             UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
@@ -882,8 +882,8 @@ namespace Perceel
                     if (elGr.Groep.Overloop)
                     {
                         // persoonlijker: deze parameter wordt ad hoc aangemaakt, zodat de gekozen bestemming wordt onthouden, vanwege de soms op elkaar lijkende bestemmingen
-                        Parameter lblOverloopBestemming = new Parameter() { Naam = "ovl", Int = 0 };
-                        elGr.Parameters.Add(lblOverloopBestemming);
+                        Parameter overloopBestemming = new Parameter() { Naam = "ovl", Int = 0 };
+                        elGr.Parameters.Add(overloopBestemming);
                         foreach (var elem in ViewModel.Elementen)
                         {
                             // Overflow destinations are always marked active, unlike drain
@@ -918,7 +918,7 @@ namespace Perceel
                         };
                         Binding OverloopOphoging = new Binding
                         {
-                            Source = lblOverloopBestemming,
+                            Source = overloopBestemming,
                             Path = new PropertyPath("Int"),
                             ValidatesOnExceptions = true,
                             UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
@@ -980,10 +980,8 @@ namespace Perceel
                 }
             }
             // leeg element aan het eind om de verticale tab onder de laatste optie op te vullen
-            RowDefinition rdgg = new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) };
-            GegevensGrid.RowDefinitions.Add(rdgg);
-            RowDefinition rdgm = new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) };
-            OnderdelenGrid.RowDefinitions.Add(rdgm);
+            GegevensGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
+            OnderdelenGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
             // maatregelen
             int row2 = 0;
             // The measure grid lists the underwater elements first, then the elements group by
@@ -1038,10 +1036,10 @@ namespace Perceel
                     row2++;
                     oudEl = element.Groep.Indeling;
                 }
-                // Reset per element: eerste marks the first row built, and oz counts the rows
+                // Reset per element: eersteRijAangemaakt marks the first row built, and aantalRijen counts the rows
                 // built.
-                bool eerste = false;
-                int oz = 0;
+                bool eersteRijAangemaakt = false;
+                int aantalRijen = 0;
                 Binding selOmschrijvingx = new Binding
                 {
                     Source = element,
@@ -1108,7 +1106,7 @@ namespace Perceel
                         // eight entries in the same order as boollist: switch, area, level,
                         // primary, secondary, tertiary, drain and overflow.
                         var maatregel = element.Maatregelen.ElementAt(waarde);
-                        oz++;
+                        aantalRijen++;
                         MultiBinding zichtbaarheidMaatregelKnop = new MultiBinding
                         {
                             UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
@@ -1148,7 +1146,7 @@ namespace Perceel
                         // Only the first measure row of an element always stays 40 high. The
                         // following rows also depend on Uitvouwen, so a collapsed element shows a
                         // single row.
-                        if (eerste)
+                        if (eersteRijAangemaakt)
                         {
                             oRijHoogte.Bindings.Add(new Binding { Source = element, Path = new PropertyPath("Uitvouwen"), UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, Mode = BindingMode.TwoWay });
                         }
@@ -1157,7 +1155,7 @@ namespace Perceel
                             // The description label and the expand toggle are placed only on the
                             // first measure row of each element. The flag stops them from being
                             // repeated on later rows.
-                            eerste = true;
+                            eersteRijAangemaakt = true;
                             // labels in de kolom column.index = 1
                             Label omschrijving = new Label
                             {
@@ -1602,7 +1600,7 @@ namespace Perceel
                     }
                 }
                 // An element without measure rows gets no backdrop: a row span of 0 is invalid.
-                if (oz.Equals(0))
+                if (aantalRijen.Equals(0))
                 {
                     continue;
                 }
@@ -1615,11 +1613,11 @@ namespace Perceel
                 };
                 mGrA.SetBinding(Border.BackgroundProperty, meerVis);
                 Panel.SetZIndex(mGrA, -1);
-                // The backdrop borders start oz rows above the current row and span oz rows. oz
+                // The backdrop borders start aantalRijen rows above the current row and span aantalRijen rows. aantalRijen
                 // counts the measure rows just added for this element, so the colour covers
                 // exactly that element's block.
-                Grid.SetRow(mGrA, row2 - oz);
-                Grid.SetRowSpan(mGrA, oz);
+                Grid.SetRow(mGrA, row2 - aantalRijen);
+                Grid.SetRowSpan(mGrA, aantalRijen);
                 Grid.SetColumnSpan(mGrA, 6);
                 MaatregelenGrid.Children.Add(mGrA);
                 Border mGrB = new Border
@@ -1628,8 +1626,8 @@ namespace Perceel
                 };
                 mGrB.SetBinding(Border.BackgroundProperty, meerVis);
                 Panel.SetZIndex(mGrB, -1);
-                Grid.SetRow(mGrB, row2 - oz);
-                Grid.SetRowSpan(mGrB, oz);
+                Grid.SetRow(mGrB, row2 - aantalRijen);
+                Grid.SetRowSpan(mGrB, aantalRijen);
                 Grid.SetColumn(mGrB, 7);
                 Grid.SetColumnSpan(mGrB, 6);
                 MaatregelenGrid.Children.Add(mGrB);
@@ -1639,13 +1637,12 @@ namespace Perceel
                     Background = (SolidColorBrush)new BrushConverter().ConvertFrom("#E5E5E5")
                 };
                 Panel.SetZIndex(mGrC, -1);
-                Grid.SetRow(mGrC, row2 - oz);
-                Grid.SetRowSpan(mGrC, oz);
+                Grid.SetRow(mGrC, row2 - aantalRijen);
+                Grid.SetRowSpan(mGrC, aantalRijen);
                 Grid.SetColumn(mGrC, 4);
                 MaatregelenGrid.Children.Add(mGrC);
             }
-            RowDefinition rdmg = new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) };
-            MaatregelenGrid.RowDefinitions.Add(rdmg);
+            MaatregelenGrid.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
             // standalone?
             if (!Standalone)
             {

@@ -28,8 +28,7 @@ namespace Perceel
       DataContext = ViewModel;
 
       // A non-blank startup argument marks the window as started from an argument.
-      bool arg = !String.IsNullOrWhiteSpace((Application.Current as App).Arguments);
-      if (arg)
+      if (!String.IsNullOrWhiteSpace((Application.Current as App).Arguments))
         ArgumentStart = true;
 
       // Update is false after an upgrade installs fresh settings, so values from the previous
