@@ -277,19 +277,18 @@ namespace Perceel
                         // whether or not water flows.
                         if (DoorlaatType.Parameters.FirstOrDefault().Double.Equals("-3"))
                         {
-                            PointCollection Points = new PointCollection();
+                            PointCollection Bar = new PointCollection();
                             // The bar is centred midway between the left edges of the two elements
                             // and runs from 7 px below to 6 px above the base line (h - 2) * 0.15
                             // + 22 from the canvas bottom.
-                            Points.Add(new Point((this.ElementenX[this.ViewModel.Elementen.IndexOf(Element)] + this.ElementenX[this.ViewModel.Elementen.IndexOf(Element.DoorlaatBestemming)]) / 2, this.Canvas.ActualHeight - ((HeightF * (h - 2)) + 2 + 20 - 7)));
-                            Points.Add(new Point((this.ElementenX[this.ViewModel.Elementen.IndexOf(Element)] + this.ElementenX[this.ViewModel.Elementen.IndexOf(Element.DoorlaatBestemming)]) / 2, this.Canvas.ActualHeight - ((HeightF * (h - 2)) + 2 + 20 + 6)));
-                            PointCollection PointCollection = Points;
+                            Bar.Add(new Point((this.ElementenX[this.ViewModel.Elementen.IndexOf(Element)] + this.ElementenX[this.ViewModel.Elementen.IndexOf(Element.DoorlaatBestemming)]) / 2, this.Canvas.ActualHeight - ((HeightF * (h - 2)) + 2 + 20 - 7)));
+                            Bar.Add(new Point((this.ElementenX[this.ViewModel.Elementen.IndexOf(Element)] + this.ElementenX[this.ViewModel.Elementen.IndexOf(Element.DoorlaatBestemming)]) / 2, this.Canvas.ActualHeight - ((HeightF * (h - 2)) + 2 + 20 + 6)));
 
                             // The shape's Width and Height are set to the canvas size, so the
                             // points are laid out in canvas pixel coordinates.
                             Polyline Node = new Polyline()
                             {
-                                Points = PointCollection,
+                                Points = Bar,
                                 Height = h - 2,
                                 Width = w,
                                 HorizontalAlignment = HorizontalAlignment.Left,
@@ -311,11 +310,10 @@ namespace Perceel
                             Triangle.Add(new Point((this.ElementenX[this.ViewModel.Elementen.IndexOf(Element)] + this.ElementenX[this.ViewModel.Elementen.IndexOf(Element.DoorlaatBestemming)]) / 2 - 10, this.Canvas.ActualHeight - ((HeightF * (h - 2)) + 2 + 20 - 6)));
                             Triangle.Add(new Point((this.ElementenX[this.ViewModel.Elementen.IndexOf(Element)] + this.ElementenX[this.ViewModel.Elementen.IndexOf(Element.DoorlaatBestemming)]) / 2 - 10, this.Canvas.ActualHeight - ((HeightF * (h - 2)) + 2 + 20 + 5)));
                             Triangle.Add(new Point((this.ElementenX[this.ViewModel.Elementen.IndexOf(Element)] + this.ElementenX[this.ViewModel.Elementen.IndexOf(Element.DoorlaatBestemming)]) / 2, this.Canvas.ActualHeight - ((HeightF * (h - 2)) + 2 + 20)));
-                            PointCollection PointCollection = Triangle;
 
                             Polygon Node = new Polygon()
                             {
-                                Points = PointCollection,
+                                Points = Triangle,
                                 Height = h - 2,
                                 Width = w,
                                 HorizontalAlignment = HorizontalAlignment.Left,
@@ -339,11 +337,10 @@ namespace Perceel
                             Triangle.Add(new Point((this.ElementenX[this.ViewModel.Elementen.IndexOf(Element)] + this.ElementenX[this.ViewModel.Elementen.IndexOf(Element.DoorlaatBestemming)]) / 2 + 10, this.Canvas.ActualHeight - ((HeightF * (h - 2)) + 2 + 20 - 6)));
                             Triangle.Add(new Point((this.ElementenX[this.ViewModel.Elementen.IndexOf(Element)] + this.ElementenX[this.ViewModel.Elementen.IndexOf(Element.DoorlaatBestemming)]) / 2 + 10, this.Canvas.ActualHeight - ((HeightF * (h - 2)) + 2 + 20 + 5)));
                             Triangle.Add(new Point((this.ElementenX[this.ViewModel.Elementen.IndexOf(Element)] + this.ElementenX[this.ViewModel.Elementen.IndexOf(Element.DoorlaatBestemming)]) / 2, this.Canvas.ActualHeight - ((HeightF * (h - 2)) + 2 + 20)));
-                            PointCollection PointCollection = Triangle;
 
                             Polygon Node = new Polygon()
                             {
-                                Points = PointCollection,
+                                Points = Triangle,
                                 Height = h - 2,
                                 Width = w,
                                 HorizontalAlignment = HorizontalAlignment.Left,
@@ -649,13 +646,13 @@ namespace Perceel
                                                 dirY = -1;
                                             }
 
-                                            ArrowPointCollectionAfvoer.Add(new Point(LastX - 5, LastY));
-                                            ArrowPointCollectionAfvoer.Add(new Point(LastX + 5, LastY));
+                                            ArrowPointCollectionOverloop.Add(new Point(LastX - 5, LastY));
+                                            ArrowPointCollectionOverloop.Add(new Point(LastX + 5, LastY));
                                             // The arrowhead is a 10 px wide base at the end point
                                             // with its tip 8 px further on in the direction of
                                             // travel. The first point is repeated to close it.
-                                            ArrowPointCollectionAfvoer.Add(new Point(LastX, LastY + dirY * 8));
-                                            ArrowPointCollectionAfvoer.Add(new Point(LastX - 5, LastY));
+                                            ArrowPointCollectionOverloop.Add(new Point(LastX, LastY + dirY * 8));
+                                            ArrowPointCollectionOverloop.Add(new Point(LastX - 5, LastY));
                                         }
                                         else if (LastY.Equals(PreLastY))
                                         {
@@ -668,15 +665,15 @@ namespace Perceel
                                                 dirY = -1;
                                             }
 
-                                            ArrowPointCollectionAfvoer.Add(new Point(LastX, LastY - 5));
-                                            ArrowPointCollectionAfvoer.Add(new Point(LastX, LastY + 5));
-                                            ArrowPointCollectionAfvoer.Add(new Point(LastX + dirY * 8, LastY));
-                                            ArrowPointCollectionAfvoer.Add(new Point(LastX, LastY - 5));
+                                            ArrowPointCollectionOverloop.Add(new Point(LastX, LastY - 5));
+                                            ArrowPointCollectionOverloop.Add(new Point(LastX, LastY + 5));
+                                            ArrowPointCollectionOverloop.Add(new Point(LastX + dirY * 8, LastY));
+                                            ArrowPointCollectionOverloop.Add(new Point(LastX, LastY - 5));
                                         }
 
                                         Polygon OverloopArrow = new Polygon()
                                         {
-                                            Points = ArrowPointCollectionAfvoer,
+                                            Points = ArrowPointCollectionOverloop,
                                             HorizontalAlignment = HorizontalAlignment.Left,
                                             VerticalAlignment = VerticalAlignment.Top,
                                             Fill = Brushes.Red,
@@ -690,7 +687,7 @@ namespace Perceel
                                         if (Element.ToplaagOnderdeel.KoppelingMogelijk && OverloopBestemming.ToplaagOnderdeel.KoppelingMogelijk)
                                         {
                                             // Pijl
-                                            ArrowPointCollectionAfvoer = new PointCollection();
+                                            ArrowPointCollectionOverloop = new PointCollection();
                                             // The second arrowhead uses the first two points with
                                             // their roles swapped, so it points back toward the
                                             // starting element.
@@ -711,10 +708,10 @@ namespace Perceel
                                                     dirY = -1;
                                                 }
 
-                                                ArrowPointCollectionAfvoer.Add(new Point(LastX - 5, LastY));
-                                                ArrowPointCollectionAfvoer.Add(new Point(LastX + 5, LastY));
-                                                ArrowPointCollectionAfvoer.Add(new Point(LastX, LastY + dirY * 8));
-                                                ArrowPointCollectionAfvoer.Add(new Point(LastX - 5, LastY));
+                                                ArrowPointCollectionOverloop.Add(new Point(LastX - 5, LastY));
+                                                ArrowPointCollectionOverloop.Add(new Point(LastX + 5, LastY));
+                                                ArrowPointCollectionOverloop.Add(new Point(LastX, LastY + dirY * 8));
+                                                ArrowPointCollectionOverloop.Add(new Point(LastX - 5, LastY));
                                             }
                                             else if (LastY.Equals(PreLastY))
                                             {
@@ -727,15 +724,15 @@ namespace Perceel
                                                     dirY = -1;
                                                 }
 
-                                                ArrowPointCollectionAfvoer.Add(new Point(LastX, LastY - 5));
-                                                ArrowPointCollectionAfvoer.Add(new Point(LastX, LastY + 5));
-                                                ArrowPointCollectionAfvoer.Add(new Point(LastX + dirY * 8, LastY));
-                                                ArrowPointCollectionAfvoer.Add(new Point(LastX, LastY - 5));
+                                                ArrowPointCollectionOverloop.Add(new Point(LastX, LastY - 5));
+                                                ArrowPointCollectionOverloop.Add(new Point(LastX, LastY + 5));
+                                                ArrowPointCollectionOverloop.Add(new Point(LastX + dirY * 8, LastY));
+                                                ArrowPointCollectionOverloop.Add(new Point(LastX, LastY - 5));
                                             }
 
                                             OverloopArrow = new Polygon()
                                             {
-                                                Points = ArrowPointCollectionAfvoer,
+                                                Points = ArrowPointCollectionOverloop,
                                                 HorizontalAlignment = HorizontalAlignment.Left,
                                                 VerticalAlignment = VerticalAlignment.Top,
                                                 Fill = Brushes.Red,
@@ -1038,10 +1035,10 @@ namespace Perceel
                                                     dirY = -1;
                                                 }
 
-                                                ArrowPointCollectionOverloop.Add(new Point(LastX - 5, LastY));
-                                                ArrowPointCollectionOverloop.Add(new Point(LastX + 5, LastY));
-                                                ArrowPointCollectionOverloop.Add(new Point(LastX, LastY + dirY * 8));
-                                                ArrowPointCollectionOverloop.Add(new Point(LastX - 5, LastY));
+                                                ArrowPointCollectionAfvoer.Add(new Point(LastX - 5, LastY));
+                                                ArrowPointCollectionAfvoer.Add(new Point(LastX + 5, LastY));
+                                                ArrowPointCollectionAfvoer.Add(new Point(LastX, LastY + dirY * 8));
+                                                ArrowPointCollectionAfvoer.Add(new Point(LastX - 5, LastY));
                                             }
                                             else if (LastY.Equals(PreLastY))
                                             {
@@ -1054,16 +1051,16 @@ namespace Perceel
                                                     dirY = -1;
                                                 }
 
-                                                ArrowPointCollectionOverloop.Add(new Point(LastX, LastY - 5));
-                                                ArrowPointCollectionOverloop.Add(new Point(LastX, LastY + 5));
-                                                ArrowPointCollectionOverloop.Add(new Point(LastX + dirY * 8, LastY));
-                                                ArrowPointCollectionOverloop.Add(new Point(LastX, LastY - 5));
+                                                ArrowPointCollectionAfvoer.Add(new Point(LastX, LastY - 5));
+                                                ArrowPointCollectionAfvoer.Add(new Point(LastX, LastY + 5));
+                                                ArrowPointCollectionAfvoer.Add(new Point(LastX + dirY * 8, LastY));
+                                                ArrowPointCollectionAfvoer.Add(new Point(LastX, LastY - 5));
                                             }
 
                                             Polygon LozingArrow = new Polygon()
                                             {
                                                 ToolTip = "afvoer",
-                                                Points = ArrowPointCollectionOverloop,
+                                                Points = ArrowPointCollectionAfvoer,
                                                 HorizontalAlignment = HorizontalAlignment.Left,
                                                 VerticalAlignment = VerticalAlignment.Top,
                                                 Fill = Brushes.Blue,

@@ -95,10 +95,10 @@ namespace Perceel
                 if (CanvasBreedte > 0 && CanvasHoogte > 0)
                 {
                     Int32 Rij = 0;
-                    // SorteerDaken starts at the sentinel -1, so the first pass records only the
-                    // first non-"Voor" level element. ToplaagVerdampingMaximum keeps the last
+                    // VergelijkingAchter starts at the sentinel -1, so the first pass records only the
+                    // first non-"Voor" level element. VergelijkingVoor keeps the last
                     // "Voor" value.
-                    Double ToplaagVerdampingMaximum = 0.0, SorteerDaken = -1;
+                    Double VergelijkingVoor = 0.0, VergelijkingAchter = -1;
 
                     // Elements are processed in DoorsnedeIndex order because Rij, the running
                     // column offset, gives each element its horizontal position. The order decides
@@ -480,7 +480,7 @@ namespace Perceel
                                 }
 
                                 // Vasthoudend vermogen (visuele representatie)
-                                Double DakStraatBreedte = 0.0, DakPleinBreedte = 0.0;
+                                Double BasisHoogte = 0.0, ToplaagHoogte = 0.0;
                                 Boolean PleinDak = true;
 
                                 if (Element.Groep.Omschrijving.Equals("daken"))
@@ -491,11 +491,11 @@ namespace Perceel
                                         // extra third of DakAanslag higher than the others. For
                                         // example, at 600 px: (0.0417 + 0.15 + 0.725) * 600 = 550
                                         // px.
-                                        DakStraatBreedte = (DakAanslag * (1.0 / 3.0) + Onderkant + Bovenkant) * CanvasHoogte;
+                                        BasisHoogte = (DakAanslag * (1.0 / 3.0) + Onderkant + Bovenkant) * CanvasHoogte;
                                     }
                                     else
                                     {
-                                        DakStraatBreedte = (Onderkant + Bovenkant) * CanvasHoogte;
+                                        BasisHoogte = (Onderkant + Bovenkant) * CanvasHoogte;
                                     }
                                     if (SecundaireParameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault() != null)
                                     {
@@ -508,7 +508,7 @@ namespace Perceel
                                             // two thirds of the roof band. For example, with a sum
                                             // of 20 and DakAsMaximum 40: 0.5 * 0.125 * 2/3 * 600 =
                                             // 25 px.
-                                            DakPleinBreedte = (VocVerhard + VocBak) / DakAsMaximum * DakAanslag * 2.0 / 3.0 * CanvasHoogte;
+                                            ToplaagHoogte = (VocVerhard + VocBak) / DakAsMaximum * DakAanslag * 2.0 / 3.0 * CanvasHoogte;
                                         }
                                     }
 
@@ -555,8 +555,8 @@ namespace Perceel
                                         // higher value.
                                         Panel.SetZIndex(VasthoudendVermogenHoogte, 97);
                                         // The retention bar sits on top of the roof storage band,
-                                        // so its bottom is the roof base plus DakPleinBreedte.
-                                        Canvas.SetBottom(VasthoudendVermogenHoogte, DakStraatBreedte + DakPleinBreedte + 2);
+                                        // so its bottom is the roof base plus ToplaagHoogte.
+                                        Canvas.SetBottom(VasthoudendVermogenHoogte, BasisHoogte + ToplaagHoogte + 2);
                                         Canvas.SetLeft(VasthoudendVermogenHoogte, (Double)Rij / AantalRijen * CanvasBreedte);
                                         RenderOptions.SetEdgeMode(VasthoudendVermogenHoogte, EdgeMode.Aliased);
                                         Doorsnede.Children.Add(VasthoudendVermogenHoogte);
@@ -565,7 +565,7 @@ namespace Perceel
                                 else if (Element.Niveau.Equals(0))
                                 {
                                     // Maaiveld
-                                    DakStraatBreedte = Onderkant * CanvasHoogte + ((MaaiveldElement - MaaiveldAsMinimum) * 1000.0) / MaaiveldAsMaximum * MaaiveldHoogte;
+                                    BasisHoogte = Onderkant * CanvasHoogte + ((MaaiveldElement - MaaiveldAsMinimum) * 1000.0) / MaaiveldAsMaximum * MaaiveldHoogte;
                                     if (PrimaireParameters.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault() != null)
                                     {
                                         Double HoogteElement = 0.0;
@@ -573,7 +573,7 @@ namespace Perceel
                                         // The element height is drawn at a quarter scale on the
                                         // ground axis. Foundation depth below uses the same
                                         // quarter.
-                                        DakPleinBreedte = HoogteElement / 4.0 / MaaiveldAsMaximum * MaaiveldHoogte;
+                                        ToplaagHoogte = HoogteElement / 4.0 / MaaiveldAsMaximum * MaaiveldHoogte;
                                     }
                                     else if (PrimaireParameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault() != null)
                                     {
@@ -582,7 +582,7 @@ namespace Perceel
                                             Double VocVerhardOpp, VocOpp;
                                             Double.TryParse(PrimaireParameters.Where(Parameter => Parameter.Naam.Equals("vocht_brg")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out VocVerhardOpp);
                                             Double.TryParse(PrimaireParameters.Where(Parameter => Parameter.Naam.Equals("opp_brg")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out VocOpp);
-                                            DakPleinBreedte = (VocVerhardOpp + VocOpp) / MaaiveldAsMaximum * MaaiveldHoogte;
+                                            ToplaagHoogte = (VocVerhardOpp + VocOpp) / MaaiveldAsMaximum * MaaiveldHoogte;
                                         }
                                     }
 
@@ -642,7 +642,7 @@ namespace Perceel
                                         // The foundation fill hangs below the ground base minus
                                         // the top-layer depth and foundation depth. The +25
                                         // reverses the 25 taken off MaaiveldHoogte.
-                                        Canvas.SetBottom(FunderingOnderLaag, DakStraatBreedte - DakPleinBreedte - FunctielaagHoogte + 2 + 25.0);
+                                        Canvas.SetBottom(FunderingOnderLaag, BasisHoogte - ToplaagHoogte - FunctielaagHoogte + 2 + 25.0);
                                         Canvas.SetLeft(FunderingOnderLaag, (Double)Rij / AantalRijen * CanvasBreedte);
                                         RenderOptions.SetEdgeMode(FunderingOnderLaag, EdgeMode.Aliased);
                                         if (ConstructieLaagte)
@@ -677,12 +677,12 @@ namespace Perceel
                                             Panel.SetZIndex(FunderingBodemLaag, 97);
                                             // The middle low part is lowered by "laa_niv" on the
                                             // ground axis.
-                                            Canvas.SetBottom(FunderingBodemLaag, DakStraatBreedte - DakPleinBreedte - FunctielaagHoogte + 2 + 25.0 - (HoogteConstructie / MaaiveldAsMaximum * MaaiveldHoogte));
+                                            Canvas.SetBottom(FunderingBodemLaag, BasisHoogte - ToplaagHoogte - FunctielaagHoogte + 2 + 25.0 - (HoogteConstructie / MaaiveldAsMaximum * MaaiveldHoogte));
                                             Canvas.SetLeft(FunderingBodemLaag, (Rij + (Element.DoorsnedeRijen * PercentageConstructie)) / AantalRijen * CanvasBreedte);
                                             RenderOptions.SetEdgeMode(FunderingBodemLaag, EdgeMode.Aliased);
                                             Doorsnede.Children.Add(FunderingBodemLaag);
 
-                                            Rectangle FunderingTorLaag = new Rectangle
+                                            Rectangle FunderingOnderLaagRechts = new Rectangle
                                             {
                                                 ToolTip = Element.Omschrijving,
                                                 Width = Element.DoorsnedeRijen * PercentageConstructie / AantalRijen * CanvasBreedte,
@@ -693,11 +693,11 @@ namespace Perceel
                                                 Opacity = Kleuring
                                             };
 
-                                            Panel.SetZIndex(FunderingTorLaag, 97);
-                                            Canvas.SetBottom(FunderingTorLaag, DakStraatBreedte - DakPleinBreedte - FunctielaagHoogte + 2 + 25.0);
-                                            Canvas.SetLeft(FunderingTorLaag, (Rij + (Element.DoorsnedeRijen * (PercentageConstructie + PercentageLaag))) / AantalRijen * CanvasBreedte);
-                                            RenderOptions.SetEdgeMode(FunderingTorLaag, EdgeMode.Aliased);
-                                            Doorsnede.Children.Add(FunderingTorLaag);
+                                            Panel.SetZIndex(FunderingOnderLaagRechts, 97);
+                                            Canvas.SetBottom(FunderingOnderLaagRechts, BasisHoogte - ToplaagHoogte - FunctielaagHoogte + 2 + 25.0);
+                                            Canvas.SetLeft(FunderingOnderLaagRechts, (Rij + (Element.DoorsnedeRijen * (PercentageConstructie + PercentageLaag))) / AantalRijen * CanvasBreedte);
+                                            RenderOptions.SetEdgeMode(FunderingOnderLaagRechts, EdgeMode.Aliased);
+                                            Doorsnede.Children.Add(FunderingOnderLaagRechts);
                                         }
                                         else
                                         {
@@ -710,15 +710,15 @@ namespace Perceel
                                 else
                                 {
                                     // Kunstwerk
-                                    DakPleinBreedte = KunstHoogte;
+                                    ToplaagHoogte = KunstHoogte;
                                     // Verschuiving op y-as voor maximale waterstand
 
-                                    DakStraatBreedte = 0.0;
+                                    BasisHoogte = 0.0;
 
                                     // The "benutten" group uses half the structure band.
                                     if (Element.Groep.Omschrijving.Equals("benutten"))
                                     {
-                                        DakPleinBreedte = DakPleinBreedte / 2.0;
+                                        ToplaagHoogte = ToplaagHoogte / 2.0;
                                     }
 
                                     // Fundering
@@ -731,13 +731,13 @@ namespace Perceel
                                             Double.TryParse(SecundaireParameters.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out Functielaag);
                                             if (PrimaireParameters.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault() != null)
                                             {
-                                                Double KunstVolume = 0.0;
-                                                Double.TryParse(PrimaireParameters.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out KunstVolume);
+                                                Double HoogteElement = 0.0;
+                                                Double.TryParse(PrimaireParameters.Where(Parameter => Parameter.Naam.Equals("elm_hoo")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out HoogteElement);
                                                 // The foundation's share of the band is its quarter
                                                 // height over the total of the element height plus
                                                 // that quarter. For example, Functielaag 4 and
                                                 // element height 3: 1 / 4 * 70 = 17.5 px.
-                                                FunctielaagHoogte = Functielaag / 4.0 / (KunstVolume + (Functielaag / 4.0)) * KunstHoogte;
+                                                FunctielaagHoogte = Functielaag / 4.0 / (HoogteElement + (Functielaag / 4.0)) * KunstHoogte;
                                             }
                                         }
 
@@ -788,7 +788,7 @@ namespace Perceel
                                         {
                                             ToolTip = Element.Omschrijving,
                                             Width = (Double)Element.DoorsnedeRijen / AantalRijen * CanvasBreedte,
-                                            Height = VergelijkingOnderlaag * DakPleinBreedte,
+                                            Height = VergelijkingOnderlaag * ToplaagHoogte,
                                             HorizontalAlignment = System.Windows.HorizontalAlignment.Left,
                                             VerticalAlignment = System.Windows.VerticalAlignment.Top,
                                             Fill = Vulling,
@@ -807,23 +807,23 @@ namespace Perceel
                                         // The top-layer fill is moved up above the foundation
                                         // share, and its available height shrinks by the same
                                         // amount.
-                                        DakPleinBreedte -= FunctielaagHoogte;
-                                        DakStraatBreedte += FunctielaagHoogte;
+                                        ToplaagHoogte -= FunctielaagHoogte;
+                                        BasisHoogte += FunctielaagHoogte;
                                     }
                                 }
 
                                 // The height is clamped because a negative Rectangle height throws
                                 // in WPF.
-                                if (DakPleinBreedte < 0.0)
+                                if (ToplaagHoogte < 0.0)
                                 {
-                                    DakPleinBreedte = 0.0;
+                                    ToplaagHoogte = 0.0;
                                 }
 
                                 // Tekenen element
                                 Rectangle ElementVolume = new Rectangle
                                 {
                                     ToolTip = Element.Omschrijving,
-                                    Height = VergelijkingToplaag * DakPleinBreedte,
+                                    Height = VergelijkingToplaag * ToplaagHoogte,
                                     HorizontalAlignment = System.Windows.HorizontalAlignment.Left,
                                     VerticalAlignment = System.Windows.VerticalAlignment.Top,
                                     Fill = Vulling,
@@ -854,7 +854,7 @@ namespace Perceel
                                         {
                                             ToolTip = Element.Omschrijving,
                                             Width = Element.DoorsnedeRijen * PercentageLaag / AantalRijen * CanvasBreedte,
-                                            Height = VergelijkingUpperToplaag * DakPleinBreedte,
+                                            Height = VergelijkingUpperToplaag * ToplaagHoogte,
                                             HorizontalAlignment = System.Windows.HorizontalAlignment.Left,
                                             VerticalAlignment = System.Windows.VerticalAlignment.Top,
                                             Fill = Vulling,
@@ -862,27 +862,27 @@ namespace Perceel
                                         };
 
                                         Panel.SetZIndex(ElementBodemLaag, 97);
-                                        Canvas.SetBottom(ElementBodemLaag, DakStraatBreedte - DakPleinBreedte + 2 + 25.0 - (HoogteConstructie / MaaiveldAsMaximum * MaaiveldHoogte));
+                                        Canvas.SetBottom(ElementBodemLaag, BasisHoogte - ToplaagHoogte + 2 + 25.0 - (HoogteConstructie / MaaiveldAsMaximum * MaaiveldHoogte));
                                         Canvas.SetLeft(ElementBodemLaag, (Rij + (Element.DoorsnedeRijen * PercentageConstructie)) / AantalRijen * CanvasBreedte);
                                         RenderOptions.SetEdgeMode(ElementBodemLaag, EdgeMode.Aliased);
                                         Doorsnede.Children.Add(ElementBodemLaag);
 
-                                        Rectangle ElementTorLaag = new Rectangle
+                                        Rectangle ElementVolumeRechts = new Rectangle
                                         {
                                             ToolTip = Element.Omschrijving,
                                             Width = Element.DoorsnedeRijen * PercentageConstructie / AantalRijen * CanvasBreedte,
-                                            Height = VergelijkingToplaag * DakPleinBreedte,
+                                            Height = VergelijkingToplaag * ToplaagHoogte,
                                             HorizontalAlignment = System.Windows.HorizontalAlignment.Left,
                                             VerticalAlignment = System.Windows.VerticalAlignment.Top,
                                             Fill = Vulling,
                                             Opacity = Kleuring
                                         };
 
-                                        Panel.SetZIndex(ElementTorLaag, 97);
-                                        Canvas.SetBottom(ElementTorLaag, DakStraatBreedte - DakPleinBreedte + 2 + 25.0);
-                                        Canvas.SetLeft(ElementTorLaag, (Rij + (Element.DoorsnedeRijen * (PercentageConstructie + PercentageLaag))) / AantalRijen * CanvasBreedte);
-                                        RenderOptions.SetEdgeMode(ElementTorLaag, EdgeMode.Aliased);
-                                        Doorsnede.Children.Add(ElementTorLaag);
+                                        Panel.SetZIndex(ElementVolumeRechts, 97);
+                                        Canvas.SetBottom(ElementVolumeRechts, BasisHoogte - ToplaagHoogte + 2 + 25.0);
+                                        Canvas.SetLeft(ElementVolumeRechts, (Rij + (Element.DoorsnedeRijen * (PercentageConstructie + PercentageLaag))) / AantalRijen * CanvasBreedte);
+                                        RenderOptions.SetEdgeMode(ElementVolumeRechts, EdgeMode.Aliased);
+                                        Doorsnede.Children.Add(ElementVolumeRechts);
                                     }
                                     else
                                     {
@@ -894,16 +894,16 @@ namespace Perceel
 
                                 if (Element.Groep.Omschrijving.Equals("daken"))
                                 {
-                                    Canvas.SetBottom(ElementVolume, DakStraatBreedte + 2);
+                                    Canvas.SetBottom(ElementVolume, BasisHoogte + 2);
                                 }
                                 else if (Element.Niveau.Equals(0))
                                 {
-                                    Canvas.SetBottom(ElementVolume, DakStraatBreedte - DakPleinBreedte + 2 + 25.0);
+                                    Canvas.SetBottom(ElementVolume, BasisHoogte - ToplaagHoogte + 2 + 25.0);
                                 }
                                 else
                                 {
                                     // Aanpassing mbt graphics kunstwerk (standaard is én moet 10.0 zijn)
-                                    Canvas.SetBottom(ElementVolume, DakStraatBreedte + 10.0);
+                                    Canvas.SetBottom(ElementVolume, BasisHoogte + 10.0);
                                 }
 
                                 Panel.SetZIndex(ElementVolume, 97);
@@ -957,7 +957,7 @@ namespace Perceel
                                     };
 
                                     Panel.SetZIndex(OPToplaag, 97);
-                                    Canvas.SetBottom(OPToplaag, DakStraatBreedte + 2 + 25.0);
+                                    Canvas.SetBottom(OPToplaag, BasisHoogte + 2 + 25.0);
                                     Canvas.SetLeft(OPToplaag, (Double)Rij / AantalRijen * CanvasBreedte);
                                     RenderOptions.SetEdgeMode(OPToplaag, EdgeMode.Aliased);
                                     if (ConstructieLaagte)
@@ -982,12 +982,12 @@ namespace Perceel
                                         };
 
                                         Panel.SetZIndex(OPOnderlaag, 97);
-                                        Canvas.SetBottom(OPOnderlaag, DakStraatBreedte + 2 + 25.0 - HoogteConstructie / MaaiveldAsMaximum * MaaiveldHoogte);
+                                        Canvas.SetBottom(OPOnderlaag, BasisHoogte + 2 + 25.0 - HoogteConstructie / MaaiveldAsMaximum * MaaiveldHoogte);
                                         Canvas.SetLeft(OPOnderlaag, (Rij + (Element.DoorsnedeRijen * PercentageConstructie)) / AantalRijen * CanvasBreedte);
                                         RenderOptions.SetEdgeMode(OPOnderlaag, EdgeMode.Aliased);
                                         Doorsnede.Children.Add(OPOnderlaag);
 
-                                        Rectangle OPLaagte = new Rectangle
+                                        Rectangle OPToplaagRechts = new Rectangle
                                         {
                                             ToolTip = Element.Omschrijving,
                                             Width = Element.DoorsnedeRijen * PercentageConstructie / AantalRijen * CanvasBreedte,
@@ -998,11 +998,11 @@ namespace Perceel
                                             Opacity = Kleuring
                                         };
 
-                                        Panel.SetZIndex(OPLaagte, 97);
-                                        Canvas.SetBottom(OPLaagte, DakStraatBreedte + 2 + 25.0);
-                                        Canvas.SetLeft(OPLaagte, (Rij + (Element.DoorsnedeRijen * (PercentageConstructie + PercentageLaag))) / AantalRijen * CanvasBreedte);
-                                        RenderOptions.SetEdgeMode(OPLaagte, EdgeMode.Aliased);
-                                        Doorsnede.Children.Add(OPLaagte);
+                                        Panel.SetZIndex(OPToplaagRechts, 97);
+                                        Canvas.SetBottom(OPToplaagRechts, BasisHoogte + 2 + 25.0);
+                                        Canvas.SetLeft(OPToplaagRechts, (Rij + (Element.DoorsnedeRijen * (PercentageConstructie + PercentageLaag))) / AantalRijen * CanvasBreedte);
+                                        RenderOptions.SetEdgeMode(OPToplaagRechts, EdgeMode.Aliased);
+                                        Doorsnede.Children.Add(OPToplaagRechts);
                                     }
                                     else
                                     {
@@ -1036,11 +1036,11 @@ namespace Perceel
                                     // draw the roofs.
                                     if (Element.Voor)
                                     {
-                                        ToplaagVerdampingMaximum = VergelijkingUpperSlootlaag;
+                                        VergelijkingVoor = VergelijkingUpperSlootlaag;
                                     }
-                                    else if (SorteerDaken.Equals(-1))
+                                    else if (VergelijkingAchter.Equals(-1))
                                     {
-                                        SorteerDaken = VergelijkingUpperSlootlaag;
+                                        VergelijkingAchter = VergelijkingUpperSlootlaag;
                                     }
 
                                     Rectangle MaaiveldPeilmeting = new Rectangle
@@ -1054,7 +1054,7 @@ namespace Perceel
                                     };
 
                                     Panel.SetZIndex(MaaiveldPeilmeting, 97);
-                                    Canvas.SetBottom(MaaiveldPeilmeting, DakStraatBreedte + OPMaaiveldHoogte + 2 + 25.0);
+                                    Canvas.SetBottom(MaaiveldPeilmeting, BasisHoogte + OPMaaiveldHoogte + 2 + 25.0);
                                     Canvas.SetLeft(MaaiveldPeilmeting, (Double)Rij / AantalRijen * CanvasBreedte);
                                     RenderOptions.SetEdgeMode(MaaiveldPeilmeting, EdgeMode.Aliased);
                                     if (ConstructieLaagte)
@@ -1078,12 +1078,12 @@ namespace Perceel
                                         };
 
                                         Panel.SetZIndex(MaaiveldPeilmetingUnderlaag, 97);
-                                        Canvas.SetBottom(MaaiveldPeilmetingUnderlaag, DakStraatBreedte + OPMaaiveldHoogte + 2 + 25.0);
+                                        Canvas.SetBottom(MaaiveldPeilmetingUnderlaag, BasisHoogte + OPMaaiveldHoogte + 2 + 25.0);
                                         Canvas.SetLeft(MaaiveldPeilmetingUnderlaag, (Rij + (Element.DoorsnedeRijen * PercentageConstructie)) / AantalRijen * CanvasBreedte);
                                         RenderOptions.SetEdgeMode(MaaiveldPeilmetingUnderlaag, EdgeMode.Aliased);
                                         Doorsnede.Children.Add(MaaiveldPeilmetingUnderlaag);
 
-                                        Rectangle MaaiveldPeilmetingLaagte = new Rectangle
+                                        Rectangle MaaiveldPeilmetingRechts = new Rectangle
                                         {
                                             ToolTip = Element.Omschrijving,
                                             Width = Element.DoorsnedeRijen * PercentageConstructie / AantalRijen * CanvasBreedte,
@@ -1094,11 +1094,11 @@ namespace Perceel
                                             Opacity = Kleuring
                                         };
 
-                                        Panel.SetZIndex(MaaiveldPeilmetingLaagte, 97);
-                                        Canvas.SetBottom(MaaiveldPeilmetingLaagte, DakStraatBreedte + OPMaaiveldHoogte + 2 + 25.0);
-                                        Canvas.SetLeft(MaaiveldPeilmetingLaagte, (Rij + (Element.DoorsnedeRijen * (PercentageConstructie + PercentageLaag))) / AantalRijen * CanvasBreedte);
-                                        RenderOptions.SetEdgeMode(MaaiveldPeilmetingLaagte, EdgeMode.Aliased);
-                                        Doorsnede.Children.Add(MaaiveldPeilmetingLaagte);
+                                        Panel.SetZIndex(MaaiveldPeilmetingRechts, 97);
+                                        Canvas.SetBottom(MaaiveldPeilmetingRechts, BasisHoogte + OPMaaiveldHoogte + 2 + 25.0);
+                                        Canvas.SetLeft(MaaiveldPeilmetingRechts, (Rij + (Element.DoorsnedeRijen * (PercentageConstructie + PercentageLaag))) / AantalRijen * CanvasBreedte);
+                                        RenderOptions.SetEdgeMode(MaaiveldPeilmetingRechts, EdgeMode.Aliased);
+                                        Doorsnede.Children.Add(MaaiveldPeilmetingRechts);
                                     }
                                     else
                                     {
@@ -1160,13 +1160,13 @@ namespace Perceel
 
                                 if (Element.Voor)
                                 {
-                                    SchaalHoogte = ToplaagVerdampingMaximum;
+                                    SchaalHoogte = VergelijkingVoor;
                                 }
                                 else
                                 {
-                                    // If no non-"Voor" level element was found, SorteerDaken is
+                                    // If no non-"Voor" level element was found, VergelijkingAchter is
                                     // still -1, and the roof is drawn empty.
-                                    SchaalHoogte = Math.Max(SorteerDaken, 0.0);
+                                    SchaalHoogte = Math.Max(VergelijkingAchter, 0.0);
                                 }
 
                                 // This caps the fill at the roof's maximum so it cannot go past

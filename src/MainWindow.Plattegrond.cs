@@ -94,7 +94,7 @@ namespace Perceel
             // FirstOrDefault gives null and the .Actief reads below throw.
             var Straat = ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals("straat")).FirstOrDefault();
             var Achterpad = ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals("achterpad")).FirstOrDefault();
-            var StookGroenstrook = ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals("groenstrook")).FirstOrDefault();
+            var Groenstrook = ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals("groenstrook")).FirstOrDefault();
             var TuinVoor = ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals("tuin voor")).FirstOrDefault();
             var TuinAchter = ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals("tuin achter")).FirstOrDefault();
             var TuinExtra = ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals("tuin extra")).FirstOrDefault();
@@ -113,14 +113,14 @@ namespace Perceel
             // back to Waarden[0] otherwise. For example, index 3 reads Varianten[1] and then
             // Waarden[2] or Waarden[0].
             int Index = PlattegrondIndex;
-            // Terras_Actief is read from TerrasExtra, not from Terras; the branches below that
-            // test Terras_Actief depend on the "terras extra" element.
+            // TerrasExtra_Actief is read from TerrasExtra, not from Terras; the branches below that
+            // test TerrasExtra_Actief depend on the "terras extra" element.
             bool Oprit_Actief = Oprit.Actief;
-            bool Terras_Actief = TerrasExtra.Actief;
+            bool TerrasExtra_Actief = TerrasExtra.Actief;
             bool TuinExtra_Actief = TuinExtra.Actief;
             bool DakGarage_Actief = DakGarage.Actief;
             bool Achterom_Actief = Achterom.Actief;
-            bool StookGroenstrook_Actief = StookGroenstrook.Actief;
+            bool Groenstrook_Actief = Groenstrook.Actief;
             // The same per-variant rule is repeated for each element whose state changes the
             // layout of the others. Bool.Value throws if the chosen value holds no bool.
             if (Index > 0)
@@ -144,15 +144,15 @@ namespace Perceel
                 {
                     if (Index.Equals(1))
                     {
-                        Terras_Actief = TerrasExtra.Maatregelen[0].Waarden[0].Bool.Value;
+                        TerrasExtra_Actief = TerrasExtra.Maatregelen[0].Waarden[0].Bool.Value;
                     }
                     else if (TerrasExtra.Maatregelen[0].Varianten[Index - 2])
                     {
-                        Terras_Actief = TerrasExtra.Maatregelen[0].Waarden[Index - 1].Bool.Value;
+                        TerrasExtra_Actief = TerrasExtra.Maatregelen[0].Waarden[Index - 1].Bool.Value;
                     }
                     else
                     {
-                        Terras_Actief = TerrasExtra.Maatregelen[0].Waarden[0].Bool.Value;
+                        TerrasExtra_Actief = TerrasExtra.Maatregelen[0].Waarden[0].Bool.Value;
                     }
                 }
                 if (TuinExtra.Maatregelen[0].Actief)
@@ -200,19 +200,19 @@ namespace Perceel
                         Achterom_Actief = Achterom.Maatregelen[0].Waarden[0].Bool.Value;
                     }
                 }
-                if (StookGroenstrook.Maatregelen[0].Actief)
+                if (Groenstrook.Maatregelen[0].Actief)
                 {
                     if (Index.Equals(1))
                     {
-                        StookGroenstrook_Actief = StookGroenstrook.Maatregelen[0].Waarden[0].Bool.Value;
+                        Groenstrook_Actief = Groenstrook.Maatregelen[0].Waarden[0].Bool.Value;
                     }
-                    else if (StookGroenstrook.Maatregelen[0].Varianten[Index - 2])
+                    else if (Groenstrook.Maatregelen[0].Varianten[Index - 2])
                     {
-                        StookGroenstrook_Actief = StookGroenstrook.Maatregelen[0].Waarden[Index - 1].Bool.Value;
+                        Groenstrook_Actief = Groenstrook.Maatregelen[0].Waarden[Index - 1].Bool.Value;
                     }
                     else
                     {
-                        StookGroenstrook_Actief = StookGroenstrook.Maatregelen[0].Waarden[0].Bool.Value;
+                        Groenstrook_Actief = Groenstrook.Maatregelen[0].Waarden[0].Bool.Value;
                     }
                 }
             }
@@ -259,7 +259,7 @@ namespace Perceel
                         DakGarage.Kolommen[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] * BooleanGetal;
                         // A single & evaluates both sides, but with bools it gives the same result
                         // as &&.
-                        if (!Terras_Actief & DakGarage_Actief && Oprit.OptieWaarde.Equals("lang"))
+                        if (!TerrasExtra_Actief & DakGarage_Actief && Oprit.OptieWaarde.Equals("lang"))
                         {
                             TuinAchter.Kolom[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] * BooleanGetal;
                             TuinAchter.Kolommen[PlattegrondIndex] -= Element.Kolommen[PlattegrondIndex] * BooleanGetal;
@@ -276,8 +276,8 @@ namespace Perceel
                         // moves by half and by whole no longer balance.
                         DakGarage.Kolom[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] / 2 * BooleanGetal;
                         TerrasExtra.Kolom[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] / 2 * BooleanGetal;
-                        StookGroenstrook.Kolom[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] / 2 * BooleanGetal;
-                        StookGroenstrook.Kolommen[PlattegrondIndex] -= Element.Kolommen[PlattegrondIndex] * BooleanGetal;
+                        Groenstrook.Kolom[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] / 2 * BooleanGetal;
+                        Groenstrook.Kolommen[PlattegrondIndex] -= Element.Kolommen[PlattegrondIndex] * BooleanGetal;
                         Straat.Kolom[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] / 2 * BooleanGetal;
                         Straat.Kolommen[PlattegrondIndex] -= Element.Kolommen[PlattegrondIndex] * BooleanGetal;
                         Achterpad.Kolom[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] / 2 * BooleanGetal;
@@ -304,7 +304,7 @@ namespace Perceel
                 // must match the state that was used when Achterom itself was last switched.
                 if (Element.Equals(Oprit))
                 {
-                    if (Terras_Actief)
+                    if (TerrasExtra_Actief)
                     {
                         DakGarage.Rij[PlattegrondIndex] += TerrasExtra.Rijen[PlattegrondIndex] * BooleanGetal;
                     }
@@ -321,7 +321,7 @@ namespace Perceel
                             Grindstrook.Kolommen[PlattegrondIndex] -= Element.Kolommen[PlattegrondIndex] * BooleanGetal;
                         }
                     }
-                    StookGroenstrook.Kolom[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] / 2 * BooleanGetal;
+                    Groenstrook.Kolom[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] / 2 * BooleanGetal;
                     Straat.Kolom[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] / 2 * BooleanGetal;
                     TuinVoor.Kolom[PlattegrondIndex] -= Element.Kolommen[PlattegrondIndex] / 2 * BooleanGetal;
                     Achterom.Kolom[PlattegrondIndex] -= Element.Kolommen[PlattegrondIndex] / 2 * BooleanGetal;
@@ -332,7 +332,7 @@ namespace Perceel
                     DakGarage.Kolom[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] / 2 * BooleanGetal;
                     Achterpad.Kolom[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] / 2 * BooleanGetal;
                     TerrasExtra.Kolom[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] / 2 * BooleanGetal;
-                    StookGroenstrook.Kolommen[PlattegrondIndex] -= Element.Kolommen[PlattegrondIndex] * BooleanGetal;
+                    Groenstrook.Kolommen[PlattegrondIndex] -= Element.Kolommen[PlattegrondIndex] * BooleanGetal;
                     Straat.Kolommen[PlattegrondIndex] -= Element.Kolommen[PlattegrondIndex] * BooleanGetal;
                     Achterpad.Kolommen[PlattegrondIndex] -= Element.Kolommen[PlattegrondIndex] * BooleanGetal;
                     if (DakGarage_Actief)
@@ -352,7 +352,7 @@ namespace Perceel
                     if (!Achterom_Actief)
                     {
                         DakGarage.Kolommen[PlattegrondIndex] -= Achterom.Kolommen[PlattegrondIndex] * BooleanGetal;
-                        if (!Terras_Actief & DakGarage_Actief)
+                        if (!TerrasExtra_Actief & DakGarage_Actief)
                         {
                             TuinAchter.Kolom[PlattegrondIndex] -= Achterom.Kolommen[PlattegrondIndex] * BooleanGetal;
                             TuinAchter.Kolommen[PlattegrondIndex] += Achterom.Kolommen[PlattegrondIndex] * BooleanGetal;
@@ -380,7 +380,7 @@ namespace Perceel
                 {
                     // DakGarage lengthens or shortens Oprit by its row count only when TerrasExtra
                     // is active or Oprit is "kort".
-                    if (Terras_Actief || Oprit.OptieWaarde.Equals("kort"))
+                    if (TerrasExtra_Actief || Oprit.OptieWaarde.Equals("kort"))
                     {
                         Oprit.Rijen[PlattegrondIndex] += Element.Rijen[PlattegrondIndex] * BooleanGetal;
                     }
@@ -391,7 +391,7 @@ namespace Perceel
                     {
                         TerrasExtra.Kolom[PlattegrondIndex] -= Element.Kolommen[PlattegrondIndex] * BooleanGetal;
                         TerrasExtra.Kolommen[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] * BooleanGetal;
-                        if (!Terras_Actief)
+                        if (!TerrasExtra_Actief)
                         {
                             TuinAchter.Kolom[PlattegrondIndex] -= Element.Kolommen[PlattegrondIndex] * BooleanGetal;
                             TuinAchter.Kolommen[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] * BooleanGetal;
@@ -401,7 +401,7 @@ namespace Perceel
                             Grindstrook.Kolommen[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] * BooleanGetal;
                         }
                     }
-                    else if (!Terras_Actief && Oprit.OptieWaarde.Equals("lang"))
+                    else if (!TerrasExtra_Actief && Oprit.OptieWaarde.Equals("lang"))
                     {
                         TuinAchter.Kolom[PlattegrondIndex] -= Element.Kolommen[PlattegrondIndex] * BooleanGetal;
                         TuinAchter.Kolommen[PlattegrondIndex] += Element.Kolommen[PlattegrondIndex] * BooleanGetal;
@@ -478,9 +478,9 @@ namespace Perceel
                     Oprit.Rijen[PlattegrondIndex] -= Element.Rijen[PlattegrondIndex] * BooleanGetal;
                     Achterom.Rij[PlattegrondIndex] += Element.Rijen[PlattegrondIndex] * BooleanGetal;
                     Achterom.Rijen[PlattegrondIndex] -= Element.Rijen[PlattegrondIndex] * BooleanGetal;
-                    StookGroenstrook.Rijen[PlattegrondIndex] += 2 * BooleanGetal;
+                    Groenstrook.Rijen[PlattegrondIndex] += 2 * BooleanGetal;
                     Straat.Rijen[PlattegrondIndex] += 3 * BooleanGetal;
-                    if (!StookGroenstrook_Actief)
+                    if (!Groenstrook_Actief)
                     {
                         Straat.Rijen[PlattegrondIndex] += 2 * BooleanGetal;
                     }
@@ -501,7 +501,7 @@ namespace Perceel
                 #region Groenstrook
                 // Rows gained by the street are taken from its start row, so its far edge stays
                 // where it is.
-                if (Element.Equals(StookGroenstrook))
+                if (Element.Equals(Groenstrook))
                 {
                     Straat.Rijen[PlattegrondIndex] += Element.Rijen[PlattegrondIndex] * BooleanGetal;
                     Straat.Rij[PlattegrondIndex] -= Element.Rijen[PlattegrondIndex] * BooleanGetal;
@@ -530,7 +530,7 @@ namespace Perceel
                     Straat.Rijen[PlattegrondIndex] += Element.Rijen[PlattegrondIndex] * BooleanGetal;
                     foreach (Element Element1 in ViewModel.Elementen)
                     {
-                        if (Element1.Zichtbaar && !Element1.Equals(Element) && !Element1.Equals(StookGroenstrook) && !Element1.Equals(Straat) && !Element1.Equals(Riool))
+                        if (Element1.Zichtbaar && !Element1.Equals(Element) && !Element1.Equals(Groenstrook) && !Element1.Equals(Straat) && !Element1.Equals(Riool))
                         {
                             Element1.Rij[PlattegrondIndex] += Element.Rijen[PlattegrondIndex] * BooleanGetal;
                         }
@@ -543,7 +543,7 @@ namespace Perceel
             #region Aanpassingen voor standaard jaren - Groei
             else if (Oprit.OptieWaarde.Equals("lang") && DakGarage.Rij[PlattegrondIndex] < TerrasExtra.Rij[PlattegrondIndex])
             {
-                if (!Terras_Actief)
+                if (!TerrasExtra_Actief)
                 {
                     DakGarage.Rij[PlattegrondIndex] += TerrasExtra.Rijen[PlattegrondIndex];
                     if (Oprit_Actief & DakGarage_Actief)
@@ -561,7 +561,7 @@ namespace Perceel
             #endregion
 
             #region Aanpassingen voor standaard jaren - Krimp
-            else if (Oprit.OptieWaarde.Equals("kort") && DakGarage.Rij[PlattegrondIndex] >= TerrasExtra.Rij[PlattegrondIndex] && !Terras_Actief)
+            else if (Oprit.OptieWaarde.Equals("kort") && DakGarage.Rij[PlattegrondIndex] >= TerrasExtra.Rij[PlattegrondIndex] && !TerrasExtra_Actief)
             {
                 DakGarage.Rij[PlattegrondIndex] -= TerrasExtra.Rijen[PlattegrondIndex];
                 if (Oprit_Actief & DakGarage_Actief)
