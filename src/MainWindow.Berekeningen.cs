@@ -131,7 +131,7 @@ namespace Perceel
                         // Example: plot areas 100 and 50, with the second element's measure active
                         // at 40 and variant 1 at 30, give a total of 150 and variant totals [140,
                         // 130, 140, 140].
-                        for (Int32 i = 0; i < 4; i++)
+                        for (Int32 i = 0; i < VariantenOppervlak.Length; i++)
                         {
                             //  Maatregelen met een oppervlak
                             if (Element.Maatregelen[1].Actief)
@@ -180,7 +180,7 @@ namespace Perceel
 
                     List<String> Directories = new List<string> { "uitgangssituatie", "maatregel", "variant 1", "variant 2", "variant 3" };
 
-                    for (Int32 i = 0; i < 4; i++)
+                    for (Int32 i = 0; i < VariantenOppervlak.Length; i++)
                     {
                         // The area check compares against Directories[i + 1], so index 0 of
                         // VariantenOppervlak is reported as "maatregel" and indexes 1 to 3 as
@@ -398,7 +398,7 @@ namespace Perceel
                         Double.TryParse(Element.Parameters[0].Double, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out Oppervlak);
                         TotaalOppervlak += Oppervlak;
 
-                        for (Int32 i = 0; i < 4; i++)
+                        for (Int32 i = 0; i < VariantenOppervlak.Length; i++)
                         {
                             //  Maatregelen met een oppervlak
                             if (Element.Maatregelen[1].Actief)
@@ -441,7 +441,7 @@ namespace Perceel
 
                     List<String> Directories = new List<string> { "uitgangssituatie", "maatregel", "variant 1", "variant 2", "variant 3" };
 
-                    for (Int32 i = 0; i < 4; i++)
+                    for (Int32 i = 0; i < VariantenOppervlak.Length; i++)
                     {
                         if (VariantenOppervlak[i].Equals(TotaalOppervlak).Equals(false))
                         {

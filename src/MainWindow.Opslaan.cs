@@ -184,20 +184,20 @@ namespace Perceel
                 #region Gewijzigde maatregelen opslaan.
                 // The order of this list determines the order of the maatregelen section: visible
                 // elements first, then every underwater element regardless of visibility.
-                ObservableCollection<Element> Maatregelen = new ObservableCollection<Element>();
+                ObservableCollection<Element> MaatregelElementen = new ObservableCollection<Element>();
 
                 // Samenvoegen van de zichtbare objecten in de lijst met testmodellen en de lijst met onderwater elementen.
-                foreach (Element Parameter in ViewModel.Elementen.Where(Parameter => Parameter.Zichtbaar == true))
+                foreach (Element Element in ViewModel.Elementen.Where(Parameter => Parameter.Zichtbaar == true))
                 {
-                    Maatregelen.Add(Parameter);
+                    MaatregelElementen.Add(Element);
                 }
-                foreach (Element Parameter in ViewModel.OnderwaterElementen)
+                foreach (Element Element in ViewModel.OnderwaterElementen)
                 {
-                    Maatregelen.Add(Parameter);
+                    MaatregelElementen.Add(Element);
                 }
 
                 writer.WriteStartElement("maatregelen");
-                foreach (Element Element in Maatregelen)
+                foreach (Element Element in MaatregelElementen)
                 {
                     writer.WriteStartElement("element");
                     writer.WriteAttributeString("omschrijving", Element.Omschrijving);

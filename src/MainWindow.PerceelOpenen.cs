@@ -212,16 +212,16 @@ namespace Perceel
                 }
                 else if (ViewModel.OnderwaterElementen[1].Parameters.Where(Parameter => Parameter.Naam.Equals(ParameterNode.Name)).FirstOrDefault() != null)
                 {
-                    double Double;
-                    double.TryParse(ParameterNode.InnerText, NumberStyles.Any, CultureInfo.InvariantCulture, out Double);
-                    ViewModel.OnderwaterElementen[1].Parameters.Where(Parameter => Parameter.Naam.Equals(ParameterNode.Name)).FirstOrDefault().Double = Double.ToString(CultureInfo.InvariantCulture);
+                    double Waarde;
+                    double.TryParse(ParameterNode.InnerText, NumberStyles.Any, CultureInfo.InvariantCulture, out Waarde);
+                    ViewModel.OnderwaterElementen[1].Parameters.Where(Parameter => Parameter.Naam.Equals(ParameterNode.Name)).FirstOrDefault().Double = Waarde.ToString(CultureInfo.InvariantCulture);
                 }
             }
 
             // Elementen inlezen
-            foreach (XmlNode Element in Elementen)
+            foreach (XmlNode ElementNode in Elementen)
             {
-                string ElementOmschrijving = Element.Attributes["omschrijving"].Value;
+                string ElementOmschrijving = ElementNode.Attributes["omschrijving"].Value;
                 // Old descriptions are renamed to the current element names before lookup. The
                 // same mapping is repeated for measures below.
                 if (ElementOmschrijving.Equals("infiltreren"))
@@ -236,34 +236,34 @@ namespace Perceel
 
                 // Unlike the measures loop, there is no null check: an element description that is
                 // not in Elementen throws on the next line.
-                Element Element2 = ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals(ElementOmschrijving)).FirstOrDefault();
-                Element2.Uitvouwen = false;
-                if (Element.Attributes["lengte"] != null)
+                Element Element = ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals(ElementOmschrijving)).FirstOrDefault();
+                Element.Uitvouwen = false;
+                if (ElementNode.Attributes["lengte"] != null)
                 {
-                    Element2.Lengte = Element.Attributes["lengte"].Value;
+                    Element.Lengte = ElementNode.Attributes["lengte"].Value;
                 }
                 else
                 {
-                    Element2.Lengte = String.Empty;
+                    Element.Lengte = String.Empty;
                 }
-                if (Element.Attributes["breedte"] != null)
+                if (ElementNode.Attributes["breedte"] != null)
                 {
-                    Element2.Breedte = Element.Attributes["breedte"].Value;
+                    Element.Breedte = ElementNode.Attributes["breedte"].Value;
                 }
                 else
                 {
-                    Element2.Breedte = String.Empty;
+                    Element.Breedte = String.Empty;
                 }
-                if(Element2.Optie)
+                if(Element.Optie)
                 {
-                    if (Element.Attributes["optie"] != null)
+                    if (ElementNode.Attributes["optie"] != null)
                     {
                         // The plan is only toggled when the option really changes, so an unchanged
                         // value does not flip the drawing. A missing attribute falls back to
                         // "lang" without any toggle.
-                        if (!Element2.OptieWaarde.Equals(Element.Attributes["optie"].Value))
+                        if (!Element.OptieWaarde.Equals(ElementNode.Attributes["optie"].Value))
                         {
-                            Element2.OptieWaarde = Element.Attributes["optie"].Value;
+                            Element.OptieWaarde = ElementNode.Attributes["optie"].Value;
                             // i runs over 0 to 4, the five plan layers also used by the relation
                             // arrays and the measure loops below.
                             for (int i = 0; i < 5; i++)
@@ -273,47 +273,47 @@ namespace Perceel
                         }
                         else
                         {
-                            Element2.OptieWaarde = Element.Attributes["optie"].Value;
+                            Element.OptieWaarde = ElementNode.Attributes["optie"].Value;
                         }
                     }
                     else
                     {
-                        Element2.OptieWaarde = "lang";
+                        Element.OptieWaarde = "lang";
                     }
                 }
                 
                 // Deze worden eerst weer op null gezet en tijdens het tekenen opnieuw uitgerekend en bepaald, omdat de hoogte bij relaties met ondergrond kunnen variëren
                 for (int k = 0; k < 5; k++)
                 {
-                    Element2.ToplaagHoogteRelaties[k] = null;
-                    Element2.FunderingHoogteRelaties[k] = null;
+                    Element.ToplaagHoogteRelaties[k] = null;
+                    Element.FunderingHoogteRelaties[k] = null;
                 }
 
                 // Actief
                 bool Actief = true;
-                if (Element.Attributes["actief"] != null)
+                if (ElementNode.Attributes["actief"] != null)
                 {
                     // A missing or unparsable "actief" attribute keeps the element active.
-                    bool.TryParse(Element.Attributes["actief"].Value, out Actief);
+                    bool.TryParse(ElementNode.Attributes["actief"].Value, out Actief);
                 }
                 // The plan is toggled only on a real change of Actief, because
                 // PlattegrondSchakelen switches state rather than setting it. The extra layers 1
                 // to 4 are only switched when the element's first measure is inactive.
-                if (!Element2.Actief.Equals(Actief))
+                if (!Element.Actief.Equals(Actief))
                 {
-                    Element2.Actief = Actief;
-                    PlattegrondSchakelen(Element2, 0, false);
-                    if (!Element2.Maatregelen[0].Actief)
+                    Element.Actief = Actief;
+                    PlattegrondSchakelen(Element, 0, false);
+                    if (!Element.Maatregelen[0].Actief)
                     {
                         for (int i = 1; i < 5; i++)
                         {
-                            PlattegrondSchakelen(Element2, i, false);
+                            PlattegrondSchakelen(Element, i, false);
                         }
                     }
                 }
                 else
                 {
-                    Element2.Actief = Actief;
+                    Element.Actief = Actief;
                 }
 
                 // Type
@@ -321,30 +321,30 @@ namespace Perceel
 
                 // The three type attributes are required; a missing one throws. An unparsable
                 // value gives 0.
-                int.TryParse(Element.Attributes["primair"].Value, out Primair);
-                int.TryParse(Element.Attributes["secundair"].Value, out Secundair);
-                int.TryParse(Element.Attributes["tertiair"].Value, out Tertiair);
+                int.TryParse(ElementNode.Attributes["primair"].Value, out Primair);
+                int.TryParse(ElementNode.Attributes["secundair"].Value, out Secundair);
+                int.TryParse(ElementNode.Attributes["tertiair"].Value, out Tertiair);
 
-                Primair = VersieTypeCorrectie(VersieDecimal, Element2.PrimaireCategorie, Primair);
-                Secundair = VersieTypeCorrectie(VersieDecimal, Element2.SecundaireCategorie, Secundair);
-                Tertiair = VersieTypeCorrectie(VersieDecimal, Element2.TertiaireCategorie, Tertiair);
+                Primair = VersieTypeCorrectie(VersieDecimal, Element.PrimaireCategorie, Primair);
+                Secundair = VersieTypeCorrectie(VersieDecimal, Element.SecundaireCategorie, Secundair);
+                Tertiair = VersieTypeCorrectie(VersieDecimal, Element.TertiaireCategorie, Tertiair);
                 
                 // A -1 or an index past the option list leaves the current option unchanged.
-                if (!Primair.Equals(-1) && Element2.PrimaireOpties.Count > Primair)
+                if (!Primair.Equals(-1) && Element.PrimaireOpties.Count > Primair)
                 {
-                    Element2.PrimaireOptie = Element2.PrimaireOpties[Primair];
+                    Element.PrimaireOptie = Element.PrimaireOpties[Primair];
                 }
-                if (!Secundair.Equals(-1) && Element2.SecundaireOpties.Count > Secundair)
+                if (!Secundair.Equals(-1) && Element.SecundaireOpties.Count > Secundair)
                 {
-                    Element2.SecundaireOptie = Element2.SecundaireOpties[Secundair];
+                    Element.SecundaireOptie = Element.SecundaireOpties[Secundair];
                 }
-                if (!Tertiair.Equals(-1) && Element2.TertiaireOpties.Count > Tertiair)
+                if (!Tertiair.Equals(-1) && Element.TertiaireOpties.Count > Tertiair)
                 {
-                    Element2.TertiaireOptie = Element2.TertiaireOpties[Tertiair];
+                    Element.TertiaireOptie = Element.TertiaireOpties[Tertiair];
                 }
 
                 // Volgende parameters staan exact gelijk aan de huidige bde standaard
-                foreach (XmlNode ParameterNode in Element.ChildNodes)
+                foreach (XmlNode ParameterNode in ElementNode.ChildNodes)
                 {
                     if (ParameterNode.Name.Equals("led") || ParameterNode.Name.Equals("ovl"))
                     {
@@ -359,31 +359,31 @@ namespace Perceel
                         }
 
                         // "led" on the "straat" element is read but never stored.
-                        if (!ParameterNode.Name.Equals("led") || !Element2.Omschrijving.Equals("straat"))
+                        if (!ParameterNode.Name.Equals("led") || !Element.Omschrijving.Equals("straat"))
                         {
                             // Throws when the element has no parameter with this tag name.
-                            Element2.Parameters.Where(Parameter => Parameter.Naam.Equals(ParameterNode.Name)).FirstOrDefault().Int = LedOvlValue;;
+                            Element.Parameters.Where(Parameter => Parameter.Naam.Equals(ParameterNode.Name)).FirstOrDefault().Int = LedOvlValue;;
                         }
                     }
                     else if (!String.IsNullOrWhiteSpace(ParameterNode.InnerText))
                     {
                         // Empty text keeps a blank current value blank, and clears a value that
                         // was set. Unparsable text becomes "0".
-                        double Double;
-                        double.TryParse(ParameterNode.InnerText, NumberStyles.Any, CultureInfo.InvariantCulture, out Double);
-                        Element2.Parameters.Where(Parameter => Parameter.Naam.Equals(ParameterNode.Name)).FirstOrDefault().Double = Double.ToString(CultureInfo.InvariantCulture);
+                        double Waarde;
+                        double.TryParse(ParameterNode.InnerText, NumberStyles.Any, CultureInfo.InvariantCulture, out Waarde);
+                        Element.Parameters.Where(Parameter => Parameter.Naam.Equals(ParameterNode.Name)).FirstOrDefault().Double = Waarde.ToString(CultureInfo.InvariantCulture);
                     }
-                    else if (!String.IsNullOrWhiteSpace(Element2.Parameters.Where(Parameter => Parameter.Naam.Equals(ParameterNode.Name)).FirstOrDefault().Double))
+                    else if (!String.IsNullOrWhiteSpace(Element.Parameters.Where(Parameter => Parameter.Naam.Equals(ParameterNode.Name)).FirstOrDefault().Double))
                     {
-                        Element2.Parameters.Where(Parameter => Parameter.Naam.Equals(ParameterNode.Name)).FirstOrDefault().Double = ParameterNode.InnerText;
+                        Element.Parameters.Where(Parameter => Parameter.Naam.Equals(ParameterNode.Name)).FirstOrDefault().Double = ParameterNode.InnerText;
                     }
                 }
             }
 
             // Maatregelen inlezen
-            foreach (XmlNode Maatregel in Maatregelen)
+            foreach (XmlNode ElementNode in Maatregelen)
             {
-                string ElementOmschrijving = Maatregel.Attributes["omschrijving"].Value;
+                string ElementOmschrijving = ElementNode.Attributes["omschrijving"].Value;
                 if (ElementOmschrijving.Equals("infiltreren"))
                 {
                     ElementOmschrijving = "infiltratievoorziening";
@@ -393,32 +393,32 @@ namespace Perceel
                     ElementOmschrijving = "benuttingstank";
                 }
 
-                Element Element2 = ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals(ElementOmschrijving)).FirstOrDefault();
+                Element Element = ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals(ElementOmschrijving)).FirstOrDefault();
                 // Measures may also belong to underground elements, so these are searched next. If
                 // neither list matches, the next use throws.
-                if(Element2 == null)
+                if(Element == null)
                 {
-                    Element2 = ViewModel.OnderwaterElementen.Where(Parameter => Parameter.Omschrijving.Equals(ElementOmschrijving)).FirstOrDefault();
+                    Element = ViewModel.OnderwaterElementen.Where(Parameter => Parameter.Omschrijving.Equals(ElementOmschrijving)).FirstOrDefault();
                 }
                 int i = 0;
                 // Files older than 0.1 lack the first measure (the element itself). It is filled
                 // from the element's active state, and the file's children start at measure 1.
                 if (VersieDecimal < 0.1)
                 {
-                    Element2.Maatregelen[i].Actief = false;
-                    foreach (Parameter Parameter in Element2.Maatregelen[i].Waarden)
+                    Element.Maatregelen[i].Actief = false;
+                    foreach (Parameter Parameter in Element.Maatregelen[i].Waarden)
                     {
-                        Parameter.Bool = Element2.Actief;
+                        Parameter.Bool = Element.Actief;
                     }
                     i++;
                 }
                 // Children map to Maatregelen by position, so their order in the file decides
                 // which measure each one fills. More children than measures throws.
-                foreach (XmlNode Maatregel2 in Maatregel.ChildNodes)
+                foreach (XmlNode MaatregelNode in ElementNode.ChildNodes)
                 {
                     
                     bool Actief;
-                    bool.TryParse(Maatregel2.Attributes["actief"].Value, out Actief);
+                    bool.TryParse(MaatregelNode.Attributes["actief"].Value, out Actief);
 
                     bool Varianten = false;
                     bool V0 = false;
@@ -428,27 +428,27 @@ namespace Perceel
                     // each variant has its own attribute.
                     if (VersieDecimal < 0.4)
                     {
-                        bool.TryParse(Maatregel2.Attributes["varianten"].Value, out Varianten);
+                        bool.TryParse(MaatregelNode.Attributes["varianten"].Value, out Varianten);
 
                         for(int j = 0; j < 3; j++)
                         {
-                            Element2.Maatregelen[i].Varianten[j] = Varianten;
+                            Element.Maatregelen[i].Varianten[j] = Varianten;
                         }
                     }
                     else
                     {
-                        bool.TryParse(Maatregel2.Attributes["variant1"].Value, out V0);
-                        bool.TryParse(Maatregel2.Attributes["variant2"].Value, out V1);
-                        bool.TryParse(Maatregel2.Attributes["variant3"].Value, out V2);
+                        bool.TryParse(MaatregelNode.Attributes["variant1"].Value, out V0);
+                        bool.TryParse(MaatregelNode.Attributes["variant2"].Value, out V1);
+                        bool.TryParse(MaatregelNode.Attributes["variant3"].Value, out V2);
 
-                        Element2.Maatregelen[i].Varianten[0] = V0;
-                        Element2.Maatregelen[i].Varianten[1] = V1;
-                        Element2.Maatregelen[i].Varianten[2] = V2;
+                        Element.Maatregelen[i].Varianten[0] = V0;
+                        Element.Maatregelen[i].Varianten[1] = V1;
+                        Element.Maatregelen[i].Varianten[2] = V2;
                     }
 
                     if (Actief)
                     {
-                        Element2.Uitvouwen = true;
+                        Element.Uitvouwen = true;
                     }
 
                     // The single & still evaluates both operands, and both are plain bools, so the
@@ -456,53 +456,53 @@ namespace Perceel
                     if (VersieDecimal < 0.1 & Actief)
                     {
 
-                        if (Element2.Omschrijving.Equals("overloopleiding") || Element2.Omschrijving.Equals("infiltratievoorziening") || Element2.Omschrijving.Equals("benuttingstank"))
+                        if (Element.Omschrijving.Equals("overloopleiding") || Element.Omschrijving.Equals("infiltratievoorziening") || Element.Omschrijving.Equals("benuttingstank"))
                         {
                             // Als de element maatregel actief is, moet het element zelf ook actief zijn
-                            Element2.Maatregelen[0].Actief = Actief;
-                            foreach (Parameter Parameter in Element2.Maatregelen[0].Waarden)
+                            Element.Maatregelen[0].Actief = Actief;
+                            foreach (Parameter Parameter in Element.Maatregelen[0].Waarden)
                             {
                                 Parameter.Bool = Actief;
                             }
                         }
                     }
 
-                    Element2.Maatregelen[i].Actief = Actief;
+                    Element.Maatregelen[i].Actief = Actief;
 
-                    foreach (Parameter Parameter in Element2.Maatregelen[i].Waarden)
+                    foreach (Parameter Parameter in Element.Maatregelen[i].Waarden)
                     {
                         // j and R are both the parameter's position: 0 reads the "ref" attribute,
                         // and 1 and up read "v1", "v2" and so on.
-                        int j = Element2.Maatregelen[i].Waarden.IndexOf(Parameter);
+                        int j = Element.Maatregelen[i].Waarden.IndexOf(Parameter);
                         string VariantName = String.Empty;
-                        int R = Element2.Maatregelen[i].Waarden.IndexOf(Parameter);
+                        int R = Element.Maatregelen[i].Waarden.IndexOf(Parameter);
                         if (R.Equals(0))
                         {
                             VariantName = "ref";
                         }
                         else
                         {
-                            VariantName = "v" + Element2.Maatregelen[i].Waarden.IndexOf(Parameter).ToString(CultureInfo.InvariantCulture);
+                            VariantName = "v" + Element.Maatregelen[i].Waarden.IndexOf(Parameter).ToString(CultureInfo.InvariantCulture);
                         }
 
                         // Tekst regel 
                         if (i.Equals(0))
                         {
                             bool V;
-                            bool.TryParse(Maatregel2.Attributes[VariantName].Value, out V);
+                            bool.TryParse(MaatregelNode.Attributes[VariantName].Value, out V);
                             Parameter.Bool = V;
 
                             if (Actief)
                             {
                                 if (j.Equals(0))
                                 {
-                                    if (Element2.Maatregelen[0].Actief)
+                                    if (Element.Maatregelen[0].Actief)
                                     {
-                                        if (!Element2.Actief.Equals(V))
+                                        if (!Element.Actief.Equals(V))
                                         {
                                             for (int k = 1; k < 5; k++)
                                             {
-                                                PlattegrondSchakelen(Element2, k, false);
+                                                PlattegrondSchakelen(Element, k, false);
                                             }
                                         }
                                     }
@@ -511,11 +511,11 @@ namespace Perceel
                                 {
                                     // Variant j is checked against Varianten[j - 1], and its plan
                                     // layer is j + 1, so v1 maps to layer 2.
-                                    if (Element2.Maatregelen[i].Varianten[j - 1])
+                                    if (Element.Maatregelen[i].Varianten[j - 1])
                                     {
-                                        if (!Element2.Maatregelen[i].Waarden[0].Bool.Equals(V))
+                                        if (!Element.Maatregelen[i].Waarden[0].Bool.Equals(V))
                                         {
-                                            PlattegrondSchakelen(Element2, (j + 1), false);
+                                            PlattegrondSchakelen(Element, (j + 1), false);
                                         }
                                     }
                                 }
@@ -525,20 +525,20 @@ namespace Perceel
                         else if (i.Equals(1) || i.Equals(2))
                         {
                             // Height relations are stored as raw attribute text, with no parsing.
-                            Parameter.Double = Maatregel2.Attributes[VariantName].Value;
+                            Parameter.Double = MaatregelNode.Attributes[VariantName].Value;
                         }
                         // hoogte knoop en zakking
                         else if (i.Equals(6) || i.Equals(7))
                         {
                             int LedOvlValue;
-                            int.TryParse(Maatregel2.Attributes[VariantName].Value, out LedOvlValue);
+                            int.TryParse(MaatregelNode.Attributes[VariantName].Value, out LedOvlValue);
                             Parameter.Int = LedOvlValue;
                         }
                         // Type
                         else
                         {
                             int TypeIndex;
-                            int.TryParse(Maatregel2.Attributes[VariantName].Value, out TypeIndex);
+                            int.TryParse(MaatregelNode.Attributes[VariantName].Value, out TypeIndex);
 
                             // Indices 3, 4 and 5 are the primary, secondary and tertiary type. Any
                             // other i ending up here is parsed and ignored.
@@ -546,43 +546,43 @@ namespace Perceel
                             {
                                 // Primair
                                 case 3:
-                                    if (Element2.PrimaireOpties != null)
+                                    if (Element.PrimaireOpties != null)
                                     {
                                         // Before 0.3 the primary type of "overloopleiding" is
                                         // forced to 1, whatever the file holds.
-                                        if (VersieDecimal < 0.3 && Element2.Omschrijving.Equals("overloopleiding"))
+                                        if (VersieDecimal < 0.3 && Element.Omschrijving.Equals("overloopleiding"))
                                         {
                                             TypeIndex = 1;
                                         }
 
-                                        TypeIndex = VersieTypeCorrectie(VersieDecimal, Element2.PrimaireCategorie, TypeIndex);
+                                        TypeIndex = VersieTypeCorrectie(VersieDecimal, Element.PrimaireCategorie, TypeIndex);
 
                                         // An index past the options keeps the previous type.
-                                        if (Element2.PrimaireOpties.Count > TypeIndex)
+                                        if (Element.PrimaireOpties.Count > TypeIndex)
                                         {
-                                            Parameter.ElementType = Element2.PrimaireOpties[TypeIndex];
+                                            Parameter.ElementType = Element.PrimaireOpties[TypeIndex];
                                         }
                                     }
                                     break;
                                 // Secundair
                                 case 4:
-                                    if (Element2.SecundaireOpties != null)
+                                    if (Element.SecundaireOpties != null)
                                     {
-                                        TypeIndex = VersieTypeCorrectie(VersieDecimal, Element2.SecundaireCategorie, TypeIndex);
-                                        if (Element2.SecundaireOpties.Count > TypeIndex)
+                                        TypeIndex = VersieTypeCorrectie(VersieDecimal, Element.SecundaireCategorie, TypeIndex);
+                                        if (Element.SecundaireOpties.Count > TypeIndex)
                                         {
-                                            Parameter.ElementType = Element2.SecundaireOpties[TypeIndex];
+                                            Parameter.ElementType = Element.SecundaireOpties[TypeIndex];
                                         }
                                     }
                                     break;
                                 // Tertiair
                                 case 5:
-                                    if (Element2.TertiaireOpties != null)
+                                    if (Element.TertiaireOpties != null)
                                     {
-                                        TypeIndex = VersieTypeCorrectie(VersieDecimal, Element2.TertiaireCategorie, TypeIndex);
-                                        if (Element2.TertiaireOpties.Count > TypeIndex)
+                                        TypeIndex = VersieTypeCorrectie(VersieDecimal, Element.TertiaireCategorie, TypeIndex);
+                                        if (Element.TertiaireOpties.Count > TypeIndex)
                                         {
-                                            Parameter.ElementType = Element2.TertiaireOpties[TypeIndex];
+                                            Parameter.ElementType = Element.TertiaireOpties[TypeIndex];
                                         }
                                     }
                                     break;

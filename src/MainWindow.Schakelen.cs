@@ -278,11 +278,10 @@ namespace Perceel
                         // These two surfaces get a label rotated by -90 degrees.
                         if (Element.Omschrijving.Equals("achterom") || Element.Omschrijving.Equals("terras extra"))
                         {
-                            RotateTransform rotateTransform = new RotateTransform
+                            ElementLabel.LayoutTransform = new RotateTransform
                             {
                                 Angle = -90,
                             };
-                            ElementLabel.LayoutTransform = rotateTransform;
                         }
 
                         Grid.SetRow(ElementLabel, Element.Rij[VariantIndex]);
@@ -310,7 +309,7 @@ namespace Perceel
         {
             List<Panel> TopCanvassen = new List<Panel> { SituatieTopCanvas, MaatregelenTopCanvas };
             List<Grid> Plattegronden = new List<Grid> { SituatieCanvas, MaatregelenCanvas };
-            for (int VariantIndex = 0; VariantIndex < 2; VariantIndex++)
+            for (int VariantIndex = 0; VariantIndex < TopCanvassen.Count; VariantIndex++)
             {
                 Panel TopCanvas = TopCanvassen[VariantIndex];
                 Grid Plattegrond = Plattegronden[VariantIndex];

@@ -66,11 +66,11 @@ namespace Perceel
                     ObservableCollection<Parameter> Parameters = new ObservableCollection<Parameter>();
                     foreach (XmlNode XmlParameter in XmlType.ChildNodes)
                     {
-                        double Double;
+                        double Waarde;
                         // Values are parsed with the invariant culture so that a decimal point is
                         // read the same on every system locale; an unparsable value becomes 0.
-                        double.TryParse(XmlParameter.InnerText, NumberStyles.Any, CultureInfo.InvariantCulture, out Double);
-                        Parameters.Add(new Parameter { Omschrijving = XmlParameter.Attributes["omschrijving"].Value, Naam = XmlParameter.Attributes["code"].Value, Eenheid = XmlParameter.Attributes["eenheid"].Value, Double = Double.ToString(CultureInfo.InvariantCulture) });
+                        double.TryParse(XmlParameter.InnerText, NumberStyles.Any, CultureInfo.InvariantCulture, out Waarde);
+                        Parameters.Add(new Parameter { Omschrijving = XmlParameter.Attributes["omschrijving"].Value, Naam = XmlParameter.Attributes["code"].Value, Eenheid = XmlParameter.Attributes["eenheid"].Value, Double = Waarde.ToString(CultureInfo.InvariantCulture) });
                     }
                     ViewModel.ElementTypen.Add(new ElementType { Actief = Actief, Categorie = Path.GetFileNameWithoutExtension(FileName.FullName), Omschrijving = Omschrijving, Toelichting = Toelichting, Parameters = Parameters });
                 }                
@@ -161,8 +161,7 @@ namespace Perceel
             
             if (sender is TextBox)
             {
-                object ResolvedSource = ((TextBox)sender).GetBindingExpression(TextBox.TextProperty).ResolvedSource;
-                Parameter InputParameter = ResolvedSource as Parameter;
+                Parameter InputParameter = ((TextBox)sender).GetBindingExpression(TextBox.TextProperty).ResolvedSource as Parameter;
                 if(InputParameter != null)
                 {
                     if (InputParameter.Naam.Equals("afv_opp"))
@@ -184,15 +183,15 @@ namespace Perceel
                         // roof surfaces. Example: a street of 120 and a roof of 80 give 200.
                         if (PassEl != null && (PassEl.Omschrijving.Equals("straat") || PassEl.Omschrijving.Contains("dak")))
                         {
-                            Element Ondet = ViewModel.Elementen.Where((Element Parameter) => Parameter.Omschrijving.Equals("riool")).FirstOrDefault();
-                            double OndetenBenedenlopse = 0;
-                            foreach (Element Benedenlopse in ViewModel.Elementen.Where((Element Parameter) => Parameter.Omschrijving.Equals("straat") || Parameter.Omschrijving.Contains("dak")))
+                            Element Riool = ViewModel.Elementen.Where((Element Parameter) => Parameter.Omschrijving.Equals("riool")).FirstOrDefault();
+                            double TotaleOppervlakte = 0;
+                            foreach (Element DakOfStraat in ViewModel.Elementen.Where((Element Parameter) => Parameter.Omschrijving.Equals("straat") || Parameter.Omschrijving.Contains("dak")))
                             {
-                                double Doub;
-                                double.TryParse(Benedenlopse.Parameters.Where((Parameter) => Parameter.Naam.Equals("afv_opp")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out Doub);
-                                OndetenBenedenlopse += Doub;
+                                double Oppervlakte;
+                                double.TryParse(DakOfStraat.Parameters.Where((Parameter) => Parameter.Naam.Equals("afv_opp")).FirstOrDefault().Double, NumberStyles.Any, CultureInfo.InvariantCulture, out Oppervlakte);
+                                TotaleOppervlakte += Oppervlakte;
                             }
-                            Ondet.Parameters.Where((Parameter) => Parameter.Naam.Equals("afv_opp")).FirstOrDefault().Double = OndetenBenedenlopse.ToString(CultureInfo.InvariantCulture);
+                            Riool.Parameters.Where((Parameter) => Parameter.Naam.Equals("afv_opp")).FirstOrDefault().Double = TotaleOppervlakte.ToString(CultureInfo.InvariantCulture);
                         }
                     }
                     else if (InputParameter.Naam.Equals("mvd_niv"))
@@ -290,8 +289,7 @@ namespace Perceel
                     }                    
                     else
                     {
-                        object ResolvedSource = OptieBindingExpression.ResolvedSource;
-                        Parameter InputParameter = ResolvedSource as Parameter;
+                        Parameter InputParameter = OptieBindingExpression.ResolvedSource as Parameter;
                         if (InputParameter != null)
                         {
                             if (InputParameter.Naam.Equals("led") || InputParameter.Naam.Equals("ovl"))
@@ -459,8 +457,8 @@ namespace Perceel
                         bool ResultaatOud = false;
                         // Position 0 of each block is the series result and the rest are the
                         // single-storm results, so each entry is cleared by the matching flag.
-                        int Integer = ViewModel.ResultatenCollectie.IndexOf(Resultaat) % (ViewModel.Buien.Count + 1);
-                        if (Integer.Equals(0))
+                        int Positie = ViewModel.ResultatenCollectie.IndexOf(Resultaat) % (ViewModel.Buien.Count + 1);
+                        if (Positie.Equals(0))
                             ResultaatOud = ReeksenOud;
                         else
                             ResultaatOud = BuienOud;
@@ -479,8 +477,8 @@ namespace Perceel
                     bool TabelOud = false;
                     // The first table holds the series results and all later tables hold storm
                     // results.
-                    int Integer = ViewModel.ResultaatTabellen.IndexOf(Tabel);
-                    if (Integer.Equals(0))
+                    int TabelIndex = ViewModel.ResultaatTabellen.IndexOf(Tabel);
+                    if (TabelIndex.Equals(0))
                         TabelOud = ReeksenOud;
                     else
                         TabelOud = BuienOud;
@@ -488,13 +486,13 @@ namespace Perceel
                     {
                         foreach (ResultaatTabelTijdstip Tijdstap in Tabel.Tijdstippen)
                         {
-                            foreach (ResultaatTabelRij Bui in Tijdstap.Rijen)
+                            foreach (ResultaatTabelRij Rij in Tijdstap.Rijen)
                             {
                                 for (int i = 0; i < 5; i++)
                                 {
                                     // Only columns 3 to 7 are reset, one per variant; the first
                                     // three columns are left as they are.
-                                    Bui.Kolommen[i + 3] = new ResultaatTabelKolom();
+                                    Rij.Kolommen[i + 3] = new ResultaatTabelKolom();
                                 }
                             }
                         }
@@ -510,12 +508,12 @@ namespace Perceel
                     Resultaten = false;
 
                 string Variantenlist = string.Empty;
-                int i2 = 0;
+                int VariantIndex = 0;
                 foreach (bool Oud in VariantenOud)
                 {
                     if (Oud)
-                        Variantenlist += Varianten[i2] + ", ";
-                    i2++;
+                        Variantenlist += Varianten[VariantIndex] + ", ";
+                    VariantIndex++;
                 }
                 if (ReeksenOud && BuienOud)
                     ShowMessage("RESULTATEN", "De invoergegevens (" + Variantenlist.Substring(0, Variantenlist.Length - 2) + ") zijn gewijzigd, de bijbehorende resultaten zijn verwijderd.", MessageDialogStyle.Affirmative);
@@ -547,11 +545,11 @@ namespace Perceel
                 int Nummer = 0;
                 string Naam = string.Empty;
                 string Code = string.Empty;
-                int Tijd = 0;
+                int RijNeerslag = 0;
                 double Neerslag = 0;
                 int NatteTijd = 0;
                 int LeesTijd = 0;
-                int NatteTijdVoorbij = 0;
+                int VorigeTijd = 0;
                 bool AlleenLezen = false;
                 string Plaats = string.Empty;
                 string Lat = string.Empty;
@@ -596,33 +594,33 @@ namespace Perceel
                             AlleenLezen = false;
 
                         int.TryParse(BuiData.Attributes["tijd"].Value, NumberStyles.Any, CultureInfo.InvariantCulture, out LeesTijd);
-                        // The neerslag attribute is read into the variable named Tijd; all
+                        // The neerslag attribute is read into the variable named RijNeerslag; all
                         // intensity and total calculations below use it as the rainfall amount.
-                        int.TryParse(BuiData.Attributes["neerslag"].Value, NumberStyles.Any, CultureInfo.InvariantCulture, out Tijd);
+                        int.TryParse(BuiData.Attributes["neerslag"].Value, NumberStyles.Any, CultureInfo.InvariantCulture, out RijNeerslag);
 
 
                         // With no previous row, the neerslag value is treated as an intensity and
                         // converted with the same /3.6*10 factor used below. This value is
-                        // overwritten in every branch except when NatteTijdVoorbij > 0 and
+                        // overwritten in every branch except when VorigeTijd > 0 and
                         // LeesTijd is not after it.
-                        double Intensiteit = Tijd / 3.6 * 10;
-                        if (NatteTijdVoorbij > 0)
+                        double Intensiteit = RijNeerslag / 3.6 * 10;
+                        if (VorigeTijd > 0)
                         {
                             // Rows whose time does not advance past the previous row keep the
                             // first-row formula, so a zero or negative step never divides.
-                            if (LeesTijd - NatteTijdVoorbij > 0)
+                            if (LeesTijd - VorigeTijd > 0)
                             {
                                 // The neerslag value is divided by 100 and by the minutes since
                                 // the previous row, then scaled to per hour. Example: neerslag 150
                                 // over a 5 minute step gives 1.5 / 5 * 60 = 18 per hour, then 18 /
                                 // 3.6 * 10 = 50.
-                                Intensiteit = Tijd / 100d / (LeesTijd - NatteTijdVoorbij) * 60 / 3.6 * 10;
-                                if (Tijd > 0)
+                                Intensiteit = RijNeerslag / 100d / (LeesTijd - VorigeTijd) * 60 / 3.6 * 10;
+                                if (RijNeerslag > 0)
                                 {
                                     // Only steps with some neerslag count towards the wet
                                     // duration, so dry intervals between showers are left out of
                                     // NatteTijd.
-                                    NatteTijd += LeesTijd - NatteTijdVoorbij;
+                                    NatteTijd += LeesTijd - VorigeTijd;
                                 }
                             }
                         }
@@ -630,13 +628,13 @@ namespace Perceel
                         {
                             if(LeesTijd > 0)
                             {
-                                Intensiteit = Tijd / 100d / LeesTijd * 60 / 3.6 * 10;
+                                Intensiteit = RijNeerslag / 100d / LeesTijd * 60 / 3.6 * 10;
                             }
                             else
                             {
                                 Intensiteit = 0;
                             }
-                            if (Tijd > 0)
+                            if (RijNeerslag > 0)
                             {
                                 NatteTijd += LeesTijd;
                             }
@@ -644,11 +642,11 @@ namespace Perceel
 
                         // The cumulative total is kept in the file unit divided by 100, while
                         // BuiData.Neerslag stores the raw integer.
-                        Neerslag += Tijd / 100d;
-                        BuiTabel.Add(new BuiData { Tijd = LeesTijd, Neerslag = Tijd, NeerslagLSHa = Intensiteit, NeerslagCum = Neerslag, AlleenLezen = AlleenLezen });
+                        Neerslag += RijNeerslag / 100d;
+                        BuiTabel.Add(new BuiData { Tijd = LeesTijd, Neerslag = RijNeerslag, NeerslagLSHa = Intensiteit, NeerslagCum = Neerslag, AlleenLezen = AlleenLezen });
                         // The next row measures its interval from this row's time, so rows are
                         // expected to be in ascending time order.
-                        NatteTijdVoorbij = LeesTijd;
+                        VorigeTijd = LeesTijd;
                         I++;
                     }
                 }
