@@ -246,25 +246,25 @@ namespace Perceel
                                 // +1 centres it. For example, with a balance maximum of 30, a
                                 // total of 40 and a canvas height of 452, the result is 30/40 *
                                 // 400 + 1 = 301.
-                                Double KoptekstHoogte = (MaximumBalans / Totaal) * (CanvasHoogte - 50 - 2) + 1;
+                                Double BasislijnHoogte = (MaximumBalans / Totaal) * (CanvasHoogte - 50 - 2) + 1;
 
                                 // The baseline is drawn only once, using the first eligible
                                 // result. All results share the same Totaal, so its position is
                                 // the same for every result.
                                 if (EersteRij)
                                 {
-                                    Rectangle KoptekstRechthoek = new Rectangle
+                                    Rectangle BasislijnRechthoek = new Rectangle
                                     {
                                         Width = CanvasBreedte,
                                         Height = 2,
                                         HorizontalAlignment = HorizontalAlignment.Left,
-                                        Fill = (Brush)Brushes.Black,
+                                        Fill = Brushes.Black,
                                         SnapsToDevicePixels = false
                                     };
-                                    Canvas.SetLeft(KoptekstRechthoek, 0);
-                                    Canvas.SetBottom(KoptekstRechthoek, 50 + KoptekstHoogte - 1);
-                                    Panel.SetZIndex(KoptekstRechthoek, 99);
-                                    Canvas.Children.Add(KoptekstRechthoek);
+                                    Canvas.SetLeft(BasislijnRechthoek, 0);
+                                    Canvas.SetBottom(BasislijnRechthoek, 50 + BasislijnHoogte - 1);
+                                    Panel.SetZIndex(BasislijnRechthoek, 99);
+                                    Canvas.Children.Add(BasislijnRechthoek);
 
                                     EersteRij = false;
                                 }
@@ -272,7 +272,7 @@ namespace Perceel
                                 // There is a running stack offset for each half. Index 0 is public
                                 // ground and index 1 is private ground.
                                 Double[] BoveneindeStapel = { 0, 0 };
-                                Double[] OneindeStapel = { 0, 0 };
+                                Double[] OndereindeStapel = { 0, 0 };
 
                                 ObservableCollection<Resultaat>[] Resultaten = { ResultaatCollectie.Openbaar, ResultaatCollectie.Particulier };
                                 for (Int32 j = 0; j < 2; j++)
@@ -305,7 +305,7 @@ namespace Perceel
                                                 {
                                                     Maximum = ResultaatCollectie.MaximumParticulier;
                                                 }
-                                                Hoogte = (Waarde / Maximum) * KoptekstHoogte;
+                                                Hoogte = (Waarde / Maximum) * BasislijnHoogte;
                                             }
 
                                             Rectangle Rechthoek = new Rectangle
@@ -325,7 +325,7 @@ namespace Perceel
                                                 // half is shifted by half the bar width plus a
                                                 // 5-pixel gap.
                                                 Canvas.SetLeft(Rechthoek, ZetPositieX + (((BalkBreedte - 5) / 2 + 5) * j));
-                                                Canvas.SetBottom(Rechthoek, KoptekstHoogte + 50 + 1 + BoveneindeStapel[j]);
+                                                Canvas.SetBottom(Rechthoek, BasislijnHoogte + 50 + 1 + BoveneindeStapel[j]);
                                                 BoveneindeStapel[j] += Hoogte;
                                             }
                                             else if (GrafiekParameter.Onder)
@@ -335,15 +335,15 @@ namespace Perceel
                                                 // Terms below the baseline are positioned from the
                                                 // top, starting just under the baseline, and they
                                                 // stack downward.
-                                                Canvas.SetTop(Rechthoek, CanvasHoogte - 50 + 1 - KoptekstHoogte + OneindeStapel[j]);
-                                                OneindeStapel[j] += Hoogte;
+                                                Canvas.SetTop(Rechthoek, CanvasHoogte - 50 + 1 - BasislijnHoogte + OndereindeStapel[j]);
+                                                OndereindeStapel[j] += Hoogte;
                                             }
                                             else if (GrafiekParameter.Neerslag)
                                             {
                                                 // When the precipitation is taller than the stacked
                                                 // outflow, the bar grows by 2 pixels so that it
                                                 // overlaps the baseline.
-                                                if (Hoogte > OneindeStapel[j])
+                                                if (Hoogte > OndereindeStapel[j])
                                                 {
                                                     Rechthoek.Height = Hoogte + 2;
                                                 }
@@ -356,7 +356,7 @@ namespace Perceel
                                                 // The bottom edge sits under the outflow stack,
                                                 // since the stack's depth is subtracted from the
                                                 // baseline height.
-                                                Canvas.SetBottom(Rechthoek, 49 + KoptekstHoogte - OneindeStapel[j]);
+                                                Canvas.SetBottom(Rechthoek, 49 + BasislijnHoogte - OndereindeStapel[j]);
                                             }
 
                                             // This closure captures the loop variable. Since C# 5

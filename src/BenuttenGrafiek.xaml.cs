@@ -199,12 +199,12 @@ namespace Perceel
 
                                     // For example, Waarde 30 against a total of 120 on a 250-pixel
                                     // canvas gives 30 / 120 * (250 - 50) = 50 pixels.
-                                    double Hoogte2 = ((Waarde / PercentageTotaal) * (CanvasHoogte - 50));
+                                    double ResultaatHoogte = ((Waarde / PercentageTotaal) * (CanvasHoogte - 50));
 
                                     Rectangle ResultaatRect = new Rectangle
                                     {
                                         Width = (Breedte - 5) / 2,
-                                        Height = Hoogte2,
+                                        Height = ResultaatHoogte,
                                         HorizontalAlignment = HorizontalAlignment.Left,
                                         Fill = GrafiekParameter.Kleur,
                                         SnapsToDevicePixels = false
@@ -227,7 +227,7 @@ namespace Perceel
                                         ResultaatRect.VerticalAlignment = VerticalAlignment.Bottom;
                                         Canvas.SetLeft(ResultaatRect, Positie);
                                         Canvas.SetBottom(ResultaatRect, 50 + Hoogte);
-                                        Hoogte += Hoogte2;
+                                        Hoogte += ResultaatHoogte;
                                     }
 
                                     GrafiekCanvas.Children.Add(ResultaatRect);

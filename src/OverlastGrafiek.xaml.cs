@@ -319,7 +319,7 @@ namespace Perceel
                                 }
 
                                 //Grafiek
-                                double[] Percentage = new double[2];
+                                double[] StapelHoogte = new double[2];
 
                                 ObservableCollection<Resultaat>[] PerceelResultaatCollectie = { ResultaatCollectie.Openbaar, ResultaatCollectie.Particulier };
 
@@ -391,9 +391,9 @@ namespace Perceel
                                                 // Other parameters stack upward from the running
                                                 // height per ground type, so each half shows one
                                                 // stacked bar.
-                                                Canvas.SetBottom(Rechthoek, 50 + Percentage[i]);
+                                                Canvas.SetBottom(Rechthoek, 50 + StapelHoogte[i]);
 
-                                                Percentage[i] += RechthoekHoogte;
+                                                StapelHoogte[i] += RechthoekHoogte;
                                             }
 
                                             // Clicking any bar selects the whole result it belongs
