@@ -21,11 +21,11 @@ namespace Perceel
         {
             FoutMelding = string.Empty;
             bool fout = false;
-            bool vm = false;
+            bool maatregelActief = false;
 
-            // vmv[k] becomes true when any active measure anywhere has variant k+1 switched on.
+            // variantActief[k] becomes true when any active measure anywhere has variant k+1 switched on.
             // The connection check for a voorziening uses it to decide which variants to report.
-            bool[] vmv = new[] { false, false, false };
+            bool[] variantActief = new[] { false, false, false };
             
             foreach (var oe in ViewModel.OnderwaterElementen)
             {
@@ -39,16 +39,16 @@ namespace Perceel
                 {
                     if (ma.Actief)
                     {
-                        // vm records whether any measure is active at all. The per-variant
+                        // maatregelActief records whether any measure is active at all. The per-variant
                         // voorziening check runs only when it is set.
-                        vm = true;
+                        maatregelActief = true;
 
                         // Varianten holds three flags, so the variant index here runs 0..2.
                         for (int vi = 0; vi < 3; vi++)
                         {
                             if (ma.Varianten[vi])
                             {
-                                vmv[vi] = true;
+                                variantActief[vi] = true;
                             }
                         }
                     }
@@ -64,13 +64,13 @@ namespace Perceel
                 {
                     if (ma.Actief)
                     {
-                        vm = true;
+                        maatregelActief = true;
 
                         for (int vi = 0; vi < 3; vi++)
                         {
                             if (ma.Varianten[vi])
                             {
-                                vmv[vi] = true;
+                                variantActief[vi] = true;
                             }
                         }
                     }
@@ -460,35 +460,35 @@ namespace Perceel
 
                                     // This indexes before the ledNummer > 0 test, so the value
                                     // must be a valid index even when it is 0. Target 0 is treated
-                                    // as always present, because belemmering stays true.
+                                    // as always present, because bestemmingActief stays true.
                                     var led = ViewModel.Elementen[ledNummer];
-                                    var belemmering = true;
+                                    var bestemmingActief = true;
 
                                     if (ledNummer > 0)
                                     {
                                         // The target counts only when it is itself active in the
                                         // same pass. Its own activation measure and variants are
                                         // applied the same way as for the source.
-                                        belemmering = led.Actief;
+                                        bestemmingActief = led.Actief;
 
                                         if (vi > 0 && led.Maatregelen[0].Actief)
                                         {
                                             if (vi.Equals(1))
                                             {
-                                                belemmering = (bool)(led.Maatregelen[0].Waarden[0].Bool);
+                                                bestemmingActief = (bool)(led.Maatregelen[0].Waarden[0].Bool);
                                             }
                                             else if (led.Maatregelen[0].Varianten[vi - 2])
                                             {
-                                                belemmering = (bool)(led.Maatregelen[0].Waarden[vi - 1].Bool);
+                                                bestemmingActief = (bool)(led.Maatregelen[0].Waarden[vi - 1].Bool);
                                             }
                                             else
                                             {
-                                                belemmering = (bool)(led.Maatregelen[0].Waarden[0].Bool);
+                                                bestemmingActief = (bool)(led.Maatregelen[0].Waarden[0].Bool);
                                             }
                                         }
                                     }
 
-                                    if (!belemmering)
+                                    if (!bestemmingActief)
                                     {
                                         fout = true;
                                         e.Fout = true;
@@ -515,49 +515,49 @@ namespace Perceel
                                     // "ovl" is the overflow target index. Unlike the drain, 0 here
                                     // means no target, and no lookup is done.
                                     int? i = e.Parameters.Where(SubParameter => SubParameter.Naam.Equals("ovl")).FirstOrDefault().Int;
-                                    var ledNummer = i.Value;
+                                    var ovlNummer = i.Value;
 
                                     if (vi > 0 && e.Maatregelen[7].Actief)
                                     {
                                         if (vi.Equals(1))
                                         {
                                             i = e.Maatregelen[7].Waarden[0].Int;
-                                            ledNummer = i.Value;
+                                            ovlNummer = i.Value;
                                         }
                                         else if (e.Maatregelen[7].Varianten[vi - 2])
                                         {
                                             i = e.Maatregelen[7].Waarden[vi - 1].Int;
-                                            ledNummer = i.Value;
+                                            ovlNummer = i.Value;
                                         }
                                         else
                                         {
                                             i = e.Maatregelen[7].Waarden[0].Int;
-                                            ledNummer = i.Value;
+                                            ovlNummer = i.Value;
                                         }
                                     }
 
-                                    if (ledNummer > 0)
+                                    if (ovlNummer > 0)
                                     {
-                                        var led = ViewModel.Elementen[ledNummer];
-                                        var belemmering = led.Actief;
+                                        var ovl = ViewModel.Elementen[ovlNummer];
+                                        var bestemmingActief = ovl.Actief;
 
-                                        if (vi > 0 && led.Maatregelen[0].Actief)
+                                        if (vi > 0 && ovl.Maatregelen[0].Actief)
                                         {
                                             if (vi.Equals(1))
                                             {
-                                                belemmering = (bool)(led.Maatregelen[0].Waarden[0].Bool);
+                                                bestemmingActief = (bool)(ovl.Maatregelen[0].Waarden[0].Bool);
                                             }
-                                            else if (led.Maatregelen[0].Varianten[vi - 2])
+                                            else if (ovl.Maatregelen[0].Varianten[vi - 2])
                                             {
-                                                belemmering = (bool)(led.Maatregelen[0].Waarden[vi - 1].Bool);
+                                                bestemmingActief = (bool)(ovl.Maatregelen[0].Waarden[vi - 1].Bool);
                                             }
                                             else
                                             {
-                                                belemmering = (bool)(led.Maatregelen[0].Waarden[0].Bool);
+                                                bestemmingActief = (bool)(ovl.Maatregelen[0].Waarden[0].Bool);
                                             }
                                         }
 
-                                        if (!belemmering)
+                                        if (!bestemmingActief)
                                         {
                                             fout = true;
                                             e.Fout = true;
@@ -642,9 +642,9 @@ namespace Perceel
                             }
                         }
                         
-                        // nuk turns true once a valid exchange is found in either direction. If
+                        // uitwisselingGevonden turns true once a valid exchange is found in either direction. If
                         // none is found, the wall is reported.
-                        var nuk = false;
+                        var uitwisselingGevonden = false;
 
                         if (actief)
                         {
@@ -680,7 +680,7 @@ namespace Perceel
                                     // without needing to share an edge.
                                     if ((ed.Omschrijving.Equals("achterpad") && ebeog.Omschrijving.Equals("straat")) || (ed.Omschrijving.Equals("straat") && ebeog.Omschrijving.Equals("achterpad")))
                                     {
-                                        nuk = true;
+                                        uitwisselingGevonden = true;
                                     }
 
                                     int eeop = ed.Rij[0] + ed.Rijen[0] - 1;
@@ -692,7 +692,7 @@ namespace Perceel
                                     // with ed, by the same test as above.
                                     if (((ebeop.Equals(ed.Rij[0] - 1) || eeop.Equals(ebeog.Rij[0] - 1)) && (ed.Kolom[0] <= ebekop && ebeog.Kolom[0] <= eekop)) || ((ebekop.Equals(ed.Kolom[0] - 1) || eekop.Equals(ebeog.Kolom[0] - 1)) && (ed.Rij[0] <= ebeop && ebeog.Rij[0] <= eeop)))
                                     {
-                                        nuk = true;
+                                        uitwisselingGevonden = true;
                                     }
                                 }
                                 
@@ -734,12 +734,12 @@ namespace Perceel
 
                                         if (((ebeop.Equals(eb.Rij[0] - 1) || eeop.Equals(ed.Rij[0] - 1)) && (eb.Kolom[0] <= ebekop && ed.Kolom[0] <= eekop)) || ((ebekop.Equals(eb.Kolom[0] - 1) || eekop.Equals(ed.Kolom[0] - 1)) && (eb.Rij[0] <= ebeop && ed.Rij[0] <= eeop)))
                                         {
-                                            nuk = true;
+                                            uitwisselingGevonden = true;
                                         }
                                     }
                                 }
 
-                                if (!nuk)
+                                if (!uitwisselingGevonden)
                                 {
                                     fout = true;
                                     ed.Fout = true;
@@ -765,7 +765,7 @@ namespace Perceel
             //afvoeren en overlopen aangesloten op voorziening
             foreach (var e in ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals("infiltratievoorziening") || Parameter.Omschrijving.Equals("benuttingstank")))
             {
-                var afsluitElementAanwezig = false;
+                var aansluitingAanwezig = false;
 
                 if (e.Actief)
                 {
@@ -779,12 +779,12 @@ namespace Perceel
                             // it. The drain source's own active state is not checked.
                             if ((a.Parameters.FirstOrDefault(Parameter => Parameter.Naam.Equals("led"))).Int.Equals(ViewModel.Elementen.IndexOf(e)))
                             {
-                                afsluitElementAanwezig = true;
+                                aansluitingAanwezig = true;
                             }
                         }
                     }
 
-                    if (!afsluitElementAanwezig)
+                    if (!aansluitingAanwezig)
                     {
                         fout = true;
                         e.Fout = true;
@@ -792,7 +792,7 @@ namespace Perceel
                     }
                 }
 
-                if (vm)
+                if (maatregelActief)
                 {
                     // The same activation rule as for the overflow values above. The suffix labels
                     // in this four-pass loop are shifted: pass 0 is "maatregel".
@@ -813,7 +813,7 @@ namespace Perceel
 
                             // A connection found in the current situation also counts for every
                             // measure pass and variant pass.
-                            var gevondenOverloop = afsluitElementAanwezig;
+                            var gevondenOverloop = aansluitingAanwezig;
 
                             // Every element is assumed to have at least seven measures, because
                             // Maatregelen[6] is read without a bounds check.
@@ -848,8 +848,8 @@ namespace Perceel
                             if (!gevondenOverloop)
                             {
                                 // A missing connection is only reported for variants that are
-                                // switched on somewhere in the model, based on vmv.
-                                if (vi.Equals(0) || (vi > 0 && vmv[vi - 1]))
+                                // switched on somewhere in the model, based on variantActief.
+                                if (vi.Equals(0) || (vi > 0 && variantActief[vi - 1]))
                                 {
                                     fout = true;
                                     e.Fout = true;
@@ -869,9 +869,9 @@ namespace Perceel
 
             for (int vi = 0; vi < 5; vi++)
             {
-                // nuk starts true, which means "relation missing". It turns false only when a
+                // relatieOntbreekt starts true, which means "relation missing". It turns false only when a
                 // matching overflow into eg is found.
-                var nuk = true;
+                var relatieOntbreekt = true;
                 var maatregelOmschrijving = string.Empty;
 
                 if (vi > 0)
@@ -905,21 +905,21 @@ namespace Perceel
                     }
                 }
 
-                var optieStraat = oprit.Actief;
+                var actiefOprit = oprit.Actief;
 
                 if (vi > 0 && oprit.Maatregelen[0].Actief)
                 {
                     if (vi.Equals(1))
                     {
-                        optieStraat = (bool)(oprit.Maatregelen[0].Waarden[0].Bool);
+                        actiefOprit = (bool)(oprit.Maatregelen[0].Waarden[0].Bool);
                     }
                     else if (oprit.Maatregelen[0].Varianten[vi - 2])
                     {
-                        optieStraat = (bool)(oprit.Maatregelen[0].Waarden[vi - 1].Bool);
+                        actiefOprit = (bool)(oprit.Maatregelen[0].Waarden[vi - 1].Bool);
                     }
                     else
                     {
-                        optieStraat = (bool)(oprit.Maatregelen[0].Waarden[0].Bool);
+                        actiefOprit = (bool)(oprit.Maatregelen[0].Waarden[0].Bool);
                     }
                 }
 
@@ -929,7 +929,7 @@ namespace Perceel
                 {
                     eg = achterom;
                 }
-                else if (optieStraat && oprit.OptieWaarde.Equals("lang"))
+                else if (actiefOprit && oprit.OptieWaarde.Equals("lang"))
                 {
                     eg = oprit;
                 }
@@ -1025,7 +1025,7 @@ namespace Perceel
                                                     // ends this pass's element loop.
                                                     if (!e.Voor.Equals(ebeog))
                                                     {
-                                                        nuk = false;
+                                                        relatieOntbreekt = false;
                                                         break;
                                                     }
                                                 }
@@ -1036,9 +1036,9 @@ namespace Perceel
                             }
                         }
 
-                        // When eg has no overflow target (index 0), nuk stays true and the missing
+                        // When eg has no overflow target (index 0), relatieOntbreekt stays true and the missing
                         // relation is reported.
-                        if (nuk)
+                        if (relatieOntbreekt)
                         {
                             fout = true;
                             eg.Fout = true;
@@ -1054,9 +1054,9 @@ namespace Perceel
             {
                 FoutMelding += oe.Omschrijving + Environment.NewLine + oe.Melding + Environment.NewLine;
             }
-            foreach (var oe in ViewModel.Elementen.Where(Parameter => Parameter.Fout))
+            foreach (var e in ViewModel.Elementen.Where(Parameter => Parameter.Fout))
             {
-                FoutMelding += oe.Omschrijving + Environment.NewLine + oe.Melding + Environment.NewLine;
+                FoutMelding += e.Omschrijving + Environment.NewLine + e.Melding + Environment.NewLine;
             }
 
             // FoutMelding is filled even when fout is false, but it is then empty, because Fout

@@ -74,9 +74,9 @@ namespace Perceel
                 double Hoogte = 0;
                 double HoogteNap = 0;
 
-                double WandOppervlakHor = 0;
-                double WandOppervlakHor2 = 0;
-                double WandOppervlakVrt = 0;
+                double WandOppervlak = 0;
+                double KopOppervlak = 0;
+                double BodemOppervlak = 0;
 
                 try
                 {
@@ -109,23 +109,23 @@ namespace Perceel
                         catch (NullReferenceException) { }
                         try
                         {
-                            double.TryParse(Stap.SelectSingleNode("F_oppervlak_hor").InnerText, NumberStyles.Any, CultureInfo.InvariantCulture, out WandOppervlakHor);
+                            double.TryParse(Stap.SelectSingleNode("F_oppervlak_hor").InnerText, NumberStyles.Any, CultureInfo.InvariantCulture, out WandOppervlak);
                         }
                         catch (NullReferenceException) { }
                         try
                         {
-                            double.TryParse(Stap.SelectSingleNode("F_oppervlak_hor2").InnerText, NumberStyles.Any, CultureInfo.InvariantCulture, out WandOppervlakHor2);
+                            double.TryParse(Stap.SelectSingleNode("F_oppervlak_hor2").InnerText, NumberStyles.Any, CultureInfo.InvariantCulture, out KopOppervlak);
                         }
                         catch (NullReferenceException) { }
                         try
                         {
-                            double.TryParse(Stap.SelectSingleNode("F_oppervlak_vrt").InnerText, NumberStyles.Any, CultureInfo.InvariantCulture, out WandOppervlakVrt);
+                            double.TryParse(Stap.SelectSingleNode("F_oppervlak_vrt").InnerText, NumberStyles.Any, CultureInfo.InvariantCulture, out BodemOppervlak);
                         }
                         catch (NullReferenceException) { }
                         // The attribute mapping matches the writer. F_oppervlak_hor goes to
                         // WandOppervlak, F_oppervlak_hor2 to KopOppervlak and F_oppervlak_vrt to
                         // BodemOppervlak.
-                        NieuweCollectie.Add(new HoogteRelatie{ Hoogte = Hoogte, HoogteNAP = HoogteNap, Volume = Volume, Druk = Druk, WandOppervlak = WandOppervlakHor, KopOppervlak = WandOppervlakHor2, BodemOppervlak = WandOppervlakVrt});                  
+                        NieuweCollectie.Add(new HoogteRelatie{ Hoogte = Hoogte, HoogteNAP = HoogteNap, Volume = Volume, Druk = Druk, WandOppervlak = WandOppervlak, KopOppervlak = KopOppervlak, BodemOppervlak = BodemOppervlak});                  
                     }
                 }
                 catch (NullReferenceException)

@@ -369,7 +369,7 @@ namespace Perceel
                         // ViewModel.Elementen, using the order of the facilities in systeem.xml. A
                         // group with " laagte" maps to its parent element. A group that matches no
                         // element gives -1, and indexing with it throws further on.
-                        var TeLaterToegevoegdeElementen = new List<int>();
+                        var ElementIndexPerVoorziening = new List<int>();
                         if (File.Exists(BestandModel))
                         {
                             var XmlModel = new XmlDocument();
@@ -377,7 +377,7 @@ namespace Perceel
                             foreach (var Voorziening in XmlModel.SelectNodes("//Voorzieningen//Voorziening"))
                             {
                                 var Omschrijving = (Voorziening as XmlNode)["groep"].InnerText.Replace(" laagte", string.Empty);
-                                TeLaterToegevoegdeElementen.Add(ViewModel.Elementen.IndexOf(ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals(Omschrijving)).FirstOrDefault()));
+                                ElementIndexPerVoorziening.Add(ViewModel.Elementen.IndexOf(ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals(Omschrijving)).FirstOrDefault()));
                             }
                         }
                         if (File.Exists(Bestand))
@@ -393,10 +393,10 @@ namespace Perceel
                             var Voorzieningen = XmlReeks.SelectNodes("//Resultaat//Voorziening");
 
                            
-                            double WaarschuwingBalans = 0;
-                            double WaarschuwingBalans2 = 0;
+                            double OnderTotaalOpenbaar = 0;
+                            double OnderTotaalParticulier = 0;
                             
-                            double Waarschuwing = 0;
+                            double NeerslagVoorziening = 0;
                             
                             var OpenbaarResultaatParameters = new ObservableCollection<ResultaatParameter>();
                             var ParticulierResultaatParameters = new ObservableCollection<ResultaatParameter>();
@@ -410,24 +410,23 @@ namespace Perceel
                             // facilities. It is summed in a separate first pass because every
                             // percentage in table 0 divides by it. For example, Vrz.inf = 25 with
                             // a total of 200 adds 12.5 to row 2.
-                            double Watervraag = 0;
+                            double NeerslagTotaal = 0;
                             
                             foreach (XmlNode Voorziening in Voorzieningen)
                             {
                                 // A value that does not parse counts as 0 in the total.
-                                double.TryParse(Voorziening["Inl.nsl"].InnerText, NumberStyles.Any, CultureInfo.InvariantCulture, out Waarschuwing);
-                                Watervraag = Watervraag + Waarschuwing;
+                                double.TryParse(Voorziening["Inl.nsl"].InnerText, NumberStyles.Any, CultureInfo.InvariantCulture, out NeerslagVoorziening);
+                                NeerslagTotaal = NeerslagTotaal + NeerslagVoorziening;
                             }
                             
                             foreach (XmlNode Voorziening in Voorzieningen)
                             {
                                 int Nummer;
-                                var str = Voorziening.Attributes["nr"].Value;
-                                var ok = int.TryParse(str, out Nummer);
+                                int.TryParse(Voorziening.Attributes["nr"].Value, out Nummer);
 
                                 // Nummer must be at least 1. A value that does not parse leaves
                                 // Nummer at 0, and indexing then throws.
-                                var Element = ViewModel.Elementen[TeLaterToegevoegdeElementen[Nummer - 1]];
+                                var Element = ViewModel.Elementen[ElementIndexPerVoorziening[Nummer - 1]];
 
                                 // Level-volume relations are read only once per element and
                                 // simulation, and only when neither the top layer nor the
@@ -611,7 +610,7 @@ namespace Perceel
                                                 {
                                                     if (ViewModel.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz.vdp")).FirstOrDefault().Onder)
                                                     {
-                                                        WaarschuwingBalans = WaarschuwingBalans + Waarde;
+                                                        OnderTotaalOpenbaar = OnderTotaalOpenbaar + Waarde;
                                                     }
                                                 }
                                             }
@@ -623,12 +622,12 @@ namespace Perceel
                                                 {
                                                     if (ViewModel.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz.vdp")).FirstOrDefault().Onder)
                                                     {
-                                                        WaarschuwingBalans2 = WaarschuwingBalans2 + Waarde;
+                                                        OnderTotaalParticulier = OnderTotaalParticulier + Waarde;
                                                     }
                                                 }
                                             }
                                             ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[3].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double =
-                                                ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[3].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double + ((Waarde / Watervraag) * 100);
+                                                ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[3].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double + ((Waarde / NeerslagTotaal) * 100);
                                         }
                                     }
                                     // Inflow moisture is booked under Vrz.vcht. The facility's own
@@ -649,7 +648,7 @@ namespace Perceel
                                                 {
                                                     if (ViewModel.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz.vcht")).FirstOrDefault().Onder)
                                                     {
-                                                        WaarschuwingBalans = WaarschuwingBalans + Waarde;
+                                                        OnderTotaalOpenbaar = OnderTotaalOpenbaar + Waarde;
                                                     }
                                                 }
                                             }
@@ -662,7 +661,7 @@ namespace Perceel
                                                 {
                                                     if (ViewModel.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz.vcht")).FirstOrDefault().Onder)
                                                     {
-                                                        WaarschuwingBalans2 = WaarschuwingBalans2 + Waarde;
+                                                        OnderTotaalParticulier = OnderTotaalParticulier + Waarde;
                                                     }
                                                 }
                                             }
@@ -736,13 +735,13 @@ namespace Perceel
                                         if (ResultaatParameter.Naam.Equals("Vrz.inf"))
                                         {
                                             ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[2].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double =
-                                                ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[2].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double + ((Waarde / Watervraag) * 100);
+                                                ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[2].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double + ((Waarde / NeerslagTotaal) * 100);
                                         }
 
                                         if (ResultaatParameter.Naam.Equals("Vrz.vdp"))
                                         {
                                             ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[3].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double =
-                                                ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[3].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double + ((Waarde / Watervraag) * 100);
+                                                ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[3].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double + ((Waarde / NeerslagTotaal) * 100);
                                         }
                                         
                                         // Public emptying goes to row 0. Private emptying feeds
@@ -755,7 +754,7 @@ namespace Perceel
                                             if (Element.Openbaar)
                                             {
                                                 ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[0].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double =
-                                                ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[0].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double + ((Waarde / Watervraag) * 100);
+                                                ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[0].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double + ((Waarde / NeerslagTotaal) * 100);
                                             }
                                             else
                                             {
@@ -781,7 +780,7 @@ namespace Perceel
                                             if (Element.Openbaar)
                                             {
                                                 ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[1].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double =
-                                                ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[1].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double + ((Waarde / Watervraag) * 100);
+                                                ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[1].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3].Double + ((Waarde / NeerslagTotaal) * 100);
                                             }
                                         }
                                         
@@ -815,7 +814,7 @@ namespace Perceel
                                                     {
                                                         if (ViewModel.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz.vcht")).FirstOrDefault().Onder)
                                                         {
-                                                            WaarschuwingBalans = WaarschuwingBalans + WaardeBalans;
+                                                            OnderTotaalOpenbaar = OnderTotaalOpenbaar + WaardeBalans;
                                                         }
                                                     }
                                                 }
@@ -827,7 +826,7 @@ namespace Perceel
                                                     {
                                                         if (ViewModel.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz.vcht")).FirstOrDefault().Onder)
                                                         {
-                                                            WaarschuwingBalans2 = WaarschuwingBalans2 + WaardeBalans;
+                                                            OnderTotaalParticulier = OnderTotaalParticulier + WaardeBalans;
                                                         }
                                                     }
                                                 }
@@ -846,7 +845,7 @@ namespace Perceel
                                             {
                                                 if (ViewModel.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals(ResultaatParameter.Naam)).FirstOrDefault().Onder)
                                                 {
-                                                    WaarschuwingBalans = WaarschuwingBalans + Waarde;
+                                                    OnderTotaalOpenbaar = OnderTotaalOpenbaar + Waarde;
                                                 }
                                             }
                                         }
@@ -858,7 +857,7 @@ namespace Perceel
                                             {
                                                 if (ViewModel.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals(ResultaatParameter.Naam)).FirstOrDefault().Onder)
                                                 {
-                                                    WaarschuwingBalans2 = WaarschuwingBalans2 + Waarde;
+                                                    OnderTotaalParticulier = OnderTotaalParticulier + Waarde;
                                                 }
                                             }
                                         }
@@ -870,16 +869,16 @@ namespace Perceel
                             // precipitation. For example, 30 over a public Inl.nsl of 120 adds
                             // 0.25. If there was no public precipitation, the division gives
                             // infinity or NaN.
-                            var Boei = ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[4].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3];
-                            Boei.Double = Boei.Double + ((WaarschuwingBalans / OpenbaarResultaatParameters.Where(Parameter => Parameter.Naam.Equals("Inl.nsl")).FirstOrDefault().Double.Value));
+                            var Kolom = ViewModel.ResultaatTabellen[0].Tijdstippen[0].Rijen[4].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3];
+                            Kolom.Double = Kolom.Double + ((OnderTotaalOpenbaar / OpenbaarResultaatParameters.Where(Parameter => Parameter.Naam.Equals("Inl.nsl")).FirstOrDefault().Double.Value));
 
-                            if (WaarschuwingBalans > Resultaat.MaximumOpenbaar)
+                            if (OnderTotaalOpenbaar > Resultaat.MaximumOpenbaar)
                             {
-                                Resultaat.MaximumOpenbaar = WaarschuwingBalans;
+                                Resultaat.MaximumOpenbaar = OnderTotaalOpenbaar;
                             }
-                            if (WaarschuwingBalans2 > Resultaat.MaximumParticulier)
+                            if (OnderTotaalParticulier > Resultaat.MaximumParticulier)
                             {
-                                Resultaat.MaximumParticulier = WaarschuwingBalans2;
+                                Resultaat.MaximumParticulier = OnderTotaalParticulier;
                             }
                             // The long series adds exactly one entry per simulation to each of the
                             // public and private lists.
@@ -891,7 +890,7 @@ namespace Perceel
                     if (!string.IsNullOrWhiteSpace(HoogteGrond))
                     {
                         var Bestand = Path.Combine(Directory, "RainTools", BestandNaam, "wijk", Resultaat.Simulatie, HoogteGrond);
-                        var TeLaterToegevoegdeElementen = new List<int>();
+                        var ElementIndexPerVoorziening = new List<int>();
                         if (File.Exists(BestandModel))
                         {
                             var XmlModel = new XmlDocument();
@@ -909,7 +908,7 @@ namespace Perceel
                                 {
                                     GroepOmschrijving = "benuttingstank";
                                 }
-                                TeLaterToegevoegdeElementen.Add(ViewModel.Elementen.IndexOf(ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals(GroepOmschrijving)).FirstOrDefault()));
+                                ElementIndexPerVoorziening.Add(ViewModel.Elementen.IndexOf(ViewModel.Elementen.Where(Parameter => Parameter.Omschrijving.Equals(GroepOmschrijving)).FirstOrDefault()));
                             }
                         }
                         if (File.Exists(Bestand))
@@ -928,8 +927,8 @@ namespace Perceel
                             foreach (XmlNode Timestamp in XmlBuien.SelectNodes("//Resultaat//Tijdstap"))
                             {
 
-                                double WaarschuwingBalansBuien = 0;
-                                double WaarschuwingBalansBuien2 = 0;
+                                double OnderTotaalOpenbaarBuien = 0;
+                                double OnderTotaalParticulierBuien = 0;
                                 
                                 var OpenbaarResultaatParameters = new ObservableCollection<ResultaatParameter>();
                                 var ParticulierResultaatParameters = new ObservableCollection<ResultaatParameter>();
@@ -942,14 +941,14 @@ namespace Perceel
                                 // Every facility gets a fresh set of values for this time step.
                                 // The writes below always target the last one, so they stay in
                                 // step with Tijdstap.
-                                foreach (var parameter in Resultaat.Voorzieningen)
+                                foreach (var Voorziening in Resultaat.Voorzieningen)
                                 {
                                     ObservableCollection<ResultaatParameter> PlanDetailResultaatParameters = new ObservableCollection<ResultaatParameter>();
                                     foreach (var Parameter in ViewModel.TijdVerloopResultaat)
                                     {
                                         PlanDetailResultaatParameters.Add(new ResultaatParameter(){Naam = Parameter.Naam, Double = 0});
                                     }
-                                    parameter.TijdVerloop.Add(new Resultaat(){Resultaten = PlanDetailResultaatParameters});
+                                    Voorziening.TijdVerloop.Add(new Resultaat(){Resultaten = PlanDetailResultaatParameters});
                                 }
 
                                 // These counts cover all elements that can be coupled, whether
@@ -968,7 +967,7 @@ namespace Perceel
 
                                     // This uses the same 1-based mapping from result number to
                                     // element as the long series, here read from an attribute.
-                                    var Element = ViewModel.Elementen[TeLaterToegevoegdeElementen[Nummer - 1]];
+                                    var Element = ViewModel.Elementen[ElementIndexPerVoorziening[Nummer - 1]];
 
                                     if(Element.ToplaagHoogteRelaties[Simulaties.IndexOf(Resultaat.Simulatie)] == null)
                                     {
@@ -1131,7 +1130,7 @@ namespace Perceel
                                                     {
                                                         if (ViewModel.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz.vdp")).FirstOrDefault().Onder)
                                                         {
-                                                            WaarschuwingBalansBuien = WaarschuwingBalansBuien + Waarde;
+                                                            OnderTotaalOpenbaarBuien = OnderTotaalOpenbaarBuien + Waarde;
                                                         }
                                                     }
                                                 }
@@ -1143,7 +1142,7 @@ namespace Perceel
                                                     {
                                                         if (ViewModel.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz.vdp")).FirstOrDefault().Onder)
                                                         {
-                                                            WaarschuwingBalansBuien2 = WaarschuwingBalansBuien2 + Waarde;
+                                                            OnderTotaalParticulierBuien = OnderTotaalParticulierBuien + Waarde;
                                                         }
                                                     }
                                                 }
@@ -1162,8 +1161,8 @@ namespace Perceel
                                                     {
                                                         // The storm table sits at the storm's index + 1,
                                                         // because table 0 belongs to the long series.
-                                                        var index = ViewModel.ResultaatTabellen[ViewModel.Buien.IndexOf(ViewModel.Buien.Where(Parameter => Parameter.Naam.Equals(Resultaat.Code)).FirstOrDefault()) + 1].Tijdstippen[Tijdstap].Rijen[4].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3];
-                                                        index.Double = index.Double + (Waarde / ViewModel.ResultaatTabellen[ViewModel.Buien.IndexOf(ViewModel.Buien.Where(Parameter => Parameter.Naam.Equals(Resultaat.Code)).FirstOrDefault()) + 1].Tijdstippen[Tijdstap].Rijen[4].Kolommen[8].Double);
+                                                        var Kolom = ViewModel.ResultaatTabellen[ViewModel.Buien.IndexOf(ViewModel.Buien.Where(Parameter => Parameter.Naam.Equals(Resultaat.Code)).FirstOrDefault()) + 1].Tijdstippen[Tijdstap].Rijen[4].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3];
+                                                        Kolom.Double = Kolom.Double + (Waarde / ViewModel.ResultaatTabellen[ViewModel.Buien.IndexOf(ViewModel.Buien.Where(Parameter => Parameter.Naam.Equals(Resultaat.Code)).FirstOrDefault()) + 1].Tijdstippen[Tijdstap].Rijen[4].Kolommen[8].Double);
                                                     }
                                                 }
                                                 else
@@ -1189,7 +1188,7 @@ namespace Perceel
                                                     {
                                                         if (ViewModel.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz.vcht")).FirstOrDefault().Onder)
                                                         {
-                                                            WaarschuwingBalansBuien = WaarschuwingBalansBuien + Waarde;
+                                                            OnderTotaalOpenbaarBuien = OnderTotaalOpenbaarBuien + Waarde;
                                                         }
                                                     }
                                                 }
@@ -1201,7 +1200,7 @@ namespace Perceel
                                                     {
                                                         if (ViewModel.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz.vcht")).FirstOrDefault().Onder)
                                                         {
-                                                            WaarschuwingBalansBuien2 = WaarschuwingBalansBuien2 + Waarde;
+                                                            OnderTotaalParticulierBuien = OnderTotaalParticulierBuien + Waarde;
                                                         }
                                                     }
                                                 }
@@ -1298,8 +1297,8 @@ namespace Perceel
                                                 {
                                                     if (Waarde > 0)
                                                     {
-                                                        var index = ViewModel.ResultaatTabellen[ViewModel.Buien.IndexOf(ViewModel.Buien.Where(Parameter => Parameter.Naam.Equals(Resultaat.Code)).FirstOrDefault()) + 1].Tijdstippen[Tijdstap].Rijen[4].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3];
-                                                        index.Double = index.Double + (Waarde / ViewModel.ResultaatTabellen[ViewModel.Buien.IndexOf(ViewModel.Buien.Where(Parameter => Parameter.Naam.Equals(Resultaat.Code)).FirstOrDefault()) + 1].Tijdstippen[Tijdstap].Rijen[4].Kolommen[8].Double);
+                                                        var Kolom = ViewModel.ResultaatTabellen[ViewModel.Buien.IndexOf(ViewModel.Buien.Where(Parameter => Parameter.Naam.Equals(Resultaat.Code)).FirstOrDefault()) + 1].Tijdstippen[Tijdstap].Rijen[4].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3];
+                                                        Kolom.Double = Kolom.Double + (Waarde / ViewModel.ResultaatTabellen[ViewModel.Buien.IndexOf(ViewModel.Buien.Where(Parameter => Parameter.Naam.Equals(Resultaat.Code)).FirstOrDefault()) + 1].Tijdstippen[Tijdstap].Rijen[4].Kolommen[8].Double);
                                                     }
                                                 }
                                                 else
@@ -1317,8 +1316,8 @@ namespace Perceel
                                                 {
                                                     if (Waarde > 0)
                                                     {
-                                                        var index = ViewModel.ResultaatTabellen[ViewModel.Buien.IndexOf(ViewModel.Buien.Where(Parameter => Parameter.Naam.Equals(Resultaat.Code)).FirstOrDefault()) + 1].Tijdstippen[Tijdstap].Rijen[3].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3];
-                                                        index.Double = index.Double + (Waarde / ViewModel.ResultaatTabellen[ViewModel.Buien.IndexOf(ViewModel.Buien.Where(Parameter => Parameter.Naam.Equals(Resultaat.Code)).FirstOrDefault()) + 1].Tijdstippen[Tijdstap].Rijen[3].Kolommen[8].Double);
+                                                        var Kolom = ViewModel.ResultaatTabellen[ViewModel.Buien.IndexOf(ViewModel.Buien.Where(Parameter => Parameter.Naam.Equals(Resultaat.Code)).FirstOrDefault()) + 1].Tijdstippen[Tijdstap].Rijen[3].Kolommen[Simulaties.IndexOf(Resultaat.Simulatie) + 3];
+                                                        Kolom.Double = Kolom.Double + (Waarde / ViewModel.ResultaatTabellen[ViewModel.Buien.IndexOf(ViewModel.Buien.Where(Parameter => Parameter.Naam.Equals(Resultaat.Code)).FirstOrDefault()) + 1].Tijdstippen[Tijdstap].Rijen[3].Kolommen[8].Double);
                                                     }
                                                 }
                                                 else
@@ -1375,7 +1374,7 @@ namespace Perceel
                                                         {
                                                             if (ViewModel.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz.vcht")).FirstOrDefault().Onder)
                                                             {
-                                                                WaarschuwingBalansBuien = WaarschuwingBalansBuien + WaardeBalans;
+                                                                OnderTotaalOpenbaarBuien = OnderTotaalOpenbaarBuien + WaardeBalans;
                                                             }
                                                         }
                                                     }
@@ -1387,7 +1386,7 @@ namespace Perceel
                                                         {
                                                             if (ViewModel.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals("Vrz.vcht")).FirstOrDefault().Onder)
                                                             {
-                                                                WaarschuwingBalansBuien2 = WaarschuwingBalansBuien2 + WaardeBalans;
+                                                                OnderTotaalParticulierBuien = OnderTotaalParticulierBuien + WaardeBalans;
                                                             }
                                                         }
                                                     }
@@ -1444,7 +1443,7 @@ namespace Perceel
                                                 {
                                                     if (ViewModel.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals(ResultaatParameter.Naam)).FirstOrDefault().Onder)
                                                     {
-                                                        WaarschuwingBalansBuien = WaarschuwingBalansBuien + Waarde;
+                                                        OnderTotaalOpenbaarBuien = OnderTotaalOpenbaarBuien + Waarde;
                                                     }
                                                 }
                                             }
@@ -1456,7 +1455,7 @@ namespace Perceel
                                                 {
                                                     if (ViewModel.BalansGrafiekParameters.Where(Parameter => Parameter.Naam.Equals(ResultaatParameter.Naam)).FirstOrDefault().Onder)
                                                     {
-                                                        WaarschuwingBalansBuien2 = WaarschuwingBalansBuien2 + Waarde;
+                                                        OnderTotaalParticulierBuien = OnderTotaalParticulierBuien + Waarde;
                                                     }
                                                 }
                                             }
@@ -1464,13 +1463,13 @@ namespace Perceel
                                     }
                                 }
 
-                                if (WaarschuwingBalansBuien > Resultaat.MaximumOpenbaar)
+                                if (OnderTotaalOpenbaarBuien > Resultaat.MaximumOpenbaar)
                                 {
-                                    Resultaat.MaximumOpenbaar = WaarschuwingBalansBuien;
+                                    Resultaat.MaximumOpenbaar = OnderTotaalOpenbaarBuien;
                                 }
-                                if (WaarschuwingBalansBuien2 > Resultaat.MaximumParticulier)
+                                if (OnderTotaalParticulierBuien > Resultaat.MaximumParticulier)
                                 {
-                                    Resultaat.MaximumParticulier = WaarschuwingBalansBuien2;
+                                    Resultaat.MaximumParticulier = OnderTotaalParticulierBuien;
                                 }
                                 // Storms add one public and one private entry per time step, so
                                 // the list index equals Tijdstap.
@@ -1508,13 +1507,13 @@ namespace Perceel
                             {
                                 foreach (RelatieResultaat Relatie in Resultaat.Relaties)
                                 {
-                                    var Relaties = Timestamp.SelectSingleNode("Relatie_[@nr_rel='" + Relatie.Nummer + "']");
-                                    if (Relaties != null)
+                                    var RelatieNode = Timestamp.SelectSingleNode("Relatie_[@nr_rel='" + Relatie.Nummer + "']");
+                                    if (RelatieNode != null)
                                     {
                                         double Dbtact;
-                                        double.TryParse(Relaties.Attributes["dbt_act"].Value, NumberStyles.Any, CultureInfo.InvariantCulture, out Dbtact);
+                                        double.TryParse(RelatieNode.Attributes["dbt_act"].Value, NumberStyles.Any, CultureInfo.InvariantCulture, out Dbtact);
                                         double Dbtvol;
-                                        double.TryParse(Relaties.Attributes["dbt_vol"].Value, NumberStyles.Any, CultureInfo.InvariantCulture, out Dbtvol);
+                                        double.TryParse(RelatieNode.Attributes["dbt_vol"].Value, NumberStyles.Any, CultureInfo.InvariantCulture, out Dbtvol);
                                         var RelatieResultaat = new Resultaat()
                                         {
                                             Resultaten = new ObservableCollection<ResultaatParameter>()
@@ -1554,7 +1553,7 @@ namespace Perceel
                 {
                     foreach (var Timestamp in Result.Tijdstippen)
                     {
-                        for (int i= 0; i <5; i++)
+                        for (int i= 0; i < Simulaties.Count; i++)
                         {
                             Timestamp.Rijen[0].Kolommen[i + 3].Double = Math.Round(Timestamp.Rijen[0].Kolommen[i + 3].Double);
                             Timestamp.Rijen[1].Kolommen[i + 3].Double = Math.Round(Timestamp.Rijen[1].Kolommen[i + 3].Double);
