@@ -362,7 +362,7 @@ namespace Perceel
                         if (!ParameterNode.Name.Equals("led") || !Element.Omschrijving.Equals("straat"))
                         {
                             // Throws when the element has no parameter with this tag name.
-                            Element.Parameters.Where(Parameter => Parameter.Naam.Equals(ParameterNode.Name)).FirstOrDefault().Int = LedOvlValue;;
+                            Element.Parameters.Where(Parameter => Parameter.Naam.Equals(ParameterNode.Name)).FirstOrDefault().Int = LedOvlValue;
                         }
                     }
                     else if (!String.IsNullOrWhiteSpace(ParameterNode.InnerText))

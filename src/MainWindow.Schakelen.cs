@@ -118,7 +118,7 @@ namespace Perceel
                         // depends on the order of that list staying fixed while this runs.
                         if (BronElement.AfvoerBestemmingen.Contains(ViewModel.Elementen.IndexOf(SchakelElement)))
                         {
-                            BronElement.AfvoerElementen.Where(Parameter => Parameter.Omschrijving.Equals(SchakelElement.Omschrijving)).FirstOrDefault().Actief = SchakelElement.Actief; ;
+                            BronElement.AfvoerElementen.Where(Parameter => Parameter.Omschrijving.Equals(SchakelElement.Omschrijving)).FirstOrDefault().Actief = SchakelElement.Actief;
                             if (!SchakelElement.Maatregelen[0].Actief)
                             {
                                 BronElement.AfvoerElementen.Where(Parameter => Parameter.Omschrijving.Equals(SchakelElement.Omschrijving)).FirstOrDefault().ActiefMaatregel = SchakelElement.Actief;
@@ -152,7 +152,7 @@ namespace Perceel
                     {
                         if (BronElement.OverloopBestemmingen.Contains(ViewModel.Elementen.IndexOf(SchakelElement)))
                         {
-                            BronElement.OverloopElementen.Where(Parameter => Parameter.Omschrijving.Equals(SchakelElement.Omschrijving)).FirstOrDefault().Actief = SchakelElement.Actief; ;
+                            BronElement.OverloopElementen.Where(Parameter => Parameter.Omschrijving.Equals(SchakelElement.Omschrijving)).FirstOrDefault().Actief = SchakelElement.Actief;
                             if (!SchakelElement.Maatregelen[0].Actief)
                             {
                                 BronElement.OverloopElementen.Where(Parameter => Parameter.Omschrijving.Equals(SchakelElement.Omschrijving)).FirstOrDefault().ActiefMaatregel = SchakelElement.Actief;

@@ -775,16 +775,14 @@ namespace Perceel
 
         public async Task<ProgressDialogController> ShowProgressMessage(string title, string message, MessageDialogStyle dialogStyle)
         {
-            var metroWindow = (this);
-            metroWindow.MetroDialogOptions.ColorScheme = MetroDialogColorScheme.Theme;
-            return await metroWindow.ShowProgressAsync(title, message, false, metroWindow.MetroDialogOptions);
+            this.MetroDialogOptions.ColorScheme = MetroDialogColorScheme.Theme;
+            return await this.ShowProgressAsync(title, message, false, this.MetroDialogOptions);
         }
 
         public async Task<ProgressDialogController> ShowProgressMessageAlt(string title, string message, MessageDialogStyle dialogStyle = MessageDialogStyle.Affirmative)
         {
-            var metroWindow = (this);
-            metroWindow.MetroDialogOptions.ColorScheme = MetroDialogColorScheme.Accented;
-            return await metroWindow.ShowProgressAsync(title, message, false, metroWindow.MetroDialogOptions);
+            this.MetroDialogOptions.ColorScheme = MetroDialogColorScheme.Accented;
+            return await this.ShowProgressAsync(title, message, false, this.MetroDialogOptions);
         }
 
         #endregion
