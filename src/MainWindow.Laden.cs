@@ -1040,7 +1040,7 @@ namespace Perceel
                 // built.
                 bool eersteRijAangemaakt = false;
                 int aantalRijen = 0;
-                Binding selOmschrijvingx = new Binding
+                Binding uitvouwenBinding = new Binding
                 {
                     Source = element,
                     Path = new PropertyPath("Uitvouwen"),
@@ -1237,7 +1237,7 @@ namespace Perceel
                             Converter = new MultiBoolVisibilityConverter()
                         };
                         o_lblV_vis.Bindings.Add(selectActivation);
-                        o_lblV_vis.Bindings.Add(selOmschrijvingx);
+                        o_lblV_vis.Bindings.Add(uitvouwenBinding);
                         // kolom 4
                         Label lblVb = new Label
                         {
@@ -1370,14 +1370,14 @@ namespace Perceel
                         // the next column (8, 10 and 12).
                         for (int i = 0; i < 4; i++)
                         {
-                            Binding nocheck = new Binding
+                            Binding waardeBinding = new Binding
                             {
                                 Source = element.Maatregelen[waarde],
                                 ValidatesOnExceptions = true,
                                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                                 Mode = BindingMode.TwoWay,
                             };
-                            Binding another = new Binding
+                            Binding variantBinding = new Binding
                             {
                                 Source = element.Maatregelen[waarde],
                                 Path = new PropertyPath($"Varianten[{i - 1}]"),
@@ -1385,14 +1385,14 @@ namespace Perceel
                                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                                 Mode = BindingMode.TwoWay,
                             };
-                            MultiBinding another2 = new MultiBinding
+                            MultiBinding variantZichtbaarBinding = new MultiBinding
                             {
                                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                                 Mode = BindingMode.TwoWay,
                                 Converter = new MultiBoolVisibilityConverter()
                             };
-                            another2.Bindings.Add(another);
-                            another2.Bindings.Add(new Binding { Source = element, Path = new PropertyPath("Uitvouwen"), UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, Mode = BindingMode.TwoWay });
+                            variantZichtbaarBinding.Bindings.Add(variantBinding);
+                            variantZichtbaarBinding.Bindings.Add(new Binding { Source = element, Path = new PropertyPath("Uitvouwen"), UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, Mode = BindingMode.TwoWay });
                             // The on/off measure has no variants, so no variant checkboxes are
                             // built for it.
                             if (!waarde.Equals(0) && i > 0)
@@ -1409,7 +1409,7 @@ namespace Perceel
                                 cb.Unchecked += new RoutedEventHandler(ElementActiefMaatregelNietVolledigMaken);
                                 cb.SetBinding(VisibilityProperty, visibilityVis);
                                 cb.SetBinding(IsEnabledProperty, actief);
-                                cb.SetBinding(ToggleButton.IsCheckedProperty, another);
+                                cb.SetBinding(ToggleButton.IsCheckedProperty, variantBinding);
                                 Grid.SetRow(cb, row2);
                                 Grid.SetColumn(cb, 7 + (i - 1) * 2);
                                 MaatregelenGrid.Children.Add(cb);
@@ -1421,7 +1421,7 @@ namespace Perceel
                                 {
                                     // Only the current value of the on/off measure gets a toggle
                                     // switch, bound to Waarden[0].Bool.
-                                    nocheck.Path = new PropertyPath($"Waarden[{i}].Bool");
+                                    waardeBinding.Path = new PropertyPath($"Waarden[{i}].Bool");
                                     ToggleSwitch ts = new ToggleSwitch
                                     {
                                         Width = 65,
@@ -1435,7 +1435,7 @@ namespace Perceel
                                     }
                                     else
                                     {
-                                        ts.SetBinding(VisibilityProperty, another2);
+                                        ts.SetBinding(VisibilityProperty, variantZichtbaarBinding);
                                         Grid.SetColumn(ts, 8 + (i - 1) * 2);
                                     }
                                     ts.IsCheckedChanged += new EventHandler(MaatregelSchakelen);
@@ -1443,7 +1443,7 @@ namespace Perceel
                                     // element are updated before SimulatieWijziging runs.
                                     ts.IsCheckedChanged += new EventHandler(maatregel.MaatregelKlaar);
                                     ts.IsCheckedChanged += new EventHandler(element.ActiefMaatregelKlaar);
-                                    ts.SetBinding(ToggleSwitch.IsCheckedProperty, nocheck);
+                                    ts.SetBinding(ToggleSwitch.IsCheckedProperty, waardeBinding);
                                     ts.SetBinding(IsEnabledProperty, actief);
                                     ts.IsCheckedChanged += new EventHandler(SimulatieWijziging);
                                     Grid.SetRow(ts, row2);
@@ -1453,7 +1453,7 @@ namespace Perceel
                             else if (waarde.Equals(1) || waarde.Equals(2))
                             {
                                 // tekstinvoervelden
-                                nocheck.Path = new PropertyPath($"Waarden[{i}].Double");
+                                waardeBinding.Path = new PropertyPath($"Waarden[{i}].Double");
                                 // validatie
                                 var bc = new BrushConverter();
                                 Setter bubbleOff = new Setter
@@ -1487,8 +1487,8 @@ namespace Perceel
                                 };
                                 // The current value follows oZichtbaarheidMaatregelKnopMul, which
                                 // takes expansion, activation and the on/off measure into account.
-                                // Variant values follow another2, the variant flag combined with
-                                // Uitvouwen.
+                                // Variant values follow variantZichtbaarBinding, the variant flag
+                                // combined with Uitvouwen.
                                 if (i.Equals(0))
                                 {
                                     tbox.SetBinding(VisibilityProperty, oZichtbaarheidMaatregelKnopMul);
@@ -1496,13 +1496,13 @@ namespace Perceel
                                 }
                                 else
                                 {
-                                    tbox.SetBinding(VisibilityProperty, another2);
+                                    tbox.SetBinding(VisibilityProperty, variantZichtbaarBinding);
                                     Grid.SetColumn(tbox, 8 + (i - 1) * 2);
                                 }
                                 tbox.TextChanged += new TextChangedEventHandler(SimulatieWijziging);
                                 tbox.TextChanged += new TextChangedEventHandler(element.InputGewijzigd);
                                 tbox.SetBinding(IsEnabledProperty, actief);
-                                tbox.SetBinding(TextBox.TextProperty, nocheck);
+                                tbox.SetBinding(TextBox.TextProperty, waardeBinding);
                                 tbox.Style = errorStyle;
                                 Grid.SetRow(tbox, row2);
                                 MaatregelenGrid.Children.Add(tbox);
@@ -1515,11 +1515,11 @@ namespace Perceel
                                     // Drain and overflow choices are stored as an index into the
                                     // destination list, which is bound through SelectedIndex.
                                     // Other drop-down lists store the chosen item itself.
-                                    nocheck.Path = new PropertyPath($"Waarden[{i}].Int");
+                                    waardeBinding.Path = new PropertyPath($"Waarden[{i}].Int");
                                 }
                                 else
                                 {
-                                    nocheck.Path = new PropertyPath($"Waarden[{i}].ElementType");
+                                    waardeBinding.Path = new PropertyPath($"Waarden[{i}].ElementType");
                                 }
                                 // validatie
                                 var bc = new BrushConverter();
@@ -1568,7 +1568,7 @@ namespace Perceel
                                 }
                                 else
                                 {
-                                    sb.SetBinding(VisibilityProperty, another2);
+                                    sb.SetBinding(VisibilityProperty, variantZichtbaarBinding);
                                     Grid.SetColumn(sb, 8 + (i - 1) * 2);
                                 }
                                 sb.SelectionChanged += new SelectionChangedEventHandler(SimulatieWijziging);
@@ -1580,12 +1580,12 @@ namespace Perceel
                                 if (waarde.Equals(6) || waarde.Equals(7))
                                 {
                                     sb.SelectionChanged += new SelectionChangedEventHandler(BestemmingWijzigen);
-                                    sb.SetBinding(Selector.SelectedIndexProperty, nocheck);
+                                    sb.SetBinding(Selector.SelectedIndexProperty, waardeBinding);
                                     sb.ItemContainerStyle = (Style)Resources["DropdownActiefMaatregel"];
                                 }
                                 else
                                 {
-                                    sb.SetBinding(Selector.SelectedItemProperty, nocheck);
+                                    sb.SetBinding(Selector.SelectedItemProperty, waardeBinding);
                                     sb.ItemContainerStyle = (Style)Resources["DropdownActief"];
                                 }
                                 sb.Style = errorStyle;
