@@ -1,11 +1,15 @@
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
+using Microsoft.Win32;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
+using System.Linq.Expressions;
+using System.Runtime.Serialization.Json;
 using System.Diagnostics;
 using System.Windows.Media.Animation;
+using System.Windows.Threading;
 
 namespace Perceel
 {
